@@ -1,0 +1,39 @@
+using UnityEngine;
+
+public class BalanceKeyQuestNPC : DungeonQuestNPC 
+{
+	
+	public string questIntroFile;
+	public string questRepeatFile;
+	
+	public string questIntroFileComplete;
+	public string questRepeatFileComplete;
+
+	protected override bool isQuestComplete()
+	{
+		return DungeonManager.instance.totalKeysGained == DungeonManager.instance.totalKeysSpent;
+	}
+	
+	public override void onChat() 
+	{
+		if(!fi)
+		{
+			questIncompleteFilename = questIntroFile;
+			questCompleteFilename = questIntroFileComplete;
+			fi=true;
+		}
+		else
+		{
+			questIncompleteFilename = questRepeatFile;
+			questCompleteFilename = questRepeatFileComplete;
+		}
+		
+		ChatWindow.val0 = DungeonManager.instance.totalKeysGained.ToString();
+		ChatWindow.val1 = DungeonManager.instance.totalKeysSpent.ToString();
+
+		base.onChat();
+		
+	}
+	
+		
+}

@@ -1,0 +1,35 @@
+using UnityEngine;
+
+public class BalanceLeftRightStepsQuestNPC : DungeonQuestNPC {
+
+	public string questIntroFile;
+	public string questRepeatFile;
+	public string questIntroFileComplete;
+	public string questRepeatFileComplete;
+	
+	protected override bool isQuestComplete()
+	{
+		return DungeonManager.instance.totalStepsLeft == DungeonManager.instance.totalStepsRight;
+	}
+	
+	public override void onChat() 
+	{
+		if(!fi)
+		{
+			questIncompleteFilename = questIntroFile;
+			questCompleteFilename = questIntroFileComplete;
+			fi=true;
+		}
+		else
+		{
+			questIncompleteFilename = questRepeatFile;
+			questCompleteFilename = questRepeatFileComplete;
+		}
+		
+		ChatWindow.val0 = DungeonManager.instance.totalStepsLeft.ToString();
+		ChatWindow.val1 = DungeonManager.instance.totalStepsRight.ToString();
+
+		base.onChat();
+		
+	}
+}

@@ -1,0 +1,9 @@
+using UnityEngine;
+
+public class FakeEnemyOracle : MonoBehaviour {
+
+	public void exitAfterFade()
+	{
+	}
+
+}

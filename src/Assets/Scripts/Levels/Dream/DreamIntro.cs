@@ -1,0 +1,9 @@
+using UnityEngine;
+
+public class DreamIntro : MonoBehaviour {
+
+	// Use this for initialization
+	void Start () {
+		LostWoodsLevelGenerator.resetStatics();
+	}
+}

@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public class TextMagicTrail : MagicTrail {
+  protected string _lastTargetString;
+  protected tk2dTextMesh[] _textTrails;
+}

@@ -1,0 +1,9 @@
+using UnityEngine;
+
+public class Tower1Intro : LevelEvents {
+    
+    public override void onLevelFinishedLoad() {
+        
+    }
+    
+}

@@ -1,0 +1,9 @@
+using UnityEngine;
+
+public class TransitionCard : MonoBehaviour {
+  public Vector2 startLocalPos;
+
+	public void burn () {
+    GetComponent<Animator>().Play("Burn");
+  }
+}

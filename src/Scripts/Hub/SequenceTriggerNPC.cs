@@ -1,0 +1,20 @@
+using UnityEngine;
+
+public class SequenceTriggerNPC : DungeonNPC
+{
+	public string onChatSequenceTrigger;
+	
+	public override void onChat()
+	{
+		if (GlobalManager.instance.haveWeSeenSequenceTrigger(onChatSequenceTrigger))
+		{
+			fi = true;
+		}
+		else
+		{
+			GlobalManager.instance.justSawSequenceTrigger(onChatSequenceTrigger);
+		}
+		
+		base.onChat();
+	}
+}

@@ -1,0 +1,17 @@
+using UnityEngine;
+
+public class MinEnemiesQuest : LevelEvents
+{
+    protected int _enemiesDefeated = 0;
+
+    public int enemiesDefeated
+    {
+        get {return _enemiesDefeated;}
+        set {_enemiesDefeated = value;}
+    }
+
+    public override void onEnemyDefeated ()
+    {
+        ++_enemiesDefeated;
+    }
+}
