@@ -7,7 +7,7 @@ public class BattleDebuffEnemy : Enemy {
 		GameManager.instance.playerRockPower--;
 		GameManager.instance.playerPaperPower--;
 		GameManager.instance.playerScissorsPower--;
-          if (GameManager.instance.currentActionMode == GameManager.ActionMode.Cards){
+          if (GameManager.instance.currentActionMode == GameManager.ActionMode.Action){
      		GameManager.instance.spawnRedFlyText(_spriteRender.transform.position,"-1}",GameManager.instance.playerRockPowerText.gameObject);
      		GameManager.instance.spawnRedFlyText(_spriteRender.transform.position,"-1}",GameManager.instance.playerPaperPowerText.gameObject);
      		GameManager.instance.spawnRedFlyText(_spriteRender.transform.position,"-1}",GameManager.instance.playerScissorsPowerText.gameObject);

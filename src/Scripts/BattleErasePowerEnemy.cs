@@ -7,7 +7,7 @@ public class BattleErasePowerEnemy : Enemy {
          GameManager.instance.playerRockPower = 0;
         GameManager.instance.playerPaperPower = 0;
         GameManager.instance.playerScissorsPower = 0;
-        if (GameManager.instance.currentActionMode == GameManager.ActionMode.Cards){
+        if (GameManager.instance.currentActionMode == GameManager.ActionMode.Action){
           GameManager.instance.spawnRedFlyText(_spriteRender.transform.position,"x0}",GameManager.instance.playerRockPowerText.gameObject);
           GameManager.instance.spawnRedFlyText(_spriteRender.transform.position,"x0}",GameManager.instance.playerPaperPowerText.gameObject);
           GameManager.instance.spawnRedFlyText(_spriteRender.transform.position,"x0}",GameManager.instance.playerScissorsPowerText.gameObject);
@@ -22,7 +22,7 @@ public class BattleErasePowerEnemy : Enemy {
 		GameManager.instance.playerRockPower = 0;
 		GameManager.instance.playerPaperPower = 0;
 		GameManager.instance.playerScissorsPower = 0;
-          if (GameManager.instance.currentActionMode == GameManager.ActionMode.Cards){
+          if (GameManager.instance.currentActionMode == GameManager.ActionMode.Action){
                GameManager.instance.spawnRedFlyText(_spriteRender.transform.position,"x0}",GameManager.instance.playerRockPowerText.gameObject);
                GameManager.instance.spawnRedFlyText(_spriteRender.transform.position,"x0}",GameManager.instance.playerPaperPowerText.gameObject);
                GameManager.instance.spawnRedFlyText(_spriteRender.transform.position,"x0}",GameManager.instance.playerScissorsPowerText.gameObject);

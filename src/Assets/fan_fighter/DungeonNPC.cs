@@ -5,6 +5,7 @@ public class DungeonNPC : ActiveDungeonTile
 	public string chatFilename;
 	public SpriteRenderer chatKeyPrompt;
 	public string repeatTextFile;
+	public bool usesGenericText;
 	protected bool fi;
 
     public override void init()

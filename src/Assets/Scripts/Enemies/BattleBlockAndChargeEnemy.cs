@@ -63,7 +63,7 @@ public class BattleBlockAndChargeEnemy : Enemy
 		_spriteRender.sprite = blockingSprite;
 		
 		//bit of a hack, but it invokes the alert sprite so we know that they are already deactivated
-		if(GameManager.instance.currentActionMode == GameManager.ActionMode.Battle)
+		if(GameManager.instance.currentActionMode == GameManager.ActionMode.Action)
 		{
 			GameManager.instance.spawnRedFlyText(_spriteRender.transform.position, "x0", GameManager.instance.playerRockPowerText.gameObject );
 			GameManager.instance.spawnRedFlyText(_spriteRender.transform.position, "x0", GameManager.instance.playerPaperPowerText.gameObject );
@@ -87,7 +87,7 @@ public class BattleBlockAndChargeEnemy : Enemy
 		{
 			if(_currentBlockCounter == turnsToBlock)
 			{
-				if(GameManager.instance.currentActionMode == GameManager.ActionMode.Battle)
+				if(GameManager.instance.currentActionMode == GameManager.ActionMode.Action)
 				{
 					GameManager.instance.spawnRedFlyText(_spriteRender.transform.position, "x0", GameManager.instance.playerRockPowerText.gameObject );
 					GameManager.instance.spawnRedFlyText(_spriteRender.transform.position, "x0", GameManager.instance.playerPaperPowerText.gameObject );

@@ -13,7 +13,7 @@ public class BattleBuffOnLoseEnemy : Enemy
 	
 	public override void performPostDuelMove (GameManager.DuelResult lastDuelResult)
 	{
-		if(lastDuelResult == GameManager.DuelResult.PlayerLose)
+		if(lastDuelResult == GameManager.DuelResult.EnemyWon)
 		{
 			startRockPower += increaseAmount;
 			startPaperPower += increaseAmount;

@@ -190,7 +190,7 @@ public class DeckDisplayWindow : MonoBehaviour {
 		}
 	}
 
-	public void activateDeckDisplay(GameObject closeTarget, List<string> cardIDs, string headerString, bool sortCardsFirst, 
+	public void activateDeckDisplay(GameObject closeTarget, List<string> cardIDs, string headerString, bool sortCardsFirst = true, 
                                     bool tweenUp = true, int extraCardsForWidth = 0) {
 		// Save the target to send the deck closing message to
 		_closeTarget = closeTarget;

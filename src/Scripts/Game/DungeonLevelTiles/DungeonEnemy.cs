@@ -2,6 +2,10 @@ using UnityEngine;
 
 public class DungeonEnemy : ActiveDungeonTile {
 
+    public static class EnemyType {
+        public const uint EncounterEnemy = DungeonTile.TileTypes.ENCOUNTER_WARP;
+    }
+
     public bool overrideDatabaseLevel;
     public bool showCosmeticLevel;
     public string battleEnemyID = "basic";

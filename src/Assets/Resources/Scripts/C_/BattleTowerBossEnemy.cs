@@ -29,7 +29,7 @@ public class BattleTowerBossEnemy : Enemy
         GameManager.instance.playerPaperPower = 0;
         GameManager.instance.playerScissorsPower = 0;
 
-        if (GameManager.instance.currentActionMode == GameManager.ActionMode.NormalAttack)
+        if (GameManager.instance.currentActionMode == GameManager.ActionMode.Action)
         {
             GameManager.instance.spawnRedFlyText(_spriteRender.transform.position, "x0}", GameManager.instance.playerRockPowerText.gameObject);
             GameManager.instance.spawnRedFlyText(_spriteRender.transform.position, "x0}", GameManager.instance.playerPaperPowerText.gameObject);
@@ -61,7 +61,7 @@ public class BattleTowerBossEnemy : Enemy
             GameManager.instance.playerPaperPower = 0;
             GameManager.instance.playerScissorsPower = 0;
 
-            if (GameManager.instance.currentActionMode == GameManager.ActionMode.NormalAttack)
+            if (GameManager.instance.currentActionMode == GameManager.ActionMode.Action)
             {
                 GameManager.instance.spawnRedFlyText(_spriteRender.transform.position, "x0}", GameManager.instance.playerRockPowerText.gameObject);
                 GameManager.instance.spawnRedFlyText(_spriteRender.transform.position, "x0}", GameManager.instance.playerPaperPowerText.gameObject);
@@ -89,7 +89,7 @@ public class BattleTowerBossEnemy : Enemy
 
     public void finishAddingCard()
     {
-        GameManager.instance.discardPile.addCard(_newCard);
+        GameManager.instance.discardPile.addCard(_newCard, 0);
         GameManager.instance.discardPile.updateZs();
         GameManager.instance.currentState = GameManager.GameState.PlayerTurn;
 

@@ -9,7 +9,7 @@ public class GlobalFuncs{
 		Down,
 		Left};
 	
-	public static T getRandom<T>(T[] array){
+	public static T getRandom<T>(params T[] array){
 		return array[UnityEngine.Random.Range(0,array.Length)];
 	}
 	
@@ -106,5 +106,32 @@ public class GlobalFuncs{
 	
 	public static void setGlobalZ(Transform obj,float z){
 		obj.position = new Vector3(obj.position.x,obj.position.y,z);
+	}
+
+	// A tab-separated table from Resources: a header row of attribute names, then one row per ID (the first column).
+	public static Dictionary<string, Dictionary<string, string>> readTable(string resourcePath){
+		Dictionary<string, Dictionary<string, string>> table = new Dictionary<string, Dictionary<string, string>>();
+		string[] lines = Resources.Load<TextAsset>(resourcePath).text.Replace("\r", "").Split('\n');
+		string[] header = lines[0].Split('\t');
+		for(int i = 1; i < lines.Length; ++i){
+			string[] cells = lines[i].Split('\t');
+			if(cells[0] == string.Empty){
+				continue;
+			}
+			Dictionary<string, string> row = new Dictionary<string, string>();
+			for(int j = 0; j < header.Length; ++j){
+				row[header[j]] = j < cells.Length ? cells[j] : string.Empty;
+			}
+			table[cells[0]] = row;
+		}
+		return table;
+	}
+
+	public static string tableAttribute(Dictionary<string, Dictionary<string, string>> table, string id, string attribute){
+		if(!table.ContainsKey(id)){
+			throw new UnityException("No row with ID " + id);
+		}
+		string value;
+		return table[id].TryGetValue(attribute, out value) ? value : string.Empty;
 	}
 }
