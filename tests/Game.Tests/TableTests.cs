@@ -1,3 +1,5 @@
+using System;
+using System.Collections.Generic;
 using UnityEngine;
 using Xunit;
 
@@ -29,5 +31,23 @@ public class TableTests : GameTest
 		Assert.True(EnemiesDatabase.enemyIsSpecial("networking_boss"));
 		Assert.Equal("NetworkingBossEnemy", EnemiesDatabase.getAttribute("networking_boss", "PrefabName"));
 		Assert.Equal(3, EnemiesDatabase.getAttribute("reward_trap_1", "FirstRewards").Split(';').Length);
+	}
+
+	[Fact]
+	public void EveryCardAndEnemyKindHasARowNamingItsClass()
+	{
+		foreach (var (table, kind) in new[] { ("CardsDatabase", typeof(Card)), ("EnemiesDatabase", typeof(Enemy)) })
+		{
+			HashSet<string> prefabs = new HashSet<string>();
+			foreach (var row in GlobalFuncs.readTable(table).Values) prefabs.Add(row["PrefabName"]);
+			foreach (Type type in kind.Assembly.GetTypes())
+			{
+				if (type.IsSubclassOf(kind) && type != typeof(SpellCard)) Assert.Contains(type.Name, prefabs);
+			}
+		}
+		foreach (string reward in EnemiesDatabase.getAttribute("basic", "ThirdRewards").Split(';'))
+		{
+			Assert.NotEqual("", CardsDatabase.getAttribute(reward, "Text"));
+		}
 	}
 }
