@@ -7,6 +7,9 @@ public static class Player
 {
 	public static void start()
 	{
+		System.Globalization.CultureInfo.DefaultThreadCurrentCulture = System.Globalization.CultureInfo.InvariantCulture;
+		System.Globalization.CultureInfo.CurrentCulture = System.Globalization.CultureInfo.InvariantCulture;
+		Scenes.register();
 		Engine.loadScene("TitleScene");
 		frames(1);
 	}
@@ -23,7 +26,7 @@ public static class Player
 		Input.setKey(key, true);
 		frames(1);
 		Input.setKey(key, false);
-		frames(1);
+		frames(2);
 	}
 
 	public static GameObject find(string name)
@@ -32,27 +35,71 @@ public static class Player
 		return null;
 	}
 
-	// Presses and releases the mouse over the object, through the camera, as a player's click.
-	public static bool click(string name)
-	{
-		GameObject target = find(name);
-		if (target == null || Camera.main == null) return false;
-		Input.mousePosition = Camera.main.WorldToScreenPoint(target.transform.position);
-		Input.setMouseButton(0, true);
-		frames(1);
-		Input.setMouseButton(0, false);
-		frames(1);
-		return true;
-	}
-
+	// The scene's name, the texts in view of a camera, and in the dungeon its grid
 	public static string look()
 	{
 		StringBuilder screen = new StringBuilder("[" + Engine.sceneName + "]");
 		foreach (tk2dTextMesh text in UnityEngine.Object.FindObjectsOfType<tk2dTextMesh>())
 		{
-			if (text.enabled && text.text.Trim() != "") screen.Append("\n" + tk2dTextMesh.visibleText(text.text));
+			Renderer renderer = text.GetComponent<Renderer>();
+			string visible = tk2dTextMesh.visibleText(text.text).Trim();
+			if (visible != "" && (renderer == null || renderer.enabled) && inView(text.transform.position)) screen.Append("\n" + visible);
+		}
+		if (DungeonManager.instance != null && DungeonManager.instance.gameObject.activeInHierarchy && DungeonManager.instance.creatureLayer != null)
+		{
+			screen.Append("\n" + grid(DungeonManager.instance));
 		}
 		return screen.ToString();
+	}
+
+	static bool inView(Vector3 position)
+	{
+		foreach (Camera cam in UnityEngine.Object.FindObjectsOfType<Camera>())
+		{
+			Vector3 screen = cam.WorldToScreenPoint(position);
+			if (cam.enabled && screen.x >= 0 && screen.y >= 0 && screen.x <= Screen.width && screen.y <= Screen.height) return true;
+		}
+		return false;
+	}
+
+	public const string legend = "@ you, # wall, E enemy, N someone or something to talk to, > exit, ^ floor that acts, . floor";
+
+	// One character a cell, the top row first
+	public static string grid(DungeonManager dungeon)
+	{
+		StringBuilder rows = new StringBuilder();
+		for (int y = dungeon.gridHeight - 1; y >= 0; y--)
+		{
+			for (int x = 0; x < dungeon.gridWidth; x++) rows.Append(cell(dungeon.creatureAtPoint(new Vector2(x, y)) ?? dungeon.floorAtPoint(new Vector2(x, y))));
+			rows.Append('\n');
+		}
+		return rows.Append(legend).ToString();
+	}
+
+	static char cell(DungeonTile tile)
+	{
+		if (tile == null) return '.';
+		if (tile.hasType(DungeonTile.TileTypes.PLAYER)) return '@';
+		if (tile.hasType(DungeonTile.TileTypes.WALL)) return '#';
+		if (tile.hasType(DungeonTile.TileTypes.ENEMY)) return 'E';
+		if (tile.hasType(DungeonTile.TileTypes.NPC)) return 'N';
+		if (tile.hasType(DungeonTile.TileTypes.EXIT_TILE)) return '>';
+		if (tile.hasType(DungeonTile.TileTypes.TRAP)) return '^';
+		return '.';
+	}
+
+	// Presses and releases the mouse over the object, through the camera the buttons are seen by, as a player's click.
+	public static bool click(string name)
+	{
+		GameObject target = find(name);
+		Camera cam = InputCamera.main != null ? InputCamera.main.GetComponent<Camera>() : Camera.main;
+		if (target == null || cam == null) return false;
+		Input.mousePosition = cam.WorldToScreenPoint(target.transform.position);
+		Input.setMouseButton(0, true);
+		frames(1);
+		Input.setMouseButton(0, false);
+		frames(2);
+		return true;
 	}
 
 	// Carries out one command line; returns what it prints, if anything.

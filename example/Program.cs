@@ -5,6 +5,7 @@
 //   wait <seconds>  frames for that much game time
 //   look            prints the scene's name, the text on screen and, in the dungeon, the grid
 //   quit
+// With --dev the title offers the developer's starts (GlobalManager.devMode).
 using System;
 using System.IO;
 using UnityEngine;
@@ -13,7 +14,12 @@ public static class Program
 {
 	public static void Main(string[] args)
 	{
-		TextReader commands = args.Length > 0 ? new StreamReader(args[0]) : Console.In;
+		TextReader commands = Console.In;
+		foreach (string arg in args)
+		{
+			if (arg == "--dev") GlobalManager.devMode = true;
+			else commands = new StreamReader(arg);
+		}
 		Player.start();
 		string line;
 		while (!Engine.quitRequested && (line = commands.ReadLine()) != null)

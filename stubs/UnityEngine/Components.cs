@@ -20,7 +20,11 @@ namespace UnityEngine
 		public float length = 1f;
 	}
 
-	public class RuntimeAnimatorController : Object { }
+	public class RuntimeAnimatorController : Object
+	{
+		// The host's side: each state's animation events, the methods sent to the animated object at their times
+		public Dictionary<string, List<KeyValuePair<float, string>>> events = new Dictionary<string, List<KeyValuePair<float, string>>>();
+	}
 
 	public class Material : Object
 	{
@@ -72,7 +76,25 @@ namespace UnityEngine
 		public string state;
 		public Dictionary<string, object> parameters = new Dictionary<string, object>();
 
-		public void Play(string stateName) { state = stateName; }
+		internal float _stateTime;
+		internal int _nextEvent;
+
+		public void Play(string stateName)
+		{
+			state = stateName;
+			_stateTime = 0f;
+			_nextEvent = 0;
+			Engine.animate(this);
+		}
+
+		internal List<KeyValuePair<float, string>> stateEvents
+		{
+			get
+			{
+				List<KeyValuePair<float, string>> list;
+				return runtimeAnimatorController != null && state != null && runtimeAnimatorController.events.TryGetValue(state, out list) ? list : null;
+			}
+		}
 		public void SetBool(string name, bool value) { parameters[name] = value; }
 		public void SetInteger(string name, int value) { parameters[name] = value; }
 		public void SetTrigger(string name) { parameters[name] = true; }

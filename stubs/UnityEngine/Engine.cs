@@ -21,6 +21,7 @@ namespace UnityEngine
 		static List<GameObject> _assets = new List<GameObject>();
 		static List<MonoBehaviour> _behaviours = new List<MonoBehaviour>();
 		static List<Coroutine> _coroutines = new List<Coroutine>();
+		static List<Animator> _animators = new List<Animator>();
 		static List<Invocation> _invokes = new List<Invocation>();
 		static List<Object> _toDestroy = new List<Object>();
 		static List<Component> _built = new List<Component>();
@@ -109,6 +110,7 @@ namespace UnityEngine
 			foreach (MonoBehaviour b in behaviours) if (runnable(b) && b._started) call(b, "Update");
 			resumeCoroutines(false);
 			runInvokes();
+			runAnimationEvents();
 			foreach (MonoBehaviour b in behaviours) if (runnable(b) && b._started) call(b, "LateUpdate");
 			resumeCoroutines(true);
 			while (_toDestroy.Count > 0)
@@ -135,6 +137,7 @@ namespace UnityEngine
 			_assets.Clear();
 			_behaviours.Clear();
 			_coroutines.Clear();
+			_animators.Clear();
 			_invokes.Clear();
 			_toDestroy.Clear();
 			_built.Clear();
@@ -390,6 +393,31 @@ namespace UnityEngine
 			}
 		}
 
+		internal static void animate(Animator animator)
+		{
+			if (!_animators.Contains(animator)) _animators.Add(animator);
+		}
+
+		// The animation events of each playing state, sent as their times pass
+		static void runAnimationEvents()
+		{
+			foreach (Animator a in _animators.ToArray())
+			{
+				List<KeyValuePair<float, string>> events = a.stateEvents;
+				if (a._destroyed || events == null || a._nextEvent >= events.Count)
+				{
+					_animators.Remove(a);
+					continue;
+				}
+				if (!a._enabled || !a._gameObject.activeInHierarchy) continue;
+				a._stateTime += Time.deltaTime;
+				while (a._nextEvent < events.Count && events[a._nextEvent].Key <= a._stateTime && a.stateEvents == events)
+				{
+					sendMessage(a._gameObject, events[a._nextEvent++].Value, true);
+				}
+			}
+		}
+
 		internal static void destroy(Object obj)
 		{
 			if (obj == null) return;
@@ -496,7 +524,7 @@ namespace UnityEngine
 
 		static bool serialized(Type t)
 		{
-			if (t.IsArray) return serialized(t.GetElementType());
+			if (t.IsArray) return t.GetArrayRank() == 1 && serialized(t.GetElementType());
 			if (t.IsGenericType && t.GetGenericTypeDefinition() == typeof(List<>)) return serialized(t.GetGenericArguments()[0]);
 			return t.IsPrimitive || t.IsEnum || t == typeof(string) || typeof(Object).IsAssignableFrom(t)
 				|| (t.IsValueType && t.Assembly == typeof(Engine).Assembly);

@@ -327,8 +327,9 @@ public class DungeonManager : MonoBehaviour {
 		return new Vector2(point.x - 1, point.y);
 	}
 
+	// Walls and creatures stand in the creature layer; everything else lies on the floor
 	public static bool isFloorTile(DungeonTile tile) {
-		return tile.hasType(DungeonTile.TileTypes.FLOOR);
+		return !tile.hasType(DungeonTile.TileTypes.WALL | DungeonTile.TileTypes.CREATURE);
 	}
 
 	public bool inGrid(Vector2 point) {

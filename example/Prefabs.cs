@@ -1,0 +1,192 @@
+// The editor-made prefabs the code instantiates or loads: each built once, as an asset. Cards and battle enemies are
+// named after the class they carry, which is their PrefabName in the tables.
+using System;
+using System.Collections.Generic;
+using UnityEngine;
+
+public static class Prefabs
+{
+	public static GameObject transition;
+	public static GameObject dungeon;
+	public static GameObject basicCard;
+	public static GameObject zap;
+	public static GameObject magicEffect;
+	public static GameObject neutralFlyText;
+	public static GameObject blueFlyText;
+	public static GameObject redFlyText;
+	public static RuntimeAnimatorController cardAnimator;
+
+	public static void register()
+	{
+		Engine.build(() =>
+		{
+			transition = transitionEffect();
+			zap = prefab(Builder.obj("Zap"));
+			Builder.add<SpriteRenderer>(zap);
+			magicEffect = Builder.obj("MagicEffect");
+			Builder.add<MagicTrail>(magicEffect);
+			Builder.add<SpriteRenderer>(magicEffect);
+			Builder.add<AudioSource>(magicEffect);
+			prefab(magicEffect);
+			neutralFlyText = flyText("NeutralFlyText");
+			blueFlyText = flyText("BlueFlyText");
+			redFlyText = flyText("RedFlyText");
+			cards();
+			Levels.register();
+			dungeon = dungeonPrefab();
+		});
+	}
+
+	public static GameObject prefab(GameObject go)
+	{
+		return Engine.makePrefab(Builder.finish(go));
+	}
+
+	static GameObject transitionEffect()
+	{
+		GameObject card = Builder.obj("TransitionCard");
+		Builder.add<TransitionCard>(card);
+		Builder.add<Animator>(card);
+		Builder.add<SpriteRenderer>(card);
+		GameObject go = Builder.obj("TransitionEffect");
+		Builder.add<TransitionEffect>(go).cardPrefab = prefab(card);
+		Builder.add<AudioSource>(go);
+		return prefab(go);
+	}
+
+	static GameObject flyText(string name)
+	{
+		GameObject go = Builder.obj(name);
+		Builder.add<FlyText>(go);
+		Builder.text("text", go.transform, 0f, 0f);
+		return prefab(go);
+	}
+
+	// A card's animations call back the card: its front shows halfway through a flip, it goes when it has burned
+	static void cards()
+	{
+		cardAnimator = new RuntimeAnimatorController();
+		cardAnimator.events["BackToFrontFlip"] = events(0.1f, "revealFront");
+		cardAnimator.events["FrontToBackFlip"] = events(0.1f, "hideFront");
+		cardAnimator.events["Print"] = events(0.5f, "revealFront");
+		cardAnimator.events["Burn"] = events(0.5f, "destroySelf");
+		cardAnimator.events["FlipToBackAndBurn"] = events(0.1f, "hideFront", 0.6f, "destroySelf");
+
+		basicCard = card(typeof(Card));
+		foreach (Type type in typeof(Card).Assembly.GetTypes())
+		{
+			if (type.IsSubclassOf(typeof(Card))) Engine.registerPrefab("Cards/Prefabs/" + type.Name, card(type));
+		}
+	}
+
+	public static List<KeyValuePair<float, string>> events(params object[] timesAndMethods)
+	{
+		List<KeyValuePair<float, string>> list = new List<KeyValuePair<float, string>>();
+		for (int i = 0; i + 1 < timesAndMethods.Length; i += 2) list.Add(new KeyValuePair<float, string>((float)timesAndMethods[i], (string)timesAndMethods[i + 1]));
+		return list;
+	}
+
+	static GameObject card(Type type)
+	{
+		GameObject go = Builder.obj(type.Name);
+		Card card = (Card)Builder.add(go, type);
+		card.cardFrontSprite = Builder.add<SpriteRenderer>(Builder.obj("front", go));
+		card.cardText = Builder.text("text", go.transform, 0f, 0f);
+		card.cardFrontSprite.gameObject.SetActive(false);
+		card.cardText.gameObject.SetActive(false);
+		go.GetComponent<Animator>().runtimeAnimatorController = cardAnimator;
+		card.isSpellCard = type.IsSubclassOf(typeof(SpellCard));
+		card.isBurner = type.GetMethod("performBurnEffect").DeclaringType != typeof(Card) && !card.isSpellCard;
+		card.isFortuneCard = !card.isSpellCard && !card.isBurner;
+		card.rockSprite = new Sprite();
+		card.paperSprite = new Sprite();
+		card.scissorSprite = new Sprite();
+		if (card is SummonCard) ((SummonCard)card).zapPrefab = zap;
+		return prefab(go);
+	}
+
+	// The dungeon: DungeonManager on its own object, which holds the level; its windows and stats beside it
+	static GameObject dungeonPrefab()
+	{
+		GameObject root = Builder.obj("Dungeon");
+		GameObject managerObj = Builder.obj("DungeonManager", root);
+		DungeonManager manager = Builder.add<DungeonManager>(managerObj);
+		manager.allTiles = Levels.allTiles;
+		manager.neutralFlyTextPrefab = neutralFlyText;
+		manager.blueFlyTextPrefab = blueFlyText;
+		manager.redFlyTextPrefab = redFlyText;
+		manager.magicEffectPrefab = magicEffect;
+
+		manager.chatWindow = Scenes.chatWindow(root.transform);
+		manager.pauseMenu = pauseMenu(root, managerObj);
+		manager.deckDisplayWindow = Builder.add<DeckDisplayWindow>(Builder.obj("DeckDisplayWindow", root, 0f, -20f));
+		manager.addCardWindow = Builder.add<AddCardWindow>(Builder.obj("AddCardWindow", root, 0f, -20f));
+		manager.deleteCardWindow = Builder.add<DeleteCardWindow>(Builder.obj("DeleteCardWindow", root, 0f, -20f));
+		manager.upgradeCardWindow = Builder.add<UpgradeCardWindow>(Builder.obj("UpgradeCardWindow", root, 0f, -20f));
+		manager.moveToFrontCardWindow = Builder.add<MoveToFrontCardWindow>(Builder.obj("MoveToFrontCardWindow", root, 0f, -20f));
+		manager.selectCardWindow = Builder.add<SelectCardWindow>(Builder.obj("SelectCardWindow", root, 0f, -20f));
+		manager.trapWindow = Builder.add<TrapWindow>(Builder.obj("TrapWindow", root, 0f, -20f));
+		manager.spellGainWindow = Builder.add<SpellGainWindow>(Builder.obj("SpellGainWindow", root, 0f, -20f));
+		manager.weaponStats = Builder.add<WeaponStatsWindow>(Builder.obj("WeaponStats", root, -12.9f, 0f));
+		manager.deck = Builder.add<DungeonDeck>(Builder.obj("DungeonDeck", root, 14f, -7f));
+		manager.deck.cardPrefab = basicCard;
+
+		GameObject tooltipObj = Builder.obj("tooltip", root);
+		manager.tooltip = tooltipObj;
+		manager.expandableTooltip = Builder.add<ExpandableTooltip>(tooltipObj);
+		manager.enemyTooltip = Builder.obj("enemyTooltip", root);
+		manager.enemyTooltipText = Builder.text("enemyTooltipText", manager.enemyTooltip.transform, 0f, 0f);
+		manager.enemyTooltip.SetActive(false);
+		manager.deckbuilderTooltip = Builder.obj("deckbuilderTooltip", root, 0f, 6f);
+		manager.deckbuilderTooltipText = Builder.text("deckbuilderTooltipText", manager.deckbuilderTooltip.transform, 0f, 0f);
+		manager.deckbuilderTooltip.SetActive(false);
+		manager.tallDeckbuilderTooltip = Builder.obj("tallDeckbuilderTooltip", root, 0f, 5f);
+		manager.tallDeckbuilderTooltipText = Builder.text("tallDeckbuilderTooltipText", manager.tallDeckbuilderTooltip.transform, 0f, 0f);
+		manager.tallDeckbuilderTooltip.SetActive(false);
+
+		manager.playerStatsObj = Builder.obj("playerStats", root, -15.5f, 8.5f);
+		manager.playerHealthText = Builder.text("playerHealthText", manager.playerStatsObj.transform, 0f, 0f);
+		manager.playerMpText = Builder.text("playerMpText", manager.playerStatsObj.transform, 0f, -1f);
+		manager.playerMoneyText = Builder.text("playerMoneyText", manager.playerStatsObj.transform, 0f, -2f);
+		manager.pauseMenuButton = Builder.button("pauseMenuButtonPressed", managerObj, root.transform, 14f, 8f, "Menu").gameObject;
+		return prefab(root);
+	}
+
+	// A spell's place in a window: its collider for the tooltip and its text
+	public static GameObject spellSlot(string name, GameObject window, float x)
+	{
+		GameObject slot = Builder.obj(name, window, x, 2f);
+		Builder.add<BoxCollider2D>(slot).size = new Vector2(3f, 4f);
+		Builder.text("text", slot.transform, -1f, 0f);
+		return slot;
+	}
+
+	static PauseMenu pauseMenu(GameObject root, GameObject managerObj)
+	{
+		GameObject go = Builder.obj("PauseMenu", root, 0f, -20f);
+		PauseMenu menu = Builder.add<PauseMenu>(go);
+		menu.normalButtons = Builder.obj("normalButtons", go);
+		Transform normal = menu.normalButtons.transform;
+		Builder.button("resumeButtonPressed", go, normal, -12f, 5f, "Resume");
+		Builder.button("deckButtonPressed", go, normal, -12f, 3f, "Deck");
+		Builder.button("discardButtonPressed", go, normal, -12f, 1f, "Discard");
+		Builder.button("spellsButtonPressed", go, normal, -12f, -1f, "Spells");
+		Builder.button("optionsButtonPressed", go, normal, -12f, -3f, "Options");
+		Builder.button("quitButtonPressed", go, normal, -12f, -5f, "Quit");
+		menu.quitConfirmButtons = Builder.obj("quitConfirmButtons", go);
+		Builder.text("quitQuestion", menu.quitConfirmButtons.transform, -12f, 3f, "Quit to the title?");
+		Builder.button("quitYesButtonPressed", go, menu.quitConfirmButtons.transform, -12f, 1f, "Yes");
+		Builder.button("quitNoButtonPressed", go, menu.quitConfirmButtons.transform, -12f, -1f, "No");
+		menu.optionsMenu = Builder.obj("optionsMenu", go);
+		Scenes.options(menu.optionsMenu.transform);
+		Builder.button("optionsBackPressed", go, menu.optionsMenu.transform, -12f, -6f, "Back");
+		GameObject spellsObj = Builder.obj("SpellDisplayWindow", go);
+		menu.spellDisplayWindow = Builder.add<SpellDisplayWindow>(spellsObj);
+		menu.spellDisplayWindow.spell1Obj = spellSlot("spell1", spellsObj, -8f);
+		menu.spellDisplayWindow.spell2Obj = spellSlot("spell2", spellsObj, 0f);
+		menu.spellDisplayWindow.spell3Obj = spellSlot("spell3", spellsObj, 8f);
+		Builder.button("spellsBackPressed", go, spellsObj.transform, -12f, -6f, "Back");
+		spellsObj.SetActive(false);
+		return menu;
+	}
+}

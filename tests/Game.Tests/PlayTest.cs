@@ -1,0 +1,72 @@
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Reflection;
+using UnityEngine;
+using Xunit;
+
+// A test that plays the game as the example does: its scene builders, then frames and input. Every test begins
+// with the game's static fields as they were before any game ran.
+public abstract class PlayTest : GameTest
+{
+	static Dictionary<FieldInfo, object> initialStatics;
+
+	protected PlayTest()
+	{
+		forgetStatics();
+	}
+
+	protected void forgetStatics()
+	{
+		List<FieldInfo> statics = new List<FieldInfo>();
+		foreach (Type type in typeof(GameManager).Assembly.GetTypes())
+		{
+			if (type.IsGenericTypeDefinition || type.Name.Contains("<")) continue;
+			foreach (FieldInfo f in type.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+			{
+				if (!f.IsLiteral && !f.IsInitOnly && !f.Name.Contains("<")) statics.Add(f);
+			}
+		}
+		if (initialStatics == null)
+		{
+			initialStatics = new Dictionary<FieldInfo, object>();
+			foreach (FieldInfo f in statics) initialStatics[f] = copy(f.GetValue(null));
+		}
+		foreach (FieldInfo f in statics) f.SetValue(null, copy(initialStatics[f]));
+	}
+
+	static object copy(object value)
+	{
+		if (value is IList && !(value is Array)) return Activator.CreateInstance(value.GetType(), value);
+		return value is Array ? ((Array)value).Clone() : value;
+	}
+
+	// The game closed and run again: the same save folder, nothing else kept
+	protected void restart()
+	{
+		Engine.reset();
+		forgetStatics();
+		start();
+	}
+
+	protected void start(bool devMode = false)
+	{
+		GlobalManager.devMode = devMode;
+		Player.start();
+		wait(1f);
+	}
+
+	protected string look() { return Player.look(); }
+	protected void wait(float seconds) { Player.wait(seconds); }
+	protected void key(KeyCode key) { Player.key(key); }
+
+	protected void click(string name)
+	{
+		Assert.True(Player.click(name), "nothing to click named " + name);
+	}
+
+	protected void noErrors()
+	{
+		Assert.Empty(Engine.errors);
+	}
+}
