@@ -1,31 +1,44 @@
 // The dungeon's tiles and the levels of every level set: level i of set S is the prefab at Levels/S/i, carrying
-// its generator (its grid is the text at the same path), its LevelDescriptor, level events and stage directors.
+// its generator (a grid read by the base generator is the text at the same path), its LevelDescriptor, and the level
+// events and stage directors of that level.
 using System;
+using System.Collections.Generic;
 using UnityEngine;
 
 public static class Levels
 {
 	public static GameObject[] allTiles;
 	public static GameObject levelPrefabs;
+	public static Dictionary<string, GameObject> tiles = new Dictionary<string, GameObject>();
+	public static GameObject flipText;
+
+	// The grid codes gN of the tiles, N - 1 being the index in DungeonManager.allTiles
+	static readonly string[] tileOrder =
+	{
+		"wall", "stairs", "coworker", "enemy", "horizontalEnemy", "verticalEnemy", "rookEnemy", "ghostEnemy",
+		"localBombEnemy", "bombEnemy", "decayEnemy", "summonerEnemy", "summonCircle", "movingNpc",
+		"healthFloor", "manaFloor", "moneyFloor", "conveyerRight", "knockBackTrap", "chest", "moneyChest",
+		"elevatorToHub", "resetCircle", "sequenceNpc", "extendedNpc", "teleporterRight", "bonusCash",
+	};
 
 	public static void register()
 	{
+		flipText = Builder.obj("FlipText");
+		Builder.add<FlipText>(flipText);
+		Prefabs.prefab(flipText);
+
 		GameObject prefabsObj = Builder.obj("LevelPrefabs");
 		LevelPrefabs prefabs = Builder.add<LevelPrefabs>(prefabsObj);
 		prefabs.playerPrefab = player();
-		prefabs.stairsPrefab = tile<DungeonExit>("Stairs");
+		prefabs.stairsPrefab = tiles["stairs"] = tile<DungeonExit>("Stairs");
 		prefabs.wallSprites = new Sprite[] { new Sprite(), new Sprite(), new Sprite() };
 		levelPrefabs = Prefabs.prefab(prefabsObj);
 
-		allTiles = new GameObject[]
-		{
-			prefabs.stairsPrefab,
-			prefabs.stairsPrefab,
-		};
+		tileKinds();
+		allTiles = new GameObject[tileOrder.Length];
+		for (int i = 0; i < tileOrder.Length; i++) allTiles[i] = tiles[tileOrder[i]];
 
-		level("Start", 0);
-		level("Start", 1);
-		level("Hub", 0);
+		levelSets();
 	}
 
 	static GameObject player()
@@ -48,9 +61,81 @@ public static class Levels
 		GameObject sprite = Builder.obj("sprite", go);
 		Builder.add<SpriteRenderer>(sprite);
 		Builder.add<Animator>(sprite);
+		if (tile is ActiveDungeonTile) ((ActiveDungeonTile)(object)tile).canMove = true;
 		if (tile is DungeonEnemy) ((DungeonEnemy)(object)tile).zapPrefab = Prefabs.zap;
 		if (setUp != null) setUp(tile);
 		return Prefabs.prefab(go);
+	}
+
+	static void add<T>(string name, Action<T> setUp = null) where T : DungeonTile
+	{
+		tiles[name] = tile<T>(name, setUp);
+	}
+
+	static void tileKinds()
+	{
+		add<DungeonTile>("wall", t => t.type = DungeonTile.TileTypes.WALL);
+		add<DungeonNPC>("coworker", t => t.chatFilename = "GeneralChat/coworker");
+		add<DungeonEnemy>("enemy", t => t.shouldPathToPlayer = true);
+		add<DungeonEnemyHorizontal>("horizontalEnemy");
+		add<DungeonEnemyVertical>("verticalEnemy");
+		add<DungeonEnemyRook>("rookEnemy");
+		add<DungeonGhostEnemy>("ghostEnemy", t => t.moveType = DungeonGhostEnemy.MoveType.Seek);
+		add<DungeonLocalBombEnemy>("localBombEnemy", t =>
+		{
+			t.flipTextPrefab = flipText;
+			t.extraBombPoints = new[] { new Vector2(1, 0), new Vector2(-1, 0), new Vector2(0, 1), new Vector2(0, -1) };
+		});
+		add<DungeonBombEnemy>("bombEnemy", t => t.flipTextPrefab = flipText);
+		add<DungeonDecayOnWalkEnemy>("decayEnemy", t =>
+		{
+			t.flipTextPrefab = flipText;
+			t.onDieChatFile = "Levels/[lvl]/Chat/decay_die";
+		});
+		add<DungeonSummonerEnemy>("summonerEnemy");
+		add<DungeonSummonCircle>("summonCircle", t =>
+		{
+			t.enemyToSummonPrefab = tiles["enemy"];
+			RuntimeAnimatorController spawning = new RuntimeAnimatorController();
+			spawning.events["Spawning"] = Prefabs.events(0.5f, "finishSpawn");
+			t.GetComponentInChildren<Animator>().runtimeAnimatorController = spawning;
+		});
+		add<DungeonMovingNPC>("movingNpc", t =>
+		{
+			t.moveType = DungeonMovingNPC.MoveType.Horizontal;
+			t.maybeSprites = new[] { new Sprite() };
+		});
+		add<DungeonHealthFloorTile>("healthFloor");
+		add<DungeonManaFloorTile>("manaFloor");
+		add<DungeonMoneyFloorTile>("moneyFloor");
+		add<DungeonConveyerBelt>("conveyerRight", t => t.moveDir = ActiveDungeonTile.Dir.Right);
+		add<ITBossKnockBackTrap>("knockBackTrap", t => t.zapPrefab = Prefabs.zap);
+		add<DungeonChest>("chest", t =>
+		{
+			t.newSpellToGrant = "a_attack_1";
+			t.backupMoney = 30;
+		});
+		add<DungeonMoneyChest>("moneyChest", t => t.moneyToGrant = 40);
+		add<DungeonElevatorExit>("elevatorToHub", t =>
+		{
+			t.exitToSpecificLevel = true;
+			t.specificLevelName = "Hub";
+			t.specificLevelIndex = 1;
+		});
+		add<DungeonResetFloorCircle>("resetCircle");
+		add<SequenceTriggerNPC>("sequenceNpc", t =>
+		{
+			t.chatFilename = "Levels/[lvl]/Chat/first_meeting";
+			t.repeatTextFile = "GeneralChat/coworker";
+			t.onChatSequenceTrigger = "first-meeting";
+		});
+		add<DungeonExtendedNPC>("extendedNpc", t =>
+		{
+			t.chatFilename = "Levels/[lvl]/Chat/big_desk";
+			t.additionalGridPos = new[] { new Vector2(1, 0) };
+		});
+		add<NormalTeleporter>("teleporterRight", t => t.relativeWarpPos = new Vector2(3, 0));
+		add<CashBonusTile>("bonusCash");
 	}
 
 	// A level read from its grid by the base generator, or by the generator of the type given
@@ -64,5 +149,104 @@ public static class Levels
 		if (setUp != null) setUp(go);
 		Engine.registerPrefab("Levels/" + set + "/" + index, Prefabs.prefab(go));
 		return go;
+	}
+
+	static GameObject[] prefabs(params string[] names)
+	{
+		return Array.ConvertAll(names, name => tiles[name]);
+	}
+
+	// Seven by seven rooms (ub, rb, db, lb open towards the next room) joined into a maze, as the RoomGenerators read them
+	static GameObject room(string file)
+	{
+		GameObject go = Builder.obj(file);
+		RoomGenerator room = Builder.add<RoomGenerator>(go);
+		room.roomGridFile = Resources.Load<TextAsset>("Levels/Rooms/" + file);
+		room.levelPrefabsPrefab = levelPrefabs;
+		return Prefabs.prefab(go);
+	}
+
+	static void roomBased(string set, int index, string[] enemies)
+	{
+		GameObject[] rooms = { room("plain"), room("pillars"), room("floors") };
+		GameObject[] exitRooms = { room("exit") };
+		level(set, index, typeof(RoomBasedLevelGenerator), go =>
+		{
+			RoomBasedLevelGenerator gen = go.GetComponent<RoomBasedLevelGenerator>();
+			gen.numXRooms = 3;
+			gen.numYRooms = 2;
+			gen.roomGeneratorPrefabs = rooms;
+			gen.exitRoomGeneratorPrefabs = exitRooms;
+			gen.maybeSpawnEnemies = prefabs(enemies);
+			gen.maybeSpawnDeckbuilders = prefabs("coworker", "moneyChest", "chest");
+			gen.minNumDeckbuilders = gen.maxNumDeckbuilders = 2;
+			gen.maybeSpawnBonusTiles = prefabs("bonusCash");
+			gen.minNumBonusTiles = 1;
+			gen.maxNumBonusTiles = 2;
+		});
+	}
+
+	static void random(string set, int index, string[] enemies)
+	{
+		GameObject floorMaker = Builder.obj("FloorMaker");
+		Builder.add<FloorMakerDescriptor>(floorMaker);
+		GameObject[] floorMakers = { Prefabs.prefab(floorMaker) };
+		level(set, index, typeof(RandomLevelGenerator), go =>
+		{
+			RandomLevelGenerator gen = go.GetComponent<RandomLevelGenerator>();
+			gen.floorMakerProps = floorMakers;
+			gen.maxNumFloors = 60;
+			gen.minEnemies = gen.maxEnemies = 3;
+			gen.maybeSpawnEnemyPrefabs = prefabs(enemies);
+		});
+	}
+
+	static void levelSets()
+	{
+		level("Start", 0);
+		level("Start", 1);
+		level("Hub", 0, typeof(HubLevelGenerator), go => go.GetComponent<HubLevelGenerator>().gridFiles = grids("Hub/day", 5));
+		level("Hub", 1);
+		roomBased("Test", 0, new[] { "enemy", "horizontalEnemy", "verticalEnemy" });
+		roomBased("Test", 1, new[] { "enemy", "rookEnemy", "ghostEnemy" });
+		level("Test", 2);
+		level("Gym", 0);
+		level("Tower2", 0);
+		random("Production", 0, new[] { "enemy", "horizontalEnemy", "rookEnemy" });
+		level("Production", 1);
+		random("Networking", 0, new[] { "enemy", "ghostEnemy" });
+		level("Networking", 1);
+		roomBased("Accounting", 0, new[] { "bombEnemy", "localBombEnemy", "enemy" });
+		level("Accounting", 1);
+		level("IT", 0);
+		level("Escort", 0);
+		level("Legal", 0);
+		level("Finale", 0);
+		level("NarrativeTest", 0);
+		level("Dream", 0, typeof(LostWoodsLevelGenerator), dream);
+	}
+
+	static TextAsset[] grids(string path, int count)
+	{
+		TextAsset[] files = new TextAsset[count];
+		for (int i = 0; i < count; i++) files[i] = Resources.Load<TextAsset>("Levels/" + path + i);
+		return files;
+	}
+
+	// The Lost Woods: four ways out around a clearing, a filer in the middle, darkness at the edges
+	static void dream(GameObject go)
+	{
+		LostWoodsLevelGenerator gen = go.GetComponent<LostWoodsLevelGenerator>();
+		GameObject[] exits = new GameObject[4];
+		foreach (ActiveDungeonTile.Dir dir in Enum.GetValues(typeof(ActiveDungeonTile.Dir)))
+		{
+			exits[(int)dir] = tile<LostWoodsExit>("woodsExit" + dir, t => t.exitDirection = dir);
+		}
+		GameObject filer = tile<DungeonFrontFiler>("frontFiler", t => t.tileID = "front_filer_3");
+		gen.localPrefabs = new[] { exits[0], exits[1], exits[2], exits[3], filer };
+		gen.plantPrefab = tile<DungeonTile>("plant", t => t.type = DungeonTile.TileTypes.WALL);
+		GameObject darkness = Builder.obj("Darkness");
+		Builder.add<DarknessTile>(darkness);
+		gen.darknessTilePrefab = Prefabs.prefab(darkness);
 	}
 }

@@ -51,6 +51,8 @@ namespace UnityEngine
 
 		public static void registerPrefab(string path, GameObject prefab) { prefabs[path] = makePrefab(prefab); }
 
+		public static IEnumerable<string> registeredPrefabs { get { return prefabs.Keys; } }
+
 		// Marks an object tree as an asset, as the editor's prefabs are: it gets no life cycle and is never destroyed.
 		public static GameObject makePrefab(GameObject prefab)
 		{

@@ -20,7 +20,7 @@ public class DungeonTests : PlayTest
 		level.transform.parent = dungeon.transform;
 		LevelGenerator generator = level.AddComponent<LevelGenerator>();
 		generator.levelPrefabsPrefab = Levels.levelPrefabs;
-		generator.localPrefabs = new GameObject[] { Levels.allTiles[0] };
+		generator.localPrefabs = new GameObject[] { Levels.tiles["stairs"] };
 		generator.initialGridFile = new TextAsset(grid.Replace(" ", ""));
 		generator.generateLevel();
 	}
@@ -37,7 +37,7 @@ public class DungeonTests : PlayTest
 		Assert.True(dungeon.floorAtPoint(new Vector2(2, 2)).hasType(DungeonTile.TileTypes.EXIT_TILE));
 		Assert.True(dungeon.floorAtPoint(new Vector2(2, 1)).hasType(DungeonTile.TileTypes.EXIT_TILE));
 		Assert.Null(dungeon.creatureAtPoint(new Vector2(1, 1)));
-		Assert.Throws<IndexOutOfRangeException>(() => generate("ex,g9"));
+		Assert.Throws<IndexOutOfRangeException>(() => generate("ex,g99"));
 	}
 
 	[Fact]
