@@ -39,4 +39,94 @@ public class LevelTests : PlayTest
 			Assert.Empty(Engine.errors);
 		}
 	}
+
+	DungeonTile at(int x, int y) { return DungeonManager.instance.creatureAtPoint(new Vector2(x, y)); }
+
+	void step(KeyCode direction)
+	{
+		key(direction);
+		wait(0.4f);
+	}
+
+	[Fact]
+	public void ArrowsMoveOneCellWallsBlockEnemiesTakeTheirTurnsAndFloorTilesAct()
+	{
+		enterDungeon();
+		DungeonPlayer player = DungeonManager.instance.player;
+		DungeonTile enemy = at(6, 3);
+		Assert.Equal(new Vector2(1, 4), player.gridPos);
+
+		step(KeyCode.LeftArrow);
+		Assert.Equal(new Vector2(1, 4), player.gridPos);
+		step(KeyCode.DownArrow);
+		Assert.Equal(new Vector2(1, 3), player.gridPos);
+
+		DungeonManager.instance.playerHp = 5;
+		step(KeyCode.DownArrow);
+		step(KeyCode.DownArrow);
+		Assert.Equal(7, DungeonManager.instance.playerHp);
+		Assert.Null(DungeonManager.instance.floorAtPoint(player.gridPos));
+
+		Assert.Equal(new Vector2(6, 3), enemy.gridPos);
+		step(KeyCode.RightArrow);
+		step(KeyCode.RightArrow);
+		Assert.Equal(new Vector2(6, 2), enemy.gridPos);
+		Assert.Same(enemy, at(6, 2));
+		noErrors();
+	}
+
+	[Fact]
+	public void TheConfirmKeyFacingSomeoneOpensTheirChatUntilItCloses()
+	{
+		enterDungeon();
+		step(KeyCode.DownArrow);
+		step(KeyCode.RightArrow);
+		Assert.Equal(new Vector2(1, 3), DungeonManager.instance.player.gridPos);
+
+		key(KeyCode.Return);
+		wait(1f);
+		Assert.Contains("You must be the new hire.", look());
+		Assert.Equal(DungeonManager.GameState.Text, DungeonManager.instance.currentState);
+		key(KeyCode.Return);
+		wait(1f);
+		key(KeyCode.Return);
+		wait(1f);
+
+		Assert.DoesNotContain("new hire", look());
+		Assert.Equal(DungeonManager.GameState.Running, DungeonManager.instance.currentState);
+		Assert.True(GlobalManager.instance.haveWeSeenSequenceTrigger("first-meeting"));
+		noErrors();
+	}
+
+	[Fact]
+	public void SteppingOnAnExitAsksFirstThenLeavesForWhereItLeads()
+	{
+		enterDungeon();
+		goTo("Test", 2);
+		DungeonManager floor = DungeonManager.instance;
+		floor.playerMoney = 50;
+		step(KeyCode.DownArrow);
+		step(KeyCode.DownArrow);
+		step(KeyCode.DownArrow);
+		Assert.Contains("Reset Floor?", look());
+		key(KeyCode.Return);
+		wait(2f);
+		Assert.Equal(new Vector2(1, 4), DungeonManager.instance.player.gridPos);
+		Assert.Equal(0, DungeonManager.instance.playerMoney);
+
+		goTo("Hub", 1);
+		step(KeyCode.UpArrow);
+		Assert.Contains("Leave this department?", look());
+		key(KeyCode.X);
+		wait(0.5f);
+		Assert.Equal(DungeonManager.GameState.Running, DungeonManager.instance.currentState);
+		step(KeyCode.DownArrow);
+		step(KeyCode.UpArrow);
+		key(KeyCode.Return);
+		wait(3f);
+		Assert.Equal("Hub", DungeonManager.currentLevelSetName);
+		Assert.Equal(1, DungeonManager.instance.currentLevelIndex);
+		Assert.Equal(new Vector2(4, 2), DungeonManager.instance.player.gridPos);
+		noErrors();
+	}
 }
