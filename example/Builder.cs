@@ -91,13 +91,17 @@ public static class Builder
 			{
 				f.SetValue(c, Activator.CreateInstance(t));
 			}
+			else if (t == typeof(Sprite[]) && (f.GetValue(c) == null || ((Sprite[])f.GetValue(c)).Length == 0))
+			{
+				f.SetValue(c, new[] { new Sprite(), new Sprite(), new Sprite(), new Sprite(), new Sprite(), new Sprite() });
+			}
 		}
 	}
 
 	// Pieces of the game world that the code hands to these fields while it runs, never the editor
 	static bool setAtRunTime(Type t)
 	{
-		foreach (Type runtime in new[] { typeof(DungeonTile), typeof(Card), typeof(Enemy), typeof(LevelEvents), typeof(LevelGenerator) })
+		foreach (Type runtime in new[] { typeof(DungeonTile), typeof(Card), typeof(Enemy), typeof(LevelEvents), typeof(LevelGenerator), typeof(StatusEffectsBar), typeof(StatusEffect) })
 		{
 			if (runtime.IsAssignableFrom(t)) return true;
 		}

@@ -32,6 +32,7 @@ public static class Prefabs
 			blueFlyText = flyText("BlueFlyText");
 			redFlyText = flyText("RedFlyText");
 			cards();
+			Battle.registerEnemies();
 			Levels.register();
 			dungeon = dungeonPrefab();
 		});
@@ -105,6 +106,14 @@ public static class Prefabs
 		return prefab(go);
 	}
 
+	// A basic card standing in a scene, face down
+	public static Card cardIn(Transform parent)
+	{
+		GameObject go = UnityEngine.Object.Instantiate(basicCard);
+		go.transform.parent = parent;
+		return go.GetComponent<Card>();
+	}
+
 	// The dungeon: DungeonManager on its own object, which holds the level; its windows and stats beside it
 	static GameObject dungeonPrefab()
 	{
@@ -118,7 +127,7 @@ public static class Prefabs
 		manager.magicEffectPrefab = magicEffect;
 
 		manager.chatWindow = Scenes.chatWindow(root.transform);
-		manager.pauseMenu = pauseMenu(root, managerObj);
+		manager.pauseMenu = pauseMenu(root.transform);
 		manager.deckDisplayWindow = Builder.add<DeckDisplayWindow>(Builder.obj("DeckDisplayWindow", root, 0f, -20f));
 		manager.addCardWindow = Builder.add<AddCardWindow>(Builder.obj("AddCardWindow", root, 0f, -20f));
 		manager.deleteCardWindow = Builder.add<DeleteCardWindow>(Builder.obj("DeleteCardWindow", root, 0f, -20f));
@@ -161,7 +170,7 @@ public static class Prefabs
 		return slot;
 	}
 
-	static PauseMenu pauseMenu(GameObject root, GameObject managerObj)
+	public static PauseMenu pauseMenu(Transform root)
 	{
 		GameObject go = Builder.obj("PauseMenu", root, 0f, -20f);
 		PauseMenu menu = Builder.add<PauseMenu>(go);

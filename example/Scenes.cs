@@ -9,6 +9,7 @@ public static class Scenes
 		Prefabs.register();
 		Engine.registerScene("TitleScene", title);
 		Engine.registerScene("DungeonScene", dungeon);
+		Engine.registerScene("BattleScene", Battle.scene);
 	}
 
 	static void transitionSpawner()

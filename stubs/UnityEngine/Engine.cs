@@ -100,15 +100,18 @@ namespace UnityEngine
 		{
 			frameCount++;
 			Time.advance();
-			MonoBehaviour[] behaviours = _behaviours.ToArray();
-			foreach (MonoBehaviour b in behaviours)
+			// What a Start creates starts in the same frame, as the player's startup pass does
+			List<MonoBehaviour> starting;
+			while ((starting = _behaviours.FindAll(b => runnable(b) && !b._started)).Count > 0)
 			{
-				if (runnable(b) && !b._started)
+				foreach (MonoBehaviour b in starting)
 				{
+					if (b._started) continue;
 					b._started = true;
 					call(b, "Start");
 				}
 			}
+			MonoBehaviour[] behaviours = _behaviours.ToArray();
 			foreach (MonoBehaviour b in behaviours) if (runnable(b) && b._started) call(b, "Update");
 			resumeCoroutines(false);
 			runInvokes();
