@@ -20,11 +20,37 @@ public static class Battle
 	static GameObject enemy(Type type)
 	{
 		GameObject go = Builder.obj(type.Name);
-		Builder.add(go, type);
+		Component enemy = Builder.add(go, type);
 		Builder.add<AudioSource>(go);
 		Builder.add<SpriteRenderer>(Builder.obj("sprite", go));
+		if (enemy is BattleTowerBossEnemy) ((BattleTowerBossEnemy)enemy).oracleSpritePrefab = Prefabs.sprite("Oracle");
+		if (enemy is EscortBossEnemy)
+		{
+			EscortBossEnemy boss = (EscortBossEnemy)enemy;
+			boss.boltPrefab = Prefabs.sprite("Bolt");
+			boss.shieldPrefab = thunderShield;
+			GameObject stats = Builder.obj("BossStats");
+			Builder.add<ScottStats>(stats).updateAutomatically = false;
+			boss.statsPrefab = Prefabs.prefab(stats);
+		}
 		return Prefabs.prefab(go);
 	}
+
+	public static GameObject thunderShield
+	{
+		get
+		{
+			if (_thunderShield == null)
+			{
+				_thunderShield = Builder.obj("ThunderShield");
+				Builder.add<ThunderShield>(_thunderShield);
+				Builder.add<SpriteRenderer>(_thunderShield);
+				Prefabs.prefab(_thunderShield);
+			}
+			return _thunderShield;
+		}
+	}
+	static GameObject _thunderShield;
 
 	static SelranexButton button(string message, GameObject target, Transform parent, float x, float y, string label)
 	{

@@ -136,9 +136,31 @@ public static class Levels
 		});
 		add<NormalTeleporter>("teleporterRight", t => t.relativeWarpPos = new Vector2(3, 0));
 		add<CashBonusTile>("bonusCash");
+
+		// Dungeon enemies that fight as the special battle enemies
+		foreach (string id in new[] { "shield_basic", "draw_cards", "buff_on_lose", "burnout", "poison", "block_and_charge",
+			"double_buff", "hurts_self", "decay", "sneak_attack", "debuff", "erase_power", "shield_and_buff", "shield_weapon",
+			"full_heal", "invincible", "lock", "switch_weapons", "tower", "tower_boss", "networking_boss" })
+		{
+			add<DungeonEnemy>("enemy_" + id, t =>
+			{
+				t.battleEnemyID = id;
+				t.shouldPathToPlayer = true;
+			});
+		}
+		add<AnvilDungeonEnemy>("anvil", t =>
+		{
+			t.battleEnemyID = "anvil";
+			t.introTextFile = "Levels/[lvl]/Chat/anvil_intro";
+		});
 	}
 
-	// A level read from its grid by the base generator, or by the generator of the type given
+	// A level read from its grid by the base generator (its local prefabs named), or by the generator of the type given
+	static GameObject level(string set, int index, params string[] localPrefabs)
+	{
+		return level(set, index, null, go => go.GetComponent<LevelGenerator>().localPrefabs = prefabs(localPrefabs));
+	}
+
 	static GameObject level(string set, int index, Type generator = null, Action<GameObject> setUp = null)
 	{
 		GameObject go = Builder.obj(set + " " + index);
@@ -207,20 +229,20 @@ public static class Levels
 		level("Start", 1);
 		level("Hub", 0, typeof(HubLevelGenerator), go => go.GetComponent<HubLevelGenerator>().gridFiles = grids("Hub/day", 5));
 		level("Hub", 1);
-		roomBased("Test", 0, new[] { "enemy", "horizontalEnemy", "verticalEnemy" });
-		roomBased("Test", 1, new[] { "enemy", "rookEnemy", "ghostEnemy" });
+		roomBased("Test", 0, new[] { "enemy", "enemy_shield_basic", "horizontalEnemy", "verticalEnemy" });
+		roomBased("Test", 1, new[] { "enemy_draw_cards", "enemy_buff_on_lose", "rookEnemy", "ghostEnemy" });
 		level("Test", 2);
 		level("Gym", 0);
-		level("Tower2", 0);
-		random("Production", 0, new[] { "enemy", "horizontalEnemy", "rookEnemy" });
+		level("Tower2", 0, "enemy_tower", "enemy_tower_boss");
+		random("Production", 0, new[] { "enemy_burnout", "enemy_poison", "enemy_block_and_charge", "enemy_double_buff" });
 		level("Production", 1);
-		random("Networking", 0, new[] { "enemy", "ghostEnemy" });
-		level("Networking", 1);
-		roomBased("Accounting", 0, new[] { "bombEnemy", "localBombEnemy", "enemy" });
+		random("Networking", 0, new[] { "enemy_hurts_self", "enemy_decay", "enemy_sneak_attack", "ghostEnemy" });
+		level("Networking", 1, "enemy_networking_boss");
+		roomBased("Accounting", 0, new[] { "bombEnemy", "localBombEnemy", "enemy_debuff", "enemy_erase_power", "enemy_shield_and_buff", "enemy_shield_weapon" });
 		level("Accounting", 1);
-		level("IT", 0);
+		level("IT", 0, "enemy_full_heal", "enemy_invincible", "enemy_lock", "enemy_switch_weapons");
 		level("Escort", 0);
-		level("Legal", 0);
+		level("Legal", 0, "anvil");
 		level("Finale", 0);
 		level("NarrativeTest", 0);
 		level("Dream", 0, typeof(LostWoodsLevelGenerator), dream);

@@ -21,8 +21,7 @@ public static class Prefabs
 		Engine.build(() =>
 		{
 			transition = transitionEffect();
-			zap = prefab(Builder.obj("Zap"));
-			Builder.add<SpriteRenderer>(zap);
+			zap = sprite("Zap");
 			magicEffect = Builder.obj("MagicEffect");
 			Builder.add<MagicTrail>(magicEffect);
 			Builder.add<SpriteRenderer>(magicEffect);
@@ -103,6 +102,14 @@ public static class Prefabs
 		card.paperSprite = new Sprite();
 		card.scissorSprite = new Sprite();
 		if (card is SummonCard) ((SummonCard)card).zapPrefab = zap;
+		return prefab(go);
+	}
+
+	// An effect or a figure that is only a picture
+	public static GameObject sprite(string name)
+	{
+		GameObject go = Builder.obj(name);
+		Builder.add<SpriteRenderer>(go);
 		return prefab(go);
 	}
 

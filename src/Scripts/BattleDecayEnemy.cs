@@ -27,7 +27,7 @@ public class BattleDecayEnemy : Enemy {
 	public void finishDecay(){
 		hp--;
 		GameManager.instance.enemyDamageText.setText(string.Format("-{0}",1));
-		GameManager.instance.enemyDamageText.doFlipInAndOut();
+		GameManager.instance.enemyDamageText.doFlipInAndOut(false);
 
 		if (hp <= 0){
 			GameManager.instance.currentState = GameManager.GameState.Won;

@@ -31,7 +31,7 @@ public class BattleHurtsSelfEnemy : Enemy {
 	public void finishHurtSelf(){
 		hp -= _lastDamageDealt;
 		GameManager.instance.enemyDamageText.setText(string.Format("-{0}",_lastDamageDealt));
-		GameManager.instance.enemyDamageText.doFlipInAndOut();
+		GameManager.instance.enemyDamageText.doFlipInAndOut(false);
 
 		if (hp <= 0){
 			GameManager.instance.currentState = GameManager.GameState.Won;
