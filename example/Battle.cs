@@ -92,9 +92,9 @@ public static class Battle
 		gm.playerRockObjs = attack("rockAttackChosen", gmObj, gm.idleSlot1, "Rock", out gm.playerRockIcon, out gm.playerRockPowerText);
 		gm.playerPaperObjs = attack("paperAttackChosen", gmObj, gm.idleSlot2, "Paper", out gm.playerPaperIcon, out gm.playerPaperPowerText);
 		gm.playerScissorsObjs = attack("scissorsAttackChosen", gmObj, gm.idleSlot3, "Scissors", out gm.playerScissorsIcon, out gm.playerScissorsPowerText);
-		gm.spellCardButton1 = spellButton("castSpell1", gm.spellCardPile);
-		gm.spellCardButton2 = spellButton("castSpell2", gm.spellCardPile);
-		gm.spellCardButton3 = spellButton("castSpell3", gm.spellCardPile);
+		gm.spellCardButton1 = spellButton("castSpell1", root, GameManager.ActionMode.Action);
+		gm.spellCardButton2 = spellButton("castSpell2", root, GameManager.ActionMode.Spell);
+		gm.spellCardButton3 = spellButton("castSpell3", root, GameManager.ActionMode.Spell);
 		SelranexButton modes = button("switchModes", gmObj, root, 2f, -6f, "Spells");
 		gm.modeSwitchText = modes.GetComponentInChildren<tk2dTextMesh>();
 		gm.modeSwitchSprite = modes.GetComponent<SpriteRenderer>();
@@ -167,8 +167,8 @@ public static class Battle
 
 		// Windows
 		gm.chatWindow = Scenes.chatWindow(root);
-		gm.deckDisplayWindow = Builder.add<DeckDisplayWindow>(Builder.obj("DeckDisplayWindow", root, 0f, -20f));
-		gm.moveToFrontWindow = Builder.add<BattleMoveToFrontCardWindow>(Builder.obj("MoveToFrontWindow", root, 0f, -20f));
+		gm.deckDisplayWindow = Prefabs.deckWindow<DeckDisplayWindow>("DeckDisplayWindow", root.gameObject);
+		gm.moveToFrontWindow = Prefabs.deckWindow<BattleMoveToFrontCardWindow>("MoveToFrontWindow", root.gameObject);
 		gm.enemyInfoWindow = Builder.add<EnemyInfoWindow>(Builder.obj("EnemyInfoWindow", root, 0f, -20f));
 		gm.enemyInfoWindow.infoText = Builder.text("infoText", gm.enemyInfoWindow.transform, -8f, 4f);
 		gm.pauseMenu = Prefabs.pauseMenu(root);
@@ -189,11 +189,12 @@ public static class Battle
 		return b.gameObject;
 	}
 
-	static SelranexButton spellButton(string name, Transform pile)
+	// A spell's button; a single spell stands face up where the spell pile would be, usable beside the attacks
+	static SelranexButton spellButton(string name, Transform root, GameManager.ActionMode mode)
 	{
-		SelranexButton b = Builder.add<SelranexButton>(Builder.obj(name, pile));
+		SelranexButton b = Builder.add<SelranexButton>(Builder.obj(name, root, -2f, -6f));
 		b.messageName = "performEffect";
-		Builder.add<ButtonOnlyActiveOnMode>(b.gameObject).expectedMode = GameManager.ActionMode.Spell;
+		Builder.add<ButtonOnlyActiveOnMode>(b.gameObject).expectedMode = mode;
 		return b;
 	}
 

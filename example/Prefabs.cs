@@ -11,6 +11,7 @@ public static class Prefabs
 	public static GameObject basicCard;
 	public static GameObject zap;
 	public static GameObject magicEffect;
+	public static GameObject cardCollider;
 	public static GameObject neutralFlyText;
 	public static GameObject blueFlyText;
 	public static GameObject redFlyText;
@@ -27,6 +28,9 @@ public static class Prefabs
 			Builder.add<SpriteRenderer>(magicEffect);
 			Builder.add<AudioSource>(magicEffect);
 			prefab(magicEffect);
+			cardCollider = Builder.obj("CardCollider");
+			Builder.add<BoxCollider2D>(cardCollider).size = new Vector2(3.9f, 5.6f);
+			prefab(cardCollider);
 			neutralFlyText = flyText("NeutralFlyText");
 			blueFlyText = flyText("BlueFlyText");
 			redFlyText = flyText("RedFlyText");
@@ -102,6 +106,8 @@ public static class Prefabs
 		card.paperSprite = new Sprite();
 		card.scissorSprite = new Sprite();
 		if (card is SummonCard) ((SummonCard)card).zapPrefab = zap;
+		if (card is ActionAttackCard) ((ActionAttackCard)card).magicTrailPrefab = magicEffect;
+		if (card is SpellDamageIncreaseCard) ((SpellDamageIncreaseCard)card).magicTrailPrefab = magicEffect;
 		return prefab(go);
 	}
 
@@ -135,12 +141,12 @@ public static class Prefabs
 
 		manager.chatWindow = Scenes.chatWindow(root.transform);
 		manager.pauseMenu = pauseMenu(root.transform);
-		manager.deckDisplayWindow = Builder.add<DeckDisplayWindow>(Builder.obj("DeckDisplayWindow", root, 0f, -20f));
-		manager.addCardWindow = Builder.add<AddCardWindow>(Builder.obj("AddCardWindow", root, 0f, -20f));
-		manager.deleteCardWindow = Builder.add<DeleteCardWindow>(Builder.obj("DeleteCardWindow", root, 0f, -20f));
-		manager.upgradeCardWindow = Builder.add<UpgradeCardWindow>(Builder.obj("UpgradeCardWindow", root, 0f, -20f));
-		manager.moveToFrontCardWindow = Builder.add<MoveToFrontCardWindow>(Builder.obj("MoveToFrontCardWindow", root, 0f, -20f));
-		manager.selectCardWindow = Builder.add<SelectCardWindow>(Builder.obj("SelectCardWindow", root, 0f, -20f));
+		manager.deckDisplayWindow = deckWindow<DeckDisplayWindow>("DeckDisplayWindow", root);
+		manager.addCardWindow = deckWindow<AddCardWindow>("AddCardWindow", root);
+		manager.deleteCardWindow = deckWindow<DeleteCardWindow>("DeleteCardWindow", root);
+		manager.upgradeCardWindow = deckWindow<UpgradeCardWindow>("UpgradeCardWindow", root);
+		manager.moveToFrontCardWindow = deckWindow<MoveToFrontCardWindow>("MoveToFrontCardWindow", root);
+		manager.selectCardWindow = deckWindow<SelectCardWindow>("SelectCardWindow", root);
 		manager.trapWindow = Builder.add<TrapWindow>(Builder.obj("TrapWindow", root, 0f, -20f));
 		manager.spellGainWindow = Builder.add<SpellGainWindow>(Builder.obj("SpellGainWindow", root, 0f, -20f));
 		manager.weaponStats = Builder.add<WeaponStatsWindow>(Builder.obj("WeaponStats", root, -12.9f, 0f));
@@ -166,6 +172,14 @@ public static class Prefabs
 		manager.playerMoneyText = Builder.text("playerMoneyText", manager.playerStatsObj.transform, 0f, -2f);
 		manager.pauseMenuButton = Builder.button("pauseMenuButtonPressed", managerObj, root.transform, 14f, 8f, "Menu").gameObject;
 		return prefab(root);
+	}
+
+	// A window that shows cards, each over a collider of its own
+	public static T deckWindow<T>(string name, GameObject root) where T : Component
+	{
+		T window = Builder.add<T>(Builder.obj(name, root, 0f, -20f));
+		window.GetComponent<DeckDisplayWindow>().colliderPrefab = cardCollider;
+		return window;
 	}
 
 	// A spell's place in a window: its collider for the tooltip and its text

@@ -1,0 +1,221 @@
+using System.Collections.Generic;
+using UnityEngine;
+using Xunit;
+
+public class BattleTests : PlayTest
+{
+	// A new game, then the first floor's enemy bumped into and the battle confirmed; the enemy's info window is up
+	void enterBattle(System.Action beforeBattle = null)
+	{
+		start();
+		click("slot1ButtonPressed");
+		wait(2f);
+		foreach (KeyCode k in new[] { KeyCode.DownArrow, KeyCode.DownArrow, KeyCode.RightArrow, KeyCode.RightArrow, KeyCode.RightArrow, KeyCode.RightArrow })
+		{
+			key(k);
+			wait(0.4f);
+		}
+		if (beforeBattle != null) beforeBattle();
+		Assert.Contains("Battle this enemy?", look());
+		key(KeyCode.Return);
+		wait(3f);
+		Assert.Equal("BattleScene", Engine.sceneName);
+	}
+
+	void closeInfoWindow()
+	{
+		click("flavorText");
+		wait(0.5f);
+		Assert.Equal(GameManager.GameState.PlayerTurn, GameManager.instance.currentState);
+	}
+
+	GameManager battle { get { return GameManager.instance; } }
+
+	void duelUntil(GameManager.GameState end)
+	{
+		for (int i = 0; i < 30 && battle.currentState != end; i++)
+		{
+			click("rockAttackChosen");
+			wait(3f);
+		}
+		Assert.Equal(end, battle.currentState);
+	}
+
+	[Fact]
+	public void ABeatenEnemyLeavesTheFloorAndTheBattlesResultsComeBack()
+	{
+		enterBattle();
+		Assert.Contains("(Basic monster)", look());
+		closeInfoWindow();
+		battle.currentEnemy.hp = 1;
+		battle.currentEnemy.chanceOfSpawningReward = 0f;
+
+		duelUntil(GameManager.GameState.Won);
+		int hp = battle.playerHp;
+		wait(2f);
+		Assert.Contains("Okay!", look());
+		click("doneButtonPressed");
+		wait(4f);
+
+		Assert.Equal("DungeonScene", Engine.sceneName);
+		Assert.Equal(hp, DungeonManager.instance.playerHp);
+		Assert.Equal(1, DungeonManager.instance.battlesWon);
+		Assert.Empty(DungeonManager.instance.enemies);
+		Assert.Equal(DungeonManager.GameState.Running, DungeonManager.instance.currentState);
+		noErrors();
+	}
+
+	[Fact]
+	public void ALostBattleStartsTheLevelSetOver()
+	{
+		enterBattle();
+		closeInfoWindow();
+		battle.playerHp = 1;
+		battle.currentEnemy.hp = 99;
+
+		duelUntil(GameManager.GameState.Lost);
+		Assert.Contains("Dang!", look());
+		click("doneButtonPressed");
+		wait(6f);
+
+		Assert.Equal("DungeonScene", Engine.sceneName);
+		Assert.Equal(0, DungeonManager.instance.currentLevelIndex);
+		Assert.Equal(DungeonManager.instance.maxPlayerHp, DungeonManager.instance.playerHp);
+		Assert.Equal(new Vector2(1, 4), DungeonManager.instance.player.gridPos);
+		noErrors();
+	}
+
+	[Fact]
+	public void AFleeSpellRetreatsAndTheEnemyStays()
+	{
+		enterBattle(() => DungeonManager.instance.spellID1 = "s_flee");
+		closeInfoWindow();
+
+		click("castSpell1");
+		wait(4f);
+
+		Assert.Equal("DungeonScene", Engine.sceneName);
+		Assert.Equal(8, DungeonManager.instance.playerMp);
+		Assert.Single(DungeonManager.instance.enemies);
+		Assert.Equal(0, DungeonManager.instance.battlesWon + DungeonManager.instance.battlesLost);
+		noErrors();
+	}
+
+	[Fact]
+	public void CardsAreDrawnIntoSlotsBurnedPushedPulledAndDiscarded()
+	{
+		enterBattle(() =>
+		{
+			DungeonManager.instance.currentDeck.Add("heal_item");
+			GlobalManager.instance.justSawSequenceTrigger("auxDeckActive");
+		});
+		closeInfoWindow();
+		int deckSize = battle.deck.cardList.Count;
+
+		click("drawCard");
+		wait(1f);
+		Assert.True(battle.cardSlots[0].ourCard.GetComponent<Card>() is HealItemCard);
+		Assert.Equal(1, battle.cardsDrawn);
+		Assert.Equal(deckSize - 1, battle.deck.cardList.Count);
+		battle.playerHp = 5;
+		click("cardSlot1");
+		wait(1.5f);
+		Assert.Equal(8, battle.playerHp);
+		Assert.False(battle.cardSlots[0].hasCard);
+
+		click("drawCard");
+		wait(1f);
+		string drawn = battle.cardSlots[0].ourCard.GetComponent<Card>().cardID;
+		click("pushButtonPressed");
+		wait(1f);
+		Assert.False(battle.cardSlots[0].hasCard);
+		Assert.Equal(9, battle.playerMp);
+		click("pullButtonPressed");
+		wait(1f);
+		Assert.Equal(drawn, battle.cardSlots[0].ourCard.GetComponent<Card>().cardID);
+
+		battle.currentEnemy.hp = 99;
+		click("rockAttackChosen");
+		wait(4f);
+		Assert.Equal(new List<string> { drawn }, battle.discardPile.cardIDList);
+		click("showDiscardContents");
+		wait(1f);
+		Assert.Contains("Contents of Discard Pile", look());
+		noErrors();
+	}
+
+	[Fact]
+	public void SpellModeCastsTheCarriedSpellsForTheirMana()
+	{
+		enterBattle(() =>
+		{
+			DungeonManager.instance.spellID1 = "a_attack_1";
+			DungeonManager.instance.spellID2 = "s_drink";
+		});
+		closeInfoWindow();
+		int enemyHp = battle.currentEnemy.hp;
+
+		click("castSpell1");
+		wait(1f);
+		Assert.Equal(10, battle.playerMp);
+		click("switchModes");
+		wait(1f);
+		Assert.Equal(GameManager.ActionMode.Spell, battle.currentActionMode);
+		click("castSpell1");
+		wait(4f);
+
+		Assert.Equal(8, battle.playerMp);
+		Assert.Equal(enemyHp - 2, battle.currentEnemy.hp);
+		noErrors();
+	}
+
+	[Fact]
+	public void AWinPaysTheRewardAndTheChosenCardJoinsTheDeck()
+	{
+		BonusTile bonus = null;
+		enterBattle(() =>
+		{
+			bonus = (BonusTile)DungeonTile.spawnTile(Levels.tiles["bonusCash"], DungeonManager.instance.enemies[0].gridPos + new Vector2(0, 1), DungeonManager.instance.transform);
+		});
+		closeInfoWindow();
+		battle.currentEnemy.hp = 1;
+		battle.currentEnemy.chanceOfSpawningReward = 1f;
+		click("drawCard");
+		wait(1f);
+		for (int i = 0; i < 30 && battle.currentState != GameManager.GameState.Won; i++)
+		{
+			click("paperAttackChosen");
+			wait(3f);
+		}
+		wait(4f);
+
+		Assert.Contains("$15 Reward", look());
+		Assert.Equal(15, battle.playerMoney);
+		string reward = battle.firstRewardSlot.targetObject.GetComponent<Card>().cardID;
+		int deckSize = battle.deck.cardList.Count + battle.discardPile.cardList.Count;
+		click("firstRewardSlot");
+		wait(4f);
+
+		Assert.Equal("DungeonScene", Engine.sceneName);
+		Assert.Equal(deckSize + 1, DungeonManager.instance.currentDeck.Count + DungeonManager.instance.currentDiscard.Count);
+		Assert.Contains(reward, DungeonManager.instance.currentDeck);
+		Assert.Equal(65, DungeonManager.instance.playerMoney);
+		Assert.True(bonus == null);
+		noErrors();
+	}
+
+	[Fact]
+	public void TheEnemysInfoShowsAtTheStartAndOnTheInfoButton()
+	{
+		enterBattle();
+		Assert.Equal(GameManager.GameState.Text, battle.currentState);
+		Assert.Contains("(Basic monster)", look());
+		closeInfoWindow();
+		Assert.DoesNotContain("(Basic monster)", look());
+
+		click("activateEnemyInfoWindow");
+		wait(0.5f);
+		Assert.Contains("(Basic monster)", look());
+		noErrors();
+	}
+}
