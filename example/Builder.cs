@@ -23,7 +23,7 @@ public static class Builder
 		{ typeof(MoveToFrontCardWindow), new[] { typeof(DeckDisplayWindow) } },
 		{ typeof(SelectCardWindow), new[] { typeof(DeckDisplayWindow) } },
 		{ typeof(BattleMoveToFrontCardWindow), new[] { typeof(DeckDisplayWindow) } },
-		{ typeof(Card), new[] { typeof(Animator) } },
+		{ typeof(Card), new[] { typeof(Animator), typeof(SpriteRenderer) } },
 	};
 
 	public static GameObject obj(string name, Transform parent = null, float x = 0f, float y = 0f)

@@ -105,10 +105,22 @@ public static class Prefabs
 		card.rockSprite = new Sprite();
 		card.paperSprite = new Sprite();
 		card.scissorSprite = new Sprite();
-		if (card is SummonCard) ((SummonCard)card).zapPrefab = zap;
+		if (card is SummonCard) summonCard((SummonCard)card);
 		if (card is ActionAttackCard) ((ActionAttackCard)card).magicTrailPrefab = magicEffect;
 		if (card is SpellDamageIncreaseCard) ((SpellDamageIncreaseCard)card).magicTrailPrefab = magicEffect;
 		return prefab(go);
+	}
+
+	// The summoned figure stands beside the player; three sages together seal the networking boss
+	static void summonCard(SummonCard card)
+	{
+		card.zapPrefab = zap;
+		card.summonAvatarPrefab = sprite("SummonAvatar");
+		card.summonAvatarPrefab.tag = "SummonAvatar";
+		card.summonIntroFile = "GeneralChat/summon_intro";
+		card.summonRepeatFile = "GeneralChat/summon_repeat";
+		card.summonSpecialFile = "GeneralChat/summon_special";
+		card.cardsNeededForSpecialEvent = new[] { "tom_card", "snake_card", "ghost_card" };
 	}
 
 	// An effect or a figure that is only a picture

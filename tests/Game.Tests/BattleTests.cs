@@ -218,4 +218,46 @@ public class BattleTests : PlayTest
 		Assert.Contains("(Basic monster)", look());
 		noErrors();
 	}
+
+	[Fact]
+	public void AnEnemyKindFromTheTableFightsAsItsClassSays()
+	{
+		enterBattle(() => DungeonManager.instance.enemies[0].battleEnemyID = "decay");
+		Assert.Contains("(Decay)", look());
+		closeInfoWindow();
+		Assert.IsType<BattleDecayEnemy>(battle.currentEnemy);
+		int hp = battle.currentEnemy.hp;
+
+		click("rockAttackChosen");
+		wait(4f);
+
+		Assert.Equal(hp - 1, battle.currentEnemy.hp);
+		noErrors();
+	}
+
+	[Fact]
+	public void BurnedCardsActWhenTheirBurnEnds()
+	{
+		enterBattle(() => DungeonManager.instance.currentDeck = new List<string> { "burn_contract_item", "heal_contract_item" });
+		closeInfoWindow();
+		int enemyHp = battle.currentEnemy.hp;
+		int rockPower = battle.currentEnemy.rockPower;
+		battle.playerHp = 4;
+
+		click("drawCard");
+		wait(1f);
+		click("drawCard");
+		wait(1f);
+		click("cardSlot1");
+		wait(3f);
+		click("cardSlot1");
+		wait(3f);
+
+		// the heal contract went first; the burn then hits both sides
+		Assert.Equal(enemyHp - 3, battle.currentEnemy.hp);
+		Assert.Equal(battle.maxPlayerHp - 3, battle.playerHp);
+		Assert.Equal(rockPower * 2, battle.currentEnemy.rockPower);
+		Assert.False(battle.cardSlots[0].hasCard);
+		noErrors();
+	}
 }
