@@ -112,7 +112,7 @@ public static class Levels
 		add<ITBossKnockBackTrap>("knockBackTrap", t => t.zapPrefab = Prefabs.zap);
 		add<DungeonChest>("chest", t =>
 		{
-			t.newSpellToGrant = "a_attack_1";
+			t.newSpellToGrant = "s_drink";
 			t.backupMoney = 30;
 		});
 		add<DungeonMoneyChest>("moneyChest", t => t.moneyToGrant = 40);
@@ -136,6 +136,47 @@ public static class Levels
 		});
 		add<NormalTeleporter>("teleporterRight", t => t.relativeWarpPos = new Vector2(3, 0));
 		add<CashBonusTile>("bonusCash");
+
+		// The deckbuilders and services
+		add<DungeonPrinter>("printer", t => t.rewardID = "basic");
+		add<DungeonShredder>("shredder", t =>
+		{
+			t.limitedUses = false;
+			t.shredderCost = 20;
+		});
+		add<DungeonMicrowave>("microwave", t => t.limitedUses = true);
+		add<DungeonFrontFiler>("frontFiler");
+		add<DungeonCoffeeMachine>("coffeeMachine");
+		add<DungeonWaterCooler>("waterCooler");
+		add<DungeonEncounterSpellTile>("spellComputer", t =>
+		{
+			t.zapPrefab = Prefabs.zap;
+			t.flipTextPrefab = flipText;
+		});
+		add<DungeonLockedDoor>("lockedDoor", t => t.zapPrefab = Prefabs.zap);
+		add<DungeonRewardTrap>("rewardTrap", t => Builder.add<SpriteRenderer>(t.gameObject));
+		add<DungeonDeleteTrap>("deleteTrap", t => Builder.add<SpriteRenderer>(t.gameObject));
+		add<DungeonFrontMoveTrap>("moveTrap", t => Builder.add<SpriteRenderer>(t.gameObject));
+		add<CardRequestNPC>("cardRequest", t =>
+		{
+			t.chatFilename = "Levels/[lvl]/Chat/card_request";
+			t.requestWindowText = "A scissors card?";
+			t.desiredCard = "scissors_2";
+			t.cardJustGrantedFile = "Levels/[lvl]/Chat/card_request_granted";
+			t.afterChatFile = "Levels/[lvl]/Chat/card_request_after";
+			t.cardToGrant = "key";
+		});
+		add<MonsterSecretaryNPC>("monsterSecretary", t =>
+		{
+			t.chatFilename = "Levels/[lvl]/Chat/secretary";
+			t.additionalGridPos = new[] { new Vector2(0, -1) };
+			t.relativePlayerTriggerPos = new Vector2(-1, 0);
+			t.relativePlayerPushDir = new Vector2(-1, 0);
+			t.wrongCardTextFile = "Levels/[lvl]/Chat/secretary_wrong_card";
+			t.correctCardTextFile = "Levels/[lvl]/Chat/secretary_correct_card";
+			t.afterTextFile = "Levels/[lvl]/Chat/secretary_after";
+		});
+		add<PaperRequestBlacksmith>("paperBlacksmith", t => t.chatFilename = "Levels/[lvl]/Chat/paper_request");
 
 		// Dungeon enemies that fight as the special battle enemies
 		foreach (string id in new[] { "shield_basic", "draw_cards", "buff_on_lose", "burnout", "poison", "block_and_charge",
@@ -232,6 +273,8 @@ public static class Levels
 		roomBased("Test", 0, new[] { "enemy", "enemy_shield_basic", "horizontalEnemy", "verticalEnemy" });
 		roomBased("Test", 1, new[] { "enemy_draw_cards", "enemy_buff_on_lose", "rookEnemy", "ghostEnemy" });
 		level("Test", 2);
+		level("Test", 3, "printer", "shredder", "microwave", "frontFiler", "coffeeMachine", "waterCooler", "spellComputer",
+			"rewardTrap", "deleteTrap", "moveTrap", "lockedDoor", "cardRequest", "monsterSecretary", "paperBlacksmith");
 		level("Gym", 0);
 		level("Tower2", 0, "enemy_tower", "enemy_tower_boss");
 		random("Production", 0, new[] { "enemy_burnout", "enemy_poison", "enemy_block_and_charge", "enemy_double_buff" });

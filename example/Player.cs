@@ -29,13 +29,29 @@ public static class Player
 		frames(2);
 	}
 
+	// The active object of that name, or else a card in view showing its face with that card ID
 	public static GameObject find(string name)
 	{
 		foreach (Transform t in UnityEngine.Object.FindObjectsOfType<Transform>()) if (t.name == name) return t.gameObject;
+		foreach (Card card in UnityEngine.Object.FindObjectsOfType<Card>()) if (card.cardID == name && faceShown(card)) return card.gameObject;
 		return null;
 	}
 
-	// The scene's name, the texts in view of a camera, and in the dungeon its grid
+	// A card fanned out in a deck window shows only a strip at its left, the rest lying under the next card
+	static Vector3 visibleStrip(GameObject target)
+	{
+		Transform holder = target.transform.parent;
+		DeckDisplayWindow window = holder == null || holder.parent == null ? null : holder.parent.GetComponent<DeckDisplayWindow>();
+		if (target.GetComponent<Card>() == null || window == null || holder.GetComponent<Collider2D>() == null) return Vector3.zero;
+		return new Vector3((window.distanceBetweenCards - window.cardWidth) / 2f, 0f, 0f);
+	}
+
+	static bool faceShown(Card card)
+	{
+		return card.cardFrontSprite != null && card.cardFrontSprite.gameObject.activeInHierarchy && inView(card.transform.position);
+	}
+
+	// The scene's name, the texts and the face-up cards in view of a camera, and in the dungeon its grid
 	public static string look()
 	{
 		StringBuilder screen = new StringBuilder("[" + Engine.sceneName + "]");
@@ -45,6 +61,7 @@ public static class Player
 			string visible = tk2dTextMesh.visibleText(text.text).Trim();
 			if (visible != "" && (renderer == null || renderer.enabled) && inView(text.transform.position)) screen.Append("\n" + visible);
 		}
+		foreach (Card card in UnityEngine.Object.FindObjectsOfType<Card>()) if (faceShown(card)) screen.Append("\n[card " + card.cardID + "]");
 		if (DungeonManager.instance != null && DungeonManager.instance.gameObject.activeInHierarchy && DungeonManager.instance.creatureLayer != null)
 		{
 			screen.Append("\n" + grid(DungeonManager.instance));
@@ -88,13 +105,15 @@ public static class Player
 		return '.';
 	}
 
-	// Presses and releases the mouse over the object, through the camera the buttons are seen by, as a player's click.
+	// Moves the mouse over the object, through the camera the buttons are seen by, then presses and releases it, as a
+	// player's click.
 	public static bool click(string name)
 	{
 		GameObject target = find(name);
 		Camera cam = InputCamera.main != null ? InputCamera.main.GetComponent<Camera>() : Camera.main;
 		if (target == null || cam == null) return false;
-		Input.mousePosition = cam.WorldToScreenPoint(target.transform.position);
+		Input.mousePosition = cam.WorldToScreenPoint(target.transform.position + visibleStrip(target));
+		frames(1);
 		Input.setMouseButton(0, true);
 		frames(1);
 		Input.setMouseButton(0, false);

@@ -154,13 +154,14 @@ public static class Prefabs
 		manager.chatWindow = Scenes.chatWindow(root.transform);
 		manager.pauseMenu = pauseMenu(root.transform);
 		manager.deckDisplayWindow = deckWindow<DeckDisplayWindow>("DeckDisplayWindow", root);
-		manager.addCardWindow = deckWindow<AddCardWindow>("AddCardWindow", root);
-		manager.deleteCardWindow = deckWindow<DeleteCardWindow>("DeleteCardWindow", root);
-		manager.upgradeCardWindow = deckWindow<UpgradeCardWindow>("UpgradeCardWindow", root);
-		manager.moveToFrontCardWindow = deckWindow<MoveToFrontCardWindow>("MoveToFrontCardWindow", root);
-		manager.selectCardWindow = deckWindow<SelectCardWindow>("SelectCardWindow", root);
-		manager.trapWindow = Builder.add<TrapWindow>(Builder.obj("TrapWindow", root, 0f, -20f));
+		manager.addCardWindow = deckWindow<AddCardWindow>("AddCardWindow", root, "closeAddWindowButtonPressed");
+		manager.deleteCardWindow = deckWindow<DeleteCardWindow>("DeleteCardWindow", root, "closeDeleteWindowButtonPressed");
+		manager.upgradeCardWindow = deckWindow<UpgradeCardWindow>("UpgradeCardWindow", root, "closeUpgradeWindowButtonPressed");
+		manager.moveToFrontCardWindow = deckWindow<MoveToFrontCardWindow>("MoveToFrontCardWindow", root, "closeMoveToFrontWindowButtonPressed");
+		manager.selectCardWindow = deckWindow<SelectCardWindow>("SelectCardWindow", root, "closeSelectWindowButtonPressed");
+		manager.trapWindow = trapWindow(root);
 		manager.spellGainWindow = Builder.add<SpellGainWindow>(Builder.obj("SpellGainWindow", root, 0f, -20f));
+		Builder.button("closeButtonPressed", manager.spellGainWindow.gameObject, manager.spellGainWindow.transform, 0f, -6f, "OK");
 		manager.weaponStats = Builder.add<WeaponStatsWindow>(Builder.obj("WeaponStats", root, -12.9f, 0f));
 		manager.deck = Builder.add<DungeonDeck>(Builder.obj("DungeonDeck", root, 14f, -7f));
 		manager.deck.cardPrefab = basicCard;
@@ -186,11 +187,30 @@ public static class Prefabs
 		return prefab(root);
 	}
 
-	// A window that shows cards, each over a collider of its own
-	public static T deckWindow<T>(string name, GameObject root) where T : Component
+	// The new spell and the three carried ones, one of them to give up
+	static TrapWindow trapWindow(GameObject root)
+	{
+		TrapWindow window = Builder.add<TrapWindow>(Builder.obj("TrapWindow", root, 0f, -20f));
+		window.spellGainTrapObjs = Builder.obj("spellGainTrapObjs", window.gameObject);
+		Transform objs = window.spellGainTrapObjs.transform;
+		window.newSpellButton = Builder.button("newSpellSelected", window.gameObject, objs, -9f, 0f, "New spell");
+		window.spellSlot1Button = Builder.button("spellSlot1Selected", window.gameObject, objs, -3f, 0f, "Spell 1");
+		window.spellSlot2Button = Builder.button("spellSlot2Selected", window.gameObject, objs, 1.5f, 0f, "Spell 2");
+		window.spellSlot3Button = Builder.button("spellSlot3Selected", window.gameObject, objs, 6f, 0f, "Spell 3");
+		window.spellConfirmButton = Builder.button("spellConfirmPressed", window.gameObject, objs, 0f, -5f, "Give up this one");
+		return window;
+	}
+
+	// A window that shows cards, each over a collider of its own, with the close button its code names
+	public static T deckWindow<T>(string name, GameObject root, string closeMessage = null) where T : Component
 	{
 		T window = Builder.add<T>(Builder.obj(name, root, 0f, -20f));
 		window.GetComponent<DeckDisplayWindow>().colliderPrefab = cardCollider;
+		if (closeMessage != null)
+		{
+			SelranexButton close = Builder.button(closeMessage, window.gameObject, window.transform, 12f, 0f, "Close");
+			typeof(T).GetField("closeButton").SetValue(window, close.transform);
+		}
 		return window;
 	}
 

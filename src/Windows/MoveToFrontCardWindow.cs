@@ -105,8 +105,11 @@ public class MoveToFrontCardWindow : MonoBehaviour
                     _deckDisplayWindow.swapCardPositions( i, i + 1 );
                 }
 
-                _filerTarget.justUsed();
-                builderInfoText.text = _filerTarget.builderInfoText();
+                if( _filerTarget != null )
+                {
+                    _filerTarget.justUsed();
+                    builderInfoText.text = _filerTarget.builderInfoText();
+                }
 
                 _deckDisplayWindow.selectedCard = null;
 
@@ -118,7 +121,7 @@ public class MoveToFrontCardWindow : MonoBehaviour
     public void finishMoveToFront()
     {
         // reset _isUp based on whether filer can be used again or not
-        if( _filerTarget.canUseAgain() )
+        if( _filerTarget != null && _filerTarget.canUseAgain() )
         {
             _isUp = true;
             _deckDisplayWindow.isUp = true;

@@ -52,6 +52,7 @@ namespace UnityEngine
 		public static float deltaTime { get { return frameTime * timeScale; } }
 		public static float unscaledDeltaTime { get { return frameTime; } }
 		public static float realtimeSinceStartup { get; private set; }
+		public static int frameCount { get { return Engine.frameCount; } }
 
 		internal static void advance()
 		{

@@ -189,8 +189,10 @@ public class BattleTests : PlayTest
 		}
 		wait(4f);
 
-		Assert.Contains("$15 Reward", look());
-		Assert.Equal(15, battle.playerMoney);
+		// base money less 5 a card drawn, 10 more a point of karma
+		int money = 20 - 5 + 10 * battle.karma;
+		Assert.Contains(string.Format("${0} Reward", money), look());
+		Assert.Equal(money, battle.playerMoney);
 		string reward = battle.firstRewardSlot.targetObject.GetComponent<Card>().cardID;
 		int deckSize = battle.deck.cardList.Count + battle.discardPile.cardList.Count;
 		click("firstRewardSlot");
@@ -199,7 +201,7 @@ public class BattleTests : PlayTest
 		Assert.Equal("DungeonScene", Engine.sceneName);
 		Assert.Equal(deckSize + 1, DungeonManager.instance.currentDeck.Count + DungeonManager.instance.currentDiscard.Count);
 		Assert.Contains(reward, DungeonManager.instance.currentDeck);
-		Assert.Equal(65, DungeonManager.instance.playerMoney);
+		Assert.Equal(50 + money, DungeonManager.instance.playerMoney);
 		Assert.True(bonus == null);
 		noErrors();
 	}

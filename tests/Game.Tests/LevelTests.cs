@@ -11,17 +11,6 @@ public class LevelTests : PlayTest
 		wait(2f);
 	}
 
-	// Leaves for level index of set, as an exit that names them does
-	void goTo(string set, int index)
-	{
-		DungeonExit exit = new GameObject("exit").AddComponent<DungeonExit>();
-		exit.exitToSpecificLevel = true;
-		exit.specificLevelName = set;
-		exit.specificLevelIndex = index;
-		exit.onExit();
-		wait(2f);
-	}
-
 	[Fact]
 	public void EveryLevelOfEverySetLoadsWithThePlayerOnIt()
 	{
@@ -41,12 +30,6 @@ public class LevelTests : PlayTest
 	}
 
 	DungeonTile at(int x, int y) { return DungeonManager.instance.creatureAtPoint(new Vector2(x, y)); }
-
-	void step(KeyCode direction)
-	{
-		key(direction);
-		wait(0.4f);
-	}
 
 	[Fact]
 	public void ArrowsMoveOneCellWallsBlockEnemiesTakeTheirTurnsAndFloorTilesAct()

@@ -60,9 +60,26 @@ public abstract class PlayTest : GameTest
 	protected void wait(float seconds) { Player.wait(seconds); }
 	protected void key(KeyCode key) { Player.key(key); }
 
+	protected void step(KeyCode direction)
+	{
+		key(direction);
+		wait(0.4f);
+	}
+
 	protected void click(string name)
 	{
 		Assert.True(Player.click(name), "nothing to click named " + name);
+	}
+
+	// Leaves for level index of set, as an exit that names them does
+	protected void goTo(string set, int index)
+	{
+		DungeonExit exit = new GameObject("exit").AddComponent<DungeonExit>();
+		exit.exitToSpecificLevel = true;
+		exit.specificLevelName = set;
+		exit.specificLevelIndex = index;
+		exit.onExit();
+		wait(2f);
 	}
 
 	protected void noErrors()

@@ -563,7 +563,7 @@ public class AddCardWindow : MonoBehaviour
 
 	public void finishAddingCard()
 	{
-		if(_printerTarget.canUseAgain())
+		if(_printerTarget != null && _printerTarget.canUseAgain())
 		{
 			_isUp = true;
 			_deckDisplayWindow.isUp = true;
@@ -650,8 +650,11 @@ public class AddCardWindow : MonoBehaviour
 			_isUp = false;
 			_deckDisplayWindow.isUp = false;
 			
-			_printerTarget.justUsed();
-			builderInfoText.text = _printerTarget.builderInfoText();
+			if(_printerTarget != null)
+			{
+				_printerTarget.justUsed();
+				builderInfoText.text = _printerTarget.builderInfoText();
+			}
 			
 			Invoke("finishAddingCard", 0.5f);
 		}
@@ -683,8 +686,11 @@ public class AddCardWindow : MonoBehaviour
 			_isUp = false;
 			_deckDisplayWindow.isUp = false;
 			
-			_printerTarget.justUsed();
-			builderInfoText.text = _printerTarget.builderInfoText();
+			if(_printerTarget != null)
+			{
+				_printerTarget.justUsed();
+				builderInfoText.text = _printerTarget.builderInfoText();
+			}
 			
 			Invoke("finishAddingCard", 0.4f);
 		}
@@ -716,8 +722,11 @@ public class AddCardWindow : MonoBehaviour
 			_isUp = false;
 			_deckDisplayWindow.isUp = false;
 			
-			_printerTarget.justUsed();
-			builderInfoText.text = _printerTarget.builderInfoText();
+			if(_printerTarget != null)
+			{
+				_printerTarget.justUsed();
+				builderInfoText.text = _printerTarget.builderInfoText();
+			}
 			
 			Invoke("finishAddingCard", 0.4f);
 		}

@@ -88,8 +88,10 @@ public class DeleteCardWindow : MonoBehaviour {
 			_cardToDelete.transform.parent = this.transform;
 			iTween.MoveTo(_cardToDelete.gameObject, iTween.Hash("islocal",true,"x",0,"y",2.0f,"time",0.25f,"oncompletetarget",this.gameObject,"oncomplete","burnDeletedCard"));
 			_deckDisplayWindow.removeCardFromDisplay(_deckDisplayWindow.selectedCardIndex);
-			_shredderTarget.justUsed();
-			builderInfoText.text = _shredderTarget.builderInfoText();
+			if (_shredderTarget != null) {
+				_shredderTarget.justUsed();
+				builderInfoText.text = _shredderTarget.builderInfoText();
+			}
 		}
 	}
 
@@ -100,7 +102,7 @@ public class DeleteCardWindow : MonoBehaviour {
 	}
 
 	public void finishBurn() {
-		if (_shredderTarget.canUseAgain()) {
+		if (_shredderTarget != null && _shredderTarget.canUseAgain()) {
 			_isUp = true;
 			_deckDisplayWindow.isUp = true;
 		}
