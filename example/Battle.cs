@@ -167,7 +167,7 @@ public static class Battle
 
 		// Windows
 		gm.chatWindow = Scenes.chatWindow(root);
-		gm.deckDisplayWindow = Prefabs.deckWindow<DeckDisplayWindow>("DeckDisplayWindow", root.gameObject);
+		gm.deckDisplayWindow = Prefabs.deckWindow<DeckDisplayWindow>("DeckDisplayWindow", root.gameObject, "closeButtonPressed");
 		gm.moveToFrontWindow = Prefabs.deckWindow<BattleMoveToFrontCardWindow>("MoveToFrontWindow", root.gameObject, "closeMoveToFrontWindowButtonPressed");
 		gm.enemyInfoWindow = Builder.add<EnemyInfoWindow>(Builder.obj("EnemyInfoWindow", root, 0f, -20f));
 		gm.enemyInfoWindow.infoText = Builder.text("infoText", gm.enemyInfoWindow.transform, -8f, 4f);

@@ -148,11 +148,10 @@ public static class Levels
 		add<DungeonFrontFiler>("frontFiler");
 		add<DungeonCoffeeMachine>("coffeeMachine");
 		add<DungeonWaterCooler>("waterCooler");
-		add<DungeonEncounterSpellTile>("spellComputer", t =>
-		{
-			t.zapPrefab = Prefabs.zap;
-			t.flipTextPrefab = flipText;
-		});
+		add<DungeonEncounterSpellTile>("spellComputer", spellTile);
+		add<DungeonAttackEvenTile>("attackEven", spellTile);
+		add<DungeonAttackOddTile>("attackOdd", spellTile);
+		add<DungeonITBossComputer>("itBossComputer", spellTile);
 		add<DungeonLockedDoor>("lockedDoor", t => t.zapPrefab = Prefabs.zap);
 		add<DungeonRewardTrap>("rewardTrap", t => Builder.add<SpriteRenderer>(t.gameObject));
 		add<DungeonDeleteTrap>("deleteTrap", t => Builder.add<SpriteRenderer>(t.gameObject));
@@ -194,6 +193,12 @@ public static class Levels
 			t.battleEnemyID = "anvil";
 			t.introTextFile = "Levels/[lvl]/Chat/anvil_intro";
 		});
+	}
+
+	static void spellTile(DungeonEncounterSpellTile tile)
+	{
+		tile.zapPrefab = Prefabs.zap;
+		tile.flipTextPrefab = flipText;
 	}
 
 	// A level read from its grid by the base generator (its local prefabs named), or by the generator of the type given
@@ -283,7 +288,7 @@ public static class Levels
 		level("Networking", 1, "enemy_networking_boss");
 		roomBased("Accounting", 0, new[] { "bombEnemy", "localBombEnemy", "enemy_debuff", "enemy_erase_power", "enemy_shield_and_buff", "enemy_shield_weapon" });
 		level("Accounting", 1);
-		level("IT", 0, "enemy_full_heal", "enemy_invincible", "enemy_lock", "enemy_switch_weapons");
+		level("IT", 0, "enemy_full_heal", "enemy_invincible", "enemy_lock", "enemy_switch_weapons", "attackEven", "attackOdd", "itBossComputer");
 		level("Escort", 0);
 		level("Legal", 0, "anvil");
 		level("Finale", 0);

@@ -29,10 +29,16 @@ public static class Player
 		frames(2);
 	}
 
-	// The active object of that name, or else a card in view showing its face with that card ID
+	// The active object of that name, the one in view first, or else a card in view showing its face with that card ID
 	public static GameObject find(string name)
 	{
-		foreach (Transform t in UnityEngine.Object.FindObjectsOfType<Transform>()) if (t.name == name) return t.gameObject;
+		Transform named = null;
+		foreach (Transform t in UnityEngine.Object.FindObjectsOfType<Transform>())
+		{
+			if (t.name == name && inView(t.position)) return t.gameObject;
+			if (t.name == name && named == null) named = t;
+		}
+		if (named != null) return named.gameObject;
 		foreach (Card card in UnityEngine.Object.FindObjectsOfType<Card>()) if (card.cardID == name && faceShown(card)) return card.gameObject;
 		return null;
 	}

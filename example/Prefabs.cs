@@ -153,7 +153,7 @@ public static class Prefabs
 
 		manager.chatWindow = Scenes.chatWindow(root.transform);
 		manager.pauseMenu = pauseMenu(root.transform);
-		manager.deckDisplayWindow = deckWindow<DeckDisplayWindow>("DeckDisplayWindow", root);
+		manager.deckDisplayWindow = deckWindow<DeckDisplayWindow>("DeckDisplayWindow", root, "closeButtonPressed");
 		manager.addCardWindow = deckWindow<AddCardWindow>("AddCardWindow", root, "closeAddWindowButtonPressed");
 		manager.deleteCardWindow = deckWindow<DeleteCardWindow>("DeleteCardWindow", root, "closeDeleteWindowButtonPressed");
 		manager.upgradeCardWindow = deckWindow<UpgradeCardWindow>("UpgradeCardWindow", root, "closeUpgradeWindowButtonPressed");
@@ -209,7 +209,8 @@ public static class Prefabs
 		if (closeMessage != null)
 		{
 			SelranexButton close = Builder.button(closeMessage, window.gameObject, window.transform, 12f, 0f, "Close");
-			typeof(T).GetField("closeButton").SetValue(window, close.transform);
+			System.Reflection.FieldInfo field = typeof(T).GetField("closeButton");
+			if (field != null) field.SetValue(window, close.transform);
 		}
 		return window;
 	}

@@ -257,8 +257,8 @@ namespace UnityEngine
 
 		internal static List<Component> componentsInTree(GameObject root, Type type, bool includeInactive, bool firstOnly)
 		{
+			// A search from an inactive object looks through it and its own active children, as from an active one
 			List<Component> found = new List<Component>();
-			if (!includeInactive && !root.activeInHierarchy) return found;
 			foreach (GameObject go in tree(root, includeInactive))
 			{
 				foreach (Component c in go._components)

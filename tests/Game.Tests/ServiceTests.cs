@@ -58,6 +58,13 @@ public class ServiceTests : PlayTest
 		Assert.Contains(chosen, dungeon.currentDeck);
 		Assert.Equal(2, ((DungeonPrinter)dungeon.creatureAtPoint(new Vector2(1, 5))).numUses);
 		Assert.Equal(DungeonManager.GameState.Running, dungeon.currentState);
+
+		key(KeyCode.Escape);
+		wait(1f);
+		click("deckButtonPressed");
+		wait(1f);
+		Assert.Contains("Contents of Deck", look());
+		Assert.Contains("[card " + chosen + "]", look());
 		noErrors();
 	}
 
@@ -148,6 +155,7 @@ public class ServiceTests : PlayTest
 	public void AChestsSpellTakesTheSlotChosenWhenThreeAreCarried()
 	{
 		enterServiceFloor();
+		dungeon.spellID1 = "a_attack_1";
 		dungeon.spellID2 = "s_flee";
 		dungeon.spellID3 = "s_mind_read";
 		walk(KeyCode.RightArrow, KeyCode.RightArrow, KeyCode.RightArrow, KeyCode.RightArrow, KeyCode.RightArrow, KeyCode.RightArrow, KeyCode.RightArrow);
@@ -165,6 +173,12 @@ public class ServiceTests : PlayTest
 
 		Assert.Equal(new[] { "a_attack_1", "s_drink", "s_mind_read" }, new[] { dungeon.spellID1, dungeon.spellID2, dungeon.spellID3 });
 		Assert.Equal(DungeonManager.GameState.Running, dungeon.currentState);
+
+		key(KeyCode.Escape);
+		wait(1f);
+		click("spellsButtonPressed");
+		wait(0.5f);
+		Assert.Contains("Drink", look());
 		noErrors();
 	}
 
@@ -200,5 +214,31 @@ public class ServiceTests : PlayTest
 		Assert.Null(dungeon.creatureAtPoint(new Vector2(9, 5)));
 		Assert.DoesNotContain("key", dungeon.currentDeck);
 		Assert.Equal(DungeonManager.GameState.Running, dungeon.currentState);
+	}
+
+	[Fact]
+	public void TheEvenAndOddComputersDestroyTheEnemiesOfTheirKind()
+	{
+		start();
+		click("slot1ButtonPressed");
+		wait(2f);
+		goTo("IT", 0);
+		List<DungeonEnemy> enemies = new List<DungeonEnemy>(dungeon.enemies);
+		for (int i = 0; i < enemies.Count; i++) enemies[i].hp = 10 + i;
+
+		step(KeyCode.RightArrow);
+		talk(KeyCode.UpArrow);
+		Assert.Contains("Destroy enemies with even HP for 1 MP?", look());
+		key(KeyCode.Return);
+		wait(2f);
+		Assert.Equal(new List<DungeonEnemy> { enemies[1], enemies[3] }, dungeon.enemies);
+
+		step(KeyCode.RightArrow);
+		talk(KeyCode.UpArrow);
+		key(KeyCode.Return);
+		wait(2f);
+		Assert.Empty(dungeon.enemies);
+		Assert.Equal(8, dungeon.playerMp);
+		noErrors();
 	}
 }
