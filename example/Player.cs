@@ -29,7 +29,8 @@ public static class Player
 		frames(2);
 	}
 
-	// The active object of that name, the one in view first, or else a card in view showing its face with that card ID
+	// The active object of that name, the one in view first, or else a card in view showing its face with that card ID,
+	// or else the button whose label in view reads so
 	public static GameObject find(string name)
 	{
 		Transform named = null;
@@ -40,6 +41,12 @@ public static class Player
 		}
 		if (named != null) return named.gameObject;
 		foreach (Card card in UnityEngine.Object.FindObjectsOfType<Card>()) if (card.cardID == name && faceShown(card)) return card.gameObject;
+		foreach (tk2dTextMesh label in UnityEngine.Object.FindObjectsOfType<tk2dTextMesh>())
+		{
+			if (tk2dTextMesh.visibleText(label.text).Trim() != name || !inView(label.transform.position)) continue;
+			SelranexButton button = label.GetComponentInParent<SelranexButton>();
+			return button != null ? button.gameObject : label.gameObject;
+		}
 		return null;
 	}
 

@@ -97,7 +97,10 @@ public class LevelTests : PlayTest
 		Assert.Equal(new Vector2(1, 4), DungeonManager.instance.player.gridPos);
 		Assert.Equal(0, DungeonManager.instance.playerMoney);
 
-		goTo("Hub", 1);
+		HubIntro.haveShownIntroAlready = true;
+		goTo("Hub", 0);
+		step(KeyCode.UpArrow);
+		for (int i = 0; i < 8; i++) step(KeyCode.RightArrow);
 		step(KeyCode.UpArrow);
 		Assert.Contains("Leave this department?", look());
 		key(KeyCode.X);
@@ -109,7 +112,7 @@ public class LevelTests : PlayTest
 		wait(3f);
 		Assert.Equal("Hub", DungeonManager.currentLevelSetName);
 		Assert.Equal(1, DungeonManager.instance.currentLevelIndex);
-		Assert.Equal(new Vector2(4, 2), DungeonManager.instance.player.gridPos);
+		Assert.Equal(new Vector2(2, 1), DungeonManager.instance.player.gridPos);
 		noErrors();
 	}
 }

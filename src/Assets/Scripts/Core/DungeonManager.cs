@@ -574,6 +574,12 @@ public class DungeonManager : MonoBehaviour {
 			GlobalAudio.instance.startDungeonMusic(_currentLevelDescriptor.dungeonMusic);
 		}
 
+		StartCoroutine(finishLoadingLevel());
+	}
+
+	// The level's events start once every object of the frame has started, its chat window among them
+	protected IEnumerator finishLoadingLevel() {
+		yield return new WaitForEndOfFrame();
 		foreach(LevelEvents levelEvent in _currentLevelEvents.ToArray()) {
 			levelEvent.onLevelFinishedLoad();
 		}
