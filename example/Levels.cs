@@ -18,7 +18,7 @@ public static class Levels
 		"wall", "stairs", "coworker", "enemy", "horizontalEnemy", "verticalEnemy", "rookEnemy", "ghostEnemy",
 		"localBombEnemy", "bombEnemy", "decayEnemy", "summonerEnemy", "summonCircle", "movingNpc",
 		"healthFloor", "manaFloor", "moneyFloor", "conveyerRight", "knockBackTrap", "chest", "moneyChest",
-		"elevatorToHub", "resetCircle", "sequenceNpc", "extendedNpc", "teleporterRight", "bonusCash",
+		"elevatorToHub", "resetCircle", "sequenceNpc", "extendedNpc", "teleporterRight", "bonusCash", "elevator",
 	};
 
 	public static void register()
@@ -120,8 +120,9 @@ public static class Levels
 		{
 			t.exitToSpecificLevel = true;
 			t.specificLevelName = "Hub";
-			t.specificLevelIndex = 1;
+			t.specificLevelIndex = 2;
 		});
+		add<DungeonElevatorExit>("elevator", t => t.confirmMessage = "Take the elevator?");
 		add<DungeonResetFloorCircle>("resetCircle");
 		add<SequenceTriggerNPC>("sequenceNpc", t =>
 		{
@@ -273,14 +274,19 @@ public static class Levels
 	{
 		level("Start", 0);
 		level("Start", 1);
-		level("Hub", 0, typeof(HubLevelGenerator), go => go.GetComponent<HubLevelGenerator>().gridFiles = grids("Hub/day", 5));
-		level("Hub", 1, null, elevator);
+		level("Hub", 0, typeof(HubLevelGenerator), go =>
+		{
+			go.GetComponent<HubLevelGenerator>().gridFiles = grids("Hub/day", 5);
+			Hub.office(go);
+		});
+		level("Hub", 1, null, Hub.elevator);
+		level("Hub", 2, null, go => Builder.add<SunAndMoonStageDirector>(go).eventSequenceFile = "Levels/[lvl]/night");
 		roomBased("Test", 0, new[] { "enemy", "enemy_shield_basic", "horizontalEnemy", "verticalEnemy" });
 		roomBased("Test", 1, new[] { "enemy_draw_cards", "enemy_buff_on_lose", "rookEnemy", "ghostEnemy" });
 		level("Test", 2);
 		level("Test", 3, "printer", "shredder", "microwave", "frontFiler", "coffeeMachine", "waterCooler", "spellComputer",
 			"rewardTrap", "deleteTrap", "moveTrap", "lockedDoor", "cardRequest", "monsterSecretary", "paperBlacksmith");
-		level("Gym", 0, null, gym);
+		level("Gym", 0, null, Hub.gym);
 		level("Tower2", 0, "enemy_tower", "enemy_tower_boss");
 		random("Production", 0, new[] { "enemy_burnout", "enemy_poison", "enemy_block_and_charge", "enemy_double_buff" });
 		level("Production", 1);
@@ -292,51 +298,9 @@ public static class Levels
 		level("Escort", 0);
 		level("Legal", 0, "anvil");
 		level("Finale", 0);
+		level("Finale", 1, null, Hub.roof);
 		level("NarrativeTest", 0);
 		level("Dream", 0, typeof(LostWoodsLevelGenerator), dream);
-	}
-
-	// The hub's elevator: a button for each department the day and the completed sets open, and one back to the hub
-	static void elevator(GameObject go)
-	{
-		HubElevator director = Builder.add<HubElevator>(go);
-		director.eventSequenceFile = "Levels/[lvl]/elevator";
-		director.levelButtonPrefab = worldButton("LevelButton", null, 0f, 0f, "");
-		GameObject back = worldButton("backButton", go.transform, director.elevatorButtonX, 1.5f, "Back");
-		back.GetComponent<WorldAccessButton>().worldToAccess = "Hub";
-		back.GetComponent<WorldAccessButton>().returnToHub = true;
-		director.backButton = back.transform;
-	}
-
-	static GameObject worldButton(string name, Transform parent, float x, float y, string label)
-	{
-		GameObject go = Builder.obj(name, parent, x, y);
-		Builder.add<WorldAccessButton>(go);
-		SelranexButton button = Builder.add<SelranexButton>(go);
-		button.targetObject = go;
-		button.messageName = "buttonPressed";
-		Builder.text("label", go.transform, 0.8f, 0f, label);
-		return parent == null ? Prefabs.prefab(go) : go;
-	}
-
-	// The gym: a workout button for each stat, its text the workout and its price, and back to the elevator
-	static void gym(GameObject go)
-	{
-		Gym gym = Builder.add<Gym>(go);
-		gym.hpWorkoutButton = workout("hpButtonPressed", go, 6f, out gym.hpWorkoutText);
-		gym.mpWorkoutButton = workout("mpButtonPressed", go, 4f, out gym.mpWorkoutText);
-		gym.rockWorkoutButton = workout("rockButtonPressed", go, 2f, out gym.rockWorkoutText);
-		gym.paperWorkoutButton = workout("paperButtonPressed", go, 0f, out gym.paperWorkoutText);
-		gym.scissorsWorkoutButton = workout("scissorsButtonPressed", go, -2f, out gym.scissorsWorkoutText);
-		gym.backButton = Builder.button("backButtonPressed", go, go.transform, -8f, -4f, "Back");
-		Builder.add<GymStageDirector>(go).eventSequenceFile = "Levels/[lvl]/gym_intro";
-	}
-
-	static SelranexButton workout(string message, GameObject gym, float y, out tk2dTextMesh text)
-	{
-		SelranexButton button = Builder.button(message, gym, gym.transform, -8f, y, "");
-		text = button.GetComponentInChildren<tk2dTextMesh>();
-		return button;
 	}
 
 	static TextAsset[] grids(string path, int count)

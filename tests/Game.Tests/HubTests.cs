@@ -81,4 +81,107 @@ public class HubTests : PlayTest
 		Assert.Equal(50, SaveData.getCurrentMoney(GlobalManager.indexToSave));
 		noErrors();
 	}
+
+	[Fact]
+	public void TheComputerShowsTheDaysMailEquipsEarnedSpellsAndShowsTheStats()
+	{
+		start(true);
+		click("part2ButtonPressed");
+		wait(5f);
+		GlobalManager.instance.justEarnedSpell("s_drink");
+		Assert.Contains("Inbox (4)", look());
+		Assert.Contains("From: HR Subject: Your first assignment", look());
+		click("email1");
+		wait(0.5f);
+		Assert.Contains("Please report to the HR Department on floor 3.", look());
+		click("backButtonPressed");
+		wait(0.5f);
+		click("backButtonPressed");
+		wait(0.5f);
+
+		click("statsButtonPressed");
+		wait(0.5f);
+		Assert.Contains("Duels Won: 0", look());
+		click("backButtonPressed");
+		wait(0.5f);
+		click("spellsButtonPressed");
+		wait(0.5f);
+		click("spell1ButtonPressed");
+		wait(0.5f);
+		click("earnedSpell1");
+		wait(0.5f);
+		click("closeButtonPressed");
+		wait(1f);
+		Assert.Equal("s_drink", dungeon.spellID1);
+		Assert.Equal(DungeonManager.GameState.Running, dungeon.currentState);
+
+		walk(KeyCode.UpArrow, KeyCode.LeftArrow, KeyCode.UpArrow);
+		key(KeyCode.Return);
+		wait(1f);
+		Assert.Contains("/usr/cassie/Desktop", look());
+		noErrors();
+	}
+
+	void walk(params KeyCode[] steps)
+	{
+		foreach (KeyCode direction in steps) step(direction);
+	}
+
+	[Fact]
+	public void LeavingADepartmentEndsTheDayAndTheNextBeginsSaved()
+	{
+		start();
+		click("slot1ButtonPressed");
+		wait(2f);
+		goTo("Start", 1);
+		walk(KeyCode.RightArrow, KeyCode.RightArrow, KeyCode.RightArrow, KeyCode.RightArrow, KeyCode.RightArrow, KeyCode.RightArrow, KeyCode.RightArrow, KeyCode.RightArrow);
+		key(KeyCode.Return);
+		wait(3f);
+		Assert.Equal(2, dungeon.currentLevelIndex);
+		Assert.Contains("Another day done.", look());
+		key(KeyCode.Return);
+		wait(2f);
+		key(KeyCode.Return);
+		wait(5f);
+
+		Assert.Equal("Hub", DungeonManager.currentLevelSetName);
+		Assert.Equal(0, dungeon.currentLevelIndex);
+		Assert.Equal(1, GlobalManager.instance.dayNumber);
+		Assert.Equal(1, SaveData.getDayNumber(GlobalManager.indexToSave));
+		noErrors();
+	}
+
+	[Fact]
+	public void TheBedEndsTheDemoAtTheTitle()
+	{
+		start(true);
+		click("part2ButtonPressed");
+		wait(5f);
+		click("closeButtonPressed");
+		wait(1f);
+		walk(KeyCode.DownArrow, KeyCode.LeftArrow);
+		key(KeyCode.Return);
+		wait(2f);
+		key(KeyCode.Return);
+		wait(1f);
+		Assert.Contains("Leave the Demo?", look());
+		key(KeyCode.Return);
+		wait(3f);
+		Assert.Equal("TitleScene", Engine.sceneName);
+		noErrors();
+	}
+
+	[Fact]
+	public void TheFinaleReviewsThePerformanceThenReturnsToTheTitle()
+	{
+		startPart("part3ButtonPressed", "Finale", 1);
+		GlobalManager.instance.karmaGained = 3;
+		wait(15f);
+		Assert.Contains("Karma Gained: 3", look());
+		Assert.Contains("Recommendation: Get some rest!", look());
+		click("doneButtonPressed");
+		wait(3f);
+		Assert.Equal("TitleScene", Engine.sceneName);
+		noErrors();
+	}
 }

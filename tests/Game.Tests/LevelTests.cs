@@ -22,6 +22,7 @@ public class LevelTests : PlayTest
 		{
 			string[] parts = path.Split('/');
 			goTo(parts[1], int.Parse(parts[2]));
+			wait(2f);
 			Assert.Equal(parts[1], DungeonManager.currentLevelSetName);
 			Assert.Equal(int.Parse(parts[2]), DungeonManager.instance.currentLevelIndex);
 			Assert.Contains("@", Player.grid(DungeonManager.instance));
@@ -102,7 +103,7 @@ public class LevelTests : PlayTest
 		step(KeyCode.UpArrow);
 		for (int i = 0; i < 8; i++) step(KeyCode.RightArrow);
 		step(KeyCode.UpArrow);
-		Assert.Contains("Leave this department?", look());
+		Assert.Contains("Take the elevator?", look());
 		key(KeyCode.X);
 		wait(0.5f);
 		Assert.Equal(DungeonManager.GameState.Running, DungeonManager.instance.currentState);
