@@ -299,7 +299,8 @@ public static class Levels
 		level("Legal", 0, "anvil");
 		level("Finale", 0);
 		level("Finale", 1, null, Hub.roof);
-		level("NarrativeTest", 0);
+		level("NarrativeTest", 0, null, go => Builder.add<SunAndMoonStageDirector>(go).eventSequenceFile = "Levels/[lvl]/intermission");
+		level("NarrativeTest", 1);
 		level("Dream", 0, typeof(LostWoodsLevelGenerator), dream);
 	}
 

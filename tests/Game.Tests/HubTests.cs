@@ -184,4 +184,25 @@ public class HubTests : PlayTest
 		Assert.Equal("TitleScene", Engine.sceneName);
 		noErrors();
 	}
+
+	[Fact]
+	public void TheThirdNightOffersToGoOnOrToQuit()
+	{
+		startPart("part3ButtonPressed", "Hub", 2);
+		GlobalManager.instance.setDayNumber(2);
+		key(KeyCode.Return);
+		wait(2f);
+		key(KeyCode.Return);
+		wait(6f);
+		Assert.Equal("NarrativeTest", DungeonManager.currentLevelSetName);
+		Assert.Equal(3, GlobalManager.instance.dayNumber);
+		Assert.Contains("Three days on the job already.", look());
+		key(KeyCode.Return);
+		wait(1f);
+		Assert.Contains("Continue playing?", look());
+		key(KeyCode.X);
+		wait(3f);
+		Assert.Equal("TitleScene", Engine.sceneName);
+		noErrors();
+	}
 }
