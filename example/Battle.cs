@@ -175,6 +175,7 @@ public static class Battle
 		gm.holeOverlay = Builder.add<HoleOverlay>(Builder.obj("holeOverlay", root));
 		gm.enemyActionCard = Prefabs.cardIn(root);
 
+		Scenes.timerResetWindow();
 		Builder.finish(cam.gameObject);
 		Builder.finish(gmObj);
 	}

@@ -115,7 +115,20 @@ public static class Scenes
 		ui.gameObject.AddComponent<InputCamera>();
 		transitionSpawner();
 		Builder.add<DungeonLoader>(Builder.obj("DungeonLoader")).dungeonPrefab = Prefabs.dungeon;
+		timerResetWindow();
 		Builder.finish(world.gameObject);
 		Builder.finish(ui.gameObject);
+	}
+
+	// Asks, after a while without input, whether to go back to the title; it and the input camera move away from the game
+	public static void timerResetWindow()
+	{
+		GameObject go = Builder.obj("TimerResetWindow");
+		TimerResetWindow window = Builder.add<TimerResetWindow>(go);
+		window.resetObjs = Builder.obj("resetObjs", go);
+		Builder.text("question", window.resetObjs.transform, -6f, 2f, "Still there? Go back to the title?");
+		Builder.button("resetYesPressed", go, window.resetObjs.transform, -6f, -1f, "Yes");
+		Builder.button("resetNoPressed", go, window.resetObjs.transform, 2f, -1f, "No");
+		window.resetObjs.SetActive(false);
 	}
 }
