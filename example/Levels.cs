@@ -19,6 +19,7 @@ public static class Levels
 		"localBombEnemy", "bombEnemy", "decayEnemy", "summonerEnemy", "summonCircle", "movingNpc",
 		"healthFloor", "manaFloor", "moneyFloor", "conveyerRight", "knockBackTrap", "chest", "moneyChest",
 		"elevatorToHub", "resetCircle", "sequenceNpc", "extendedNpc", "teleporterRight", "bonusCash", "elevator",
+		"encounterWarp", "mine", "warpNpc",
 	};
 
 	public static void register()
@@ -38,6 +39,7 @@ public static class Levels
 		allTiles = new GameObject[tileOrder.Length];
 		for (int i = 0; i < tileOrder.Length; i++) allTiles[i] = tiles[tileOrder[i]];
 
+		Encounters.register();
 		levelSets();
 	}
 
@@ -137,6 +139,17 @@ public static class Levels
 		});
 		add<NormalTeleporter>("teleporterRight", t => t.relativeWarpPos = new Vector2(3, 0));
 		add<CashBonusTile>("bonusCash");
+		add<DungeonEncounterWarp>("encounterWarp", t => t.possibleEncounterRooms = new[] { "fight" });
+		add<DungeonEncounterWarp>("mine", t =>
+		{
+			t.possibleEncounterRooms = new[] { "[lvl]/mine" };
+			t.hidden = true;
+		});
+		add<DungeonEncounterWarpNPC>("warpNpc", t =>
+		{
+			t.introTextFile = "Levels/[lvl]/Chat/warp_npc";
+			t.encounterRoom = "office";
+		});
 
 		// The deckbuilders and services
 		add<DungeonPrinter>("printer", t => t.rewardID = "basic");
@@ -177,6 +190,23 @@ public static class Levels
 			t.afterTextFile = "Levels/[lvl]/Chat/secretary_after";
 		});
 		add<PaperRequestBlacksmith>("paperBlacksmith", t => t.chatFilename = "Levels/[lvl]/Chat/paper_request");
+
+		// The accountants' quests: each stands in a doorway until its books balance, then steps aside into the niche above
+		add<BalanceMoneyQuestNPC>("balanceMoneyNpc", t =>
+		{
+			t.questIntroFile = "Levels/[lvl]/Chat/balance_money";
+			t.questRepeatFile = "Levels/[lvl]/Chat/balance_money";
+			t.questCompleteFilename = "Levels/[lvl]/Chat/balance_money_complete";
+			t.afterQuestFilename = "Levels/[lvl]/Chat/balance_after";
+		});
+		add<BalanceLeftRightStepsQuestNPC>("balanceStepsNpc", t =>
+		{
+			t.questIntroFile = "Levels/[lvl]/Chat/balance_steps";
+			t.questRepeatFile = "Levels/[lvl]/Chat/balance_steps";
+			t.questIntroFileComplete = "Levels/[lvl]/Chat/balance_steps_complete";
+			t.questRepeatFileComplete = "Levels/[lvl]/Chat/balance_steps_complete";
+			t.afterQuestFilename = "Levels/[lvl]/Chat/balance_after";
+		});
 
 		// Dungeon enemies that fight as the special battle enemies
 		foreach (string id in new[] { "shield_basic", "draw_cards", "buff_on_lose", "burnout", "poison", "block_and_charge",
@@ -291,9 +321,11 @@ public static class Levels
 		random("Production", 0, new[] { "enemy_burnout", "enemy_poison", "enemy_block_and_charge", "enemy_double_buff" });
 		level("Production", 1);
 		random("Networking", 0, new[] { "enemy_hurts_self", "enemy_decay", "enemy_sneak_attack", "ghostEnemy" });
-		level("Networking", 1, "enemy_networking_boss");
+		level("Networking", 1, typeof(SweeperLevelGenerator), Encounters.sweeper);
+		level("Networking", 2, "enemy_networking_boss");
 		roomBased("Accounting", 0, new[] { "bombEnemy", "localBombEnemy", "enemy_debuff", "enemy_erase_power", "enemy_shield_and_buff", "enemy_shield_weapon" });
-		level("Accounting", 1);
+		level("Accounting", 1, typeof(RandomEncounterLevelGenerator), Encounters.randomEncounters);
+		level("Accounting", 2, "balanceMoneyNpc", "balanceStepsNpc");
 		level("IT", 0, "enemy_full_heal", "enemy_invincible", "enemy_lock", "enemy_switch_weapons", "attackEven", "attackOdd", "itBossComputer");
 		level("Escort", 0);
 		level("Legal", 0, "anvil");

@@ -92,15 +92,24 @@ public static class Player
 		return false;
 	}
 
-	public const string legend = "@ you, # wall, E enemy, N someone or something to talk to, > exit, ^ floor that acts, . floor";
+	public const string legend = "@ you, # wall, E enemy, N someone or something to talk to, > exit, ^ floor that acts, . floor, 1-8 mines around";
 
-	// One character a cell, the top row first
+	// One character a cell, the top row first; a revealed minesweeper clue shows its number
 	public static string grid(DungeonManager dungeon)
 	{
+		char[,] clues = new char[dungeon.gridWidth, dungeon.gridHeight];
+		foreach (MineClue clue in UnityEngine.Object.FindObjectsOfType<MineClue>())
+		{
+			if (!clue.hidden && clue.clueNumber > 0 && dungeon.inGrid(new Vector2(clue.gridX, clue.gridY))) clues[clue.gridX, clue.gridY] = (char)('0' + clue.clueNumber);
+		}
 		StringBuilder rows = new StringBuilder();
 		for (int y = dungeon.gridHeight - 1; y >= 0; y--)
 		{
-			for (int x = 0; x < dungeon.gridWidth; x++) rows.Append(cell(dungeon.creatureAtPoint(new Vector2(x, y)) ?? dungeon.floorAtPoint(new Vector2(x, y))));
+			for (int x = 0; x < dungeon.gridWidth; x++)
+			{
+				char c = cell(dungeon.creatureAtPoint(new Vector2(x, y)) ?? dungeon.floorAtPoint(new Vector2(x, y)));
+				rows.Append(c == '.' && clues[x, y] != 0 ? clues[x, y] : c);
+			}
 			rows.Append('\n');
 		}
 		return rows.Append(legend).ToString();
@@ -108,7 +117,7 @@ public static class Player
 
 	static char cell(DungeonTile tile)
 	{
-		if (tile == null) return '.';
+		if (tile == null || (tile is DungeonEncounterWarp && ((DungeonEncounterWarp)tile).hidden)) return '.';
 		if (tile.hasType(DungeonTile.TileTypes.PLAYER)) return '@';
 		if (tile.hasType(DungeonTile.TileTypes.WALL)) return '#';
 		if (tile.hasType(DungeonTile.TileTypes.ENEMY)) return 'E';

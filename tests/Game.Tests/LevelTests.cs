@@ -16,7 +16,7 @@ public class LevelTests : PlayTest
 	{
 		enterDungeon();
 		List<string> levels = new List<string>();
-		foreach (string path in Engine.registeredPrefabs) if (path.StartsWith("Levels/")) levels.Add(path);
+		foreach (string path in Engine.registeredPrefabs) if (path.StartsWith("Levels/") && !path.Contains("/Rooms/")) levels.Add(path);
 		Assert.Equal(14, new HashSet<string>(levels.ConvertAll(p => p.Split('/')[1])).Count);
 		foreach (string path in levels)
 		{

@@ -1,0 +1,89 @@
+using UnityEngine;
+using Xunit;
+
+public class EncounterTests : PlayTest
+{
+	DungeonManager dungeon { get { return DungeonManager.instance; } }
+
+	void enterFloor(string set, int index)
+	{
+		start();
+		click("slot1ButtonPressed");
+		wait(2f);
+		goTo(set, index);
+	}
+
+	void walk(params KeyCode[] steps)
+	{
+		foreach (KeyCode direction in steps) step(direction);
+	}
+
+	[Fact]
+	public void AMineLeadsIntoAFightRoomAndItsExitBackToTheKeptFloor()
+	{
+		enterFloor("Networking", 1);
+		Assert.Contains("#@1", Player.grid(dungeon));
+		walk(KeyCode.RightArrow, KeyCode.RightArrow);
+		key(KeyCode.DownArrow);
+		wait(3f);
+
+		Assert.True(dungeon.inEncounterRoom);
+		Assert.Contains("E", Player.grid(dungeon));
+		step(KeyCode.LeftArrow);
+		Assert.Contains("Return to Office?", look());
+		key(KeyCode.Return);
+		wait(3f);
+
+		Assert.False(dungeon.inEncounterRoom);
+		Assert.Equal(new Vector2(3, 3), dungeon.player.gridPos);
+		Assert.Equal(2, dungeon.enemies.FindAll(e => e is DungeonEncounterWarp).Count);
+		noErrors();
+	}
+
+	[Fact]
+	public void TheWarpNpcAsksThenOpensItsOffice()
+	{
+		enterFloor("Networking", 1);
+		walk(KeyCode.DownArrow, KeyCode.DownArrow, KeyCode.DownArrow);
+		key(KeyCode.Return);
+		wait(3f);
+		key(KeyCode.Return);
+		wait(1f);
+		Assert.Contains("Step into office?", look());
+		key(KeyCode.Return);
+		wait(3f);
+		Assert.True(dungeon.inEncounterRoom);
+		Assert.Equal(new Vector2(2, 1), dungeon.player.gridPos);
+		noErrors();
+	}
+
+	[Fact]
+	public void TheRandomEncounterFloorOpensItsWarps()
+	{
+		enterFloor("Accounting", 1);
+		Assert.Equal(2, dungeon.enemies.FindAll(e => e is DungeonEncounterWarp).Count);
+		noErrors();
+	}
+
+	[Fact]
+	public void AQuestNpcStepsAsideOnceItsQuestIsMetAndNotBefore()
+	{
+		enterFloor("Accounting", 2);
+		walk(KeyCode.RightArrow, KeyCode.RightArrow, KeyCode.RightArrow);
+		key(KeyCode.Return);
+		wait(3f);
+		Assert.Contains("Perfectly balanced.", look());
+		key(KeyCode.Return);
+		wait(2f);
+		Assert.Null(dungeon.creatureAtPoint(new Vector2(4, 2)));
+
+		walk(KeyCode.RightArrow, KeyCode.RightArrow, KeyCode.RightArrow, KeyCode.RightArrow, KeyCode.RightArrow);
+		key(KeyCode.Return);
+		wait(3f);
+		Assert.Contains("Steps left: 0. Steps right: 6.", look());
+		key(KeyCode.Return);
+		wait(2f);
+		Assert.NotNull(dungeon.creatureAtPoint(new Vector2(8, 2)));
+		noErrors();
+	}
+}
