@@ -93,6 +93,7 @@ public static class Levels
 		{
 			t.flipTextPrefab = flipText;
 			t.onDieChatFile = "Levels/[lvl]/Chat/decay_die";
+			Builder.add<ObjShake>(t.gameObject);
 		});
 		add<DungeonSummonerEnemy>("summonerEnemy");
 		add<DungeonSummonCircle>("summonCircle", t =>
@@ -208,6 +209,40 @@ public static class Levels
 			t.afterQuestFilename = "Levels/[lvl]/Chat/balance_after";
 		});
 
+		add<BalanceMpQuestNPC>("balanceMpNpc", t =>
+		{
+			t.questIntroFile = t.questRepeatFile = "Levels/[lvl]/Chat/balance_mp";
+			t.questIntroFileComplete = t.questRepeatFileComplete = "Levels/[lvl]/Chat/balance_mp_complete";
+			t.afterQuestFilename = "Levels/[lvl]/Chat/balance_after";
+		});
+		add<BalanceKeyQuestNPC>("balanceKeyNpc", t =>
+		{
+			t.questIntroFile = t.questRepeatFile = "Levels/[lvl]/Chat/balance_key";
+			t.questIntroFileComplete = t.questRepeatFileComplete = "Levels/[lvl]/Chat/balance_key_complete";
+			t.afterQuestFilename = "Levels/[lvl]/Chat/balance_after";
+		});
+		add<AllEnemiesDefeatedQuestNPC>("allEnemiesNpc", t =>
+		{
+			t.questIntroFile = t.questRepeatFile = "Levels/[lvl]/Chat/all_enemies";
+			t.questCompleteFilename = "Levels/[lvl]/Chat/all_enemies_complete";
+			t.afterQuestFilename = "Levels/[lvl]/Chat/balance_after";
+		});
+		add<NetworkingBossPrereqEnemy>("sagesGuard", t =>
+		{
+			t.chatFilename = t.questIncompleteFilename = "Levels/[lvl]/Chat/sages_guard";
+			t.questCompleteFilename = "Levels/[lvl]/Chat/sages_guard_complete";
+			t.afterQuestFilename = "Levels/[lvl]/Chat/sages_guard_complete";
+			t.questCompletePath = new[] { new Vector2(0, 1) };
+		});
+
+		add<MinEnemiesQuestEnemy>("minEnemiesBoss", t =>
+		{
+			t.battleEnemyID = "lvl_1_basic_summoner";
+			t.minEnemiesToFightMe = 1;
+			t.questIncompleteFilename = "Levels/[lvl]/Chat/min_enemies_boss";
+			t.questCompleteFilename = "Levels/[lvl]/Chat/min_enemies_boss_ready";
+		});
+
 		// Dungeon enemies that fight as the special battle enemies
 		foreach (string id in new[] { "shield_basic", "draw_cards", "buff_on_lose", "burnout", "poison", "block_and_charge",
 			"double_buff", "hurts_self", "decay", "sneak_attack", "debuff", "erase_power", "shield_and_buff", "shield_weapon",
@@ -319,13 +354,18 @@ public static class Levels
 		level("Gym", 0, null, Hub.gym);
 		level("Tower2", 0, "enemy_tower", "enemy_tower_boss");
 		random("Production", 0, new[] { "enemy_burnout", "enemy_poison", "enemy_block_and_charge", "enemy_double_buff" });
-		level("Production", 1);
+		level("Production", 1, null, go =>
+		{
+			go.GetComponent<LevelGenerator>().localPrefabs = prefabs("minEnemiesBoss");
+			Builder.add<MinEnemiesQuest>(go).id = "min_enemies_quest";
+			Builder.add<ProductionPuzzleEvents>(go);
+		});
 		random("Networking", 0, new[] { "enemy_hurts_self", "enemy_decay", "enemy_sneak_attack", "ghostEnemy" });
 		level("Networking", 1, typeof(SweeperLevelGenerator), Encounters.sweeper);
-		level("Networking", 2, "enemy_networking_boss");
+		level("Networking", 2, "enemy_networking_boss", "sagesGuard");
 		roomBased("Accounting", 0, new[] { "bombEnemy", "localBombEnemy", "enemy_debuff", "enemy_erase_power", "enemy_shield_and_buff", "enemy_shield_weapon" });
 		level("Accounting", 1, typeof(RandomEncounterLevelGenerator), Encounters.randomEncounters);
-		level("Accounting", 2, "balanceMoneyNpc", "balanceStepsNpc");
+		level("Accounting", 2, "balanceMoneyNpc", "balanceStepsNpc", "balanceMpNpc", "balanceKeyNpc", "allEnemiesNpc");
 		level("IT", 0, "enemy_full_heal", "enemy_invincible", "enemy_lock", "enemy_switch_weapons", "attackEven", "attackOdd", "itBossComputer");
 		level("Escort", 0);
 		level("Legal", 0, "anvil");

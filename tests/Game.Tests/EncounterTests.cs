@@ -86,4 +86,30 @@ public class EncounterTests : PlayTest
 		Assert.NotNull(dungeon.creatureAtPoint(new Vector2(8, 2)));
 		noErrors();
 	}
+
+	[Fact]
+	public void TheSummonerFightsOnlyOnceEnoughOfTheFloorsEnemiesAreBeaten()
+	{
+		enterFloor("Production", 1);
+		MinEnemiesQuest quest = (MinEnemiesQuest)dungeon.getLevelEventsById("min_enemies_quest");
+		dungeon.removeEnemy(dungeon.enemies.Find(e => e is DungeonEnemyRook));
+		walk(KeyCode.DownArrow, KeyCode.DownArrow, KeyCode.DownArrow);
+		wait(1f);
+		walk(KeyCode.RightArrow, KeyCode.RightArrow, KeyCode.RightArrow, KeyCode.RightArrow, KeyCode.RightArrow);
+		key(KeyCode.Return);
+		wait(3f);
+		Assert.Contains("Beat 1 of my monsters first.", look());
+		Assert.Contains("have beaten 0.", look());
+		key(KeyCode.Return);
+		wait(1f);
+
+		quest.onEnemyDefeated();
+		key(KeyCode.Return);
+		wait(3f);
+		Assert.Contains("Now face me!", look());
+		key(KeyCode.Return);
+		wait(1f);
+		Assert.Contains("Battle this enemy?", look());
+		noErrors();
+	}
 }
