@@ -19,13 +19,15 @@ public static class Encounters
 		darkness = Prefabs.prefab(dark);
 
 		GameObject exit = Levels.tile<DungeonEncounterExit>("encounterExit");
-		room<EncounterRoomDefeatAll>("EncounterRooms/fight", "EncounterRooms/fight", exit, room =>
+		GameObject respawnMark = Prefabs.sprite("RespawnMark");
+		System.Action<EncounterRoomDefeatAll> defeatAll = room =>
 		{
 			room.zapPrefab = Prefabs.zap;
-			room.respawnMarkPrefab = Prefabs.sprite("RespawnMark");
-		});
+			room.respawnMarkPrefab = respawnMark;
+		};
+		room("EncounterRooms/fight", "EncounterRooms/fight", exit, defeatAll);
 		room<EncounterRoom>("EncounterRooms/office", "EncounterRooms/office", exit, null);
-		room<EncounterRoom>("Levels/Networking/Rooms/mine", "EncounterRooms/fight", exit, null);
+		room("Levels/Networking/Rooms/mine", "EncounterRooms/fight", exit, defeatAll);
 	}
 
 	// A room read from its grid: the way back where it is entered (l0 beside ex), enemies on the ee and ed spots

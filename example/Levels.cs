@@ -78,7 +78,11 @@ public static class Levels
 	{
 		add<DungeonTile>("wall", t => t.type = DungeonTile.TileTypes.WALL);
 		add<DungeonNPC>("coworker", t => t.chatFilename = "GeneralChat/coworker");
-		add<DungeonEnemy>("enemy", t => t.shouldPathToPlayer = true);
+		add<DungeonEnemy>("enemy", t =>
+		{
+			t.tileID = "enemy";
+			t.shouldPathToPlayer = true;
+		});
 		add<DungeonEnemyHorizontal>("horizontalEnemy");
 		add<DungeonEnemyVertical>("verticalEnemy");
 		add<DungeonEnemyRook>("rookEnemy");

@@ -112,4 +112,23 @@ public class EncounterTests : PlayTest
 		Assert.Contains("Battle this enemy?", look());
 		noErrors();
 	}
+
+	[Fact]
+	public void AFightRoomRespawnsABeatenEnemyWhileAnotherRemains()
+	{
+		enterFloor("Networking", 1);
+		walk(KeyCode.RightArrow, KeyCode.RightArrow);
+		key(KeyCode.DownArrow);
+		wait(3f);
+		System.Predicate<DungeonEnemy> isEnemy = e => e.hasType(DungeonTile.TileTypes.ENEMY);
+		Assert.Equal(2, dungeon.enemies.FindAll(isEnemy).Count);
+
+		dungeon.enemies.Find(isEnemy).die();
+		wait(1f);
+		Assert.Single(dungeon.enemies.FindAll(isEnemy));
+		step(KeyCode.RightArrow);
+		wait(3f);
+		Assert.Equal(2, dungeon.enemies.FindAll(isEnemy).Count);
+		noErrors();
+	}
 }
