@@ -26,11 +26,17 @@ public static class Encounters
 			room.respawnMarkPrefab = respawnMark;
 		};
 		room("EncounterRooms/fight", "EncounterRooms/fight", exit, defeatAll);
-		room<EncounterRoom>("EncounterRooms/office", "EncounterRooms/office", exit, null);
+		room<EncounterRoom>("EncounterRooms/office", "EncounterRooms/office", exit, room =>
+		{
+			EncounterRoomQuest quest = Builder.add<EncounterRoomQuest>(room.gameObject);
+			quest.exitToSpawnPrefab = exit;
+			quest.zapPrefab = Prefabs.zap;
+		});
 		room("Levels/Networking/Rooms/mine", "EncounterRooms/fight", exit, defeatAll);
 	}
 
-	// A room read from its grid: the way back where it is entered (l0 beside ex), enemies on the ee and ed spots
+	// A room read from its grid: the way back where it is entered (l0 beside ex), enemies on the ee and ed spots; the
+	// office has no way back until its enemies are beaten
 	static void room<T>(string path, string grid, GameObject exit, System.Action<T> setUp) where T : EncounterRoom
 	{
 		GameObject go = Builder.obj(path);

@@ -247,6 +247,25 @@ public static class Levels
 			t.questCompleteFilename = "Levels/[lvl]/Chat/min_enemies_boss_ready";
 		});
 
+		add<AllEnemiesDefeatedAtOnceQuestNPC>("atOnceNpc", t =>
+		{
+			t.questIntroFile = "Levels/[lvl]/Chat/at_once";
+			t.questRepeatFile = "Levels/[lvl]/Chat/at_once";
+			t.questCompleteFilename = "Levels/[lvl]/Chat/at_once_complete";
+			t.afterQuestFilename = "Levels/[lvl]/Chat/at_once_complete";
+			t.respawnFile = "Levels/[lvl]/Chat/at_once_respawn";
+			t.pointToRespawnSummoner = new Vector2(6, 3);
+			t.pointsToRespawnCircles = new[] { new Vector2(2, 2), new Vector2(8, 2) };
+			t.summonerPrefab = tiles["summonerEnemy"];
+			t.circlePrefab = tiles["summonCircle"];
+			t.zapPrefab = Prefabs.zap;
+		});
+		add<Level2StairEnemy>("stairEnemy", t =>
+		{
+			t.questIncompleteFilename = "Levels/[lvl]/Chat/stair_enemy";
+			t.questCompleteFilename = "Levels/[lvl]/Chat/stair_enemy_ready";
+		});
+
 		// Dungeon enemies that fight as the special battle enemies
 		foreach (string id in new[] { "shield_basic", "draw_cards", "buff_on_lose", "burnout", "poison", "block_and_charge",
 			"double_buff", "hurts_self", "decay", "sneak_attack", "debuff", "erase_power", "shield_and_buff", "shield_weapon",
@@ -342,7 +361,11 @@ public static class Levels
 	static void levelSets()
 	{
 		level("Start", 0);
-		level("Start", 1);
+		level("Start", 1, null, go =>
+		{
+			go.GetComponent<LevelGenerator>().localPrefabs = prefabs("stairEnemy");
+			Builder.add<IntroLevel2>(go).id = "intro_level_2";
+		});
 		level("Hub", 0, typeof(HubLevelGenerator), go =>
 		{
 			go.GetComponent<HubLevelGenerator>().gridFiles = grids("Hub/day", 5);
@@ -352,7 +375,7 @@ public static class Levels
 		level("Hub", 2, null, go => Builder.add<SunAndMoonStageDirector>(go).eventSequenceFile = "Levels/[lvl]/night");
 		roomBased("Test", 0, new[] { "enemy", "enemy_shield_basic", "horizontalEnemy", "verticalEnemy" });
 		roomBased("Test", 1, new[] { "enemy_draw_cards", "enemy_buff_on_lose", "rookEnemy", "ghostEnemy" });
-		level("Test", 2);
+		level("Test", 2, "atOnceNpc");
 		level("Test", 3, "printer", "shredder", "microwave", "frontFiler", "coffeeMachine", "waterCooler", "spellComputer",
 			"rewardTrap", "deleteTrap", "moveTrap", "lockedDoor", "cardRequest", "monsterSecretary", "paperBlacksmith");
 		level("Gym", 0, null, Hub.gym);

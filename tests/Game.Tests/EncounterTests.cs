@@ -131,4 +131,34 @@ public class EncounterTests : PlayTest
 		Assert.Equal(2, dungeon.enemies.FindAll(isEnemy).Count);
 		noErrors();
 	}
+
+	[Fact]
+	public void TheSummonerComesBackUnlessItsWholeTroopIsBeatenAtOnce()
+	{
+		enterFloor("Test", 2);
+		dungeon.creatureAtPoint(new Vector2(6, 3)).GetComponent<DungeonEnemy>().die();
+		wait(1f);
+		Assert.Contains("Not all at once. They're back!", look());
+		key(KeyCode.Return);
+		wait(2f);
+		key(KeyCode.Return);
+		wait(1f);
+		Assert.IsType<DungeonSummonerEnemy>(dungeon.creatureAtPoint(new Vector2(6, 3)));
+
+		DungeonEnemy summoner = dungeon.enemies.Find(e => e is DungeonSummonerEnemy);
+		foreach (DungeonEnemy enemy in dungeon.enemies.ToArray()) if (enemy != summoner) enemy.die();
+		wait(1f);
+		summoner.die();
+		wait(1f);
+		Assert.Empty(dungeon.enemies);
+		walk(KeyCode.DownArrow, KeyCode.DownArrow);
+		for (int i = 0; i < 8; i++) step(KeyCode.RightArrow);
+		key(KeyCode.Return);
+		wait(3f);
+		Assert.Contains("All of them at once!", look());
+		key(KeyCode.Return);
+		wait(2f);
+		Assert.Null(dungeon.creatureAtPoint(new Vector2(9, 2)));
+		noErrors();
+	}
 }
