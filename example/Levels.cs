@@ -19,7 +19,7 @@ public static class Levels
 		"localBombEnemy", "bombEnemy", "decayEnemy", "summonerEnemy", "summonCircle", "movingNpc",
 		"healthFloor", "manaFloor", "moneyFloor", "conveyerRight", "knockBackTrap", "chest", "moneyChest",
 		"elevatorToHub", "resetCircle", "sequenceNpc", "extendedNpc", "teleporterRight", "bonusCash", "elevator",
-		"encounterWarp", "mine", "warpNpc",
+		"encounterWarp", "mine", "warpNpc", "puzzleSpawner",
 	};
 
 	public static void register()
@@ -149,6 +149,18 @@ public static class Levels
 		{
 			t.possibleEncounterRooms = new[] { "[lvl]/mine" };
 			t.hidden = true;
+		});
+		add<SweeperPuzzleSpawner>("puzzleSpawner", t =>
+		{
+			t.warpTilePrefab = tile<DungeonEncounterWarpTeleporter>("teleportWarp", warp =>
+			{
+				warp.hidden = true;
+				warp.warpPos = new Vector2(1, 4);
+			});
+			t.relativeMinBound = new Vector2(-3, -2);
+			t.relativeMaxBound = new Vector2(0, -1);
+			t.forbiddenRelativePoints = new[] { new Vector2(0, -2) };
+			t.numWarpTiles = 2;
 		});
 		add<DungeonEncounterWarpNPC>("warpNpc", t =>
 		{

@@ -36,7 +36,7 @@ public class EncounterTests : PlayTest
 
 		Assert.False(dungeon.inEncounterRoom);
 		Assert.Equal(new Vector2(3, 3), dungeon.player.gridPos);
-		Assert.Equal(2, dungeon.enemies.FindAll(e => e is DungeonEncounterWarp).Count);
+		Assert.Single(dungeon.enemies.FindAll(e => e.GetType() == typeof(DungeonEncounterWarp)));
 		noErrors();
 	}
 
@@ -159,6 +159,21 @@ public class EncounterTests : PlayTest
 		key(KeyCode.Return);
 		wait(2f);
 		Assert.Null(dungeon.creatureAtPoint(new Vector2(9, 2)));
+		noErrors();
+	}
+
+	[Fact]
+	public void AHiddenTeleporterSendsThePlayerBackAndReadsTheNextClue()
+	{
+		enterFloor("Networking", 1);
+		DungeonEncounterWarpTeleporter teleporter = (DungeonEncounterWarpTeleporter)dungeon.enemies.Find(e => e is DungeonEncounterWarpTeleporter);
+		walk(KeyCode.DownArrow);
+		teleporter.activateTrap();
+		wait(4f);
+
+		Assert.Equal(new Vector2(1, 4), dungeon.player.gridPos);
+		Assert.Contains("Back at the start!", look());
+		Assert.Equal(2, dungeon.enemies.FindAll(e => e is DungeonEncounterWarpTeleporter).Count);
 		noErrors();
 	}
 }
