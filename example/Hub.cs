@@ -40,7 +40,7 @@ public static class Hub
 	}
 
 	// The desktop's icons, the inbox's e-mails, one e-mail read, the spells to equip and the stats
-	static ComputerWindow computerWindow(Transform level)
+	public static ComputerWindow computerWindow(Transform level)
 	{
 		GameObject go = Builder.obj("ComputerWindow", level, 4f, -20f);
 		ComputerWindow window = Builder.add<ComputerWindow>(go);

@@ -413,6 +413,17 @@ public static class Levels
 		level("NarrativeTest", 0, null, go => Builder.add<SunAndMoonStageDirector>(go).eventSequenceFile = "Levels/[lvl]/intermission");
 		level("NarrativeTest", 1);
 		level("Dream", 0, typeof(LostWoodsLevelGenerator), dream);
+		level("Dream", 1, null, go =>
+		{
+			go.GetComponent<LevelGenerator>().localPrefabs = new[] { tile<NormalTeleporter>("teleporterBack", t => t.relativeWarpPos = new Vector2(-3, 0)) };
+			Builder.add<MoveOnAfterTeleports>(go).neededTeleports = 3;
+		});
+		level("Dream", 2, null, go =>
+		{
+			DreamEmailStageDirector director = Builder.add<DreamEmailStageDirector>(go);
+			director.eventSequenceFile = "Levels/[lvl]/wake_up";
+			director.computerWindow = Hub.computerWindow(go.transform);
+		});
 	}
 
 	static TextAsset[] grids(string path, int count)
@@ -437,5 +448,6 @@ public static class Levels
 		GameObject darkness = Builder.obj("Darkness");
 		Builder.add<DarknessTile>(darkness);
 		gen.darknessTilePrefab = Prefabs.prefab(darkness);
+		Builder.add<LostWoodsEvents>(go).resetChatFiles = new[] { "Levels/[lvl]/Chat/woods_reset_0", "Levels/[lvl]/Chat/woods_reset_1" };
 	}
 }

@@ -1,0 +1,88 @@
+using System.Collections.Generic;
+using UnityEngine;
+using Xunit;
+
+public class StoryTests : PlayTest
+{
+	DungeonManager dungeon { get { return DungeonManager.instance; } }
+
+	void enterFloor(string set, int index)
+	{
+		start();
+		click("slot1ButtonPressed");
+		wait(2f);
+		goTo(set, index);
+	}
+
+	void walk(params KeyCode[] steps)
+	{
+		foreach (KeyCode direction in steps) step(direction);
+	}
+
+	void closeChat()
+	{
+		key(KeyCode.Return);
+		wait(2f);
+		key(KeyCode.Return);
+		wait(1f);
+	}
+
+	// From the clearing's middle to the way out on that side, around the filer
+	static readonly Dictionary<string, KeyCode[]> toExit = new Dictionary<string, KeyCode[]>
+	{
+		{ "rock", new[] { KeyCode.LeftArrow, KeyCode.UpArrow, KeyCode.UpArrow, KeyCode.UpArrow, KeyCode.RightArrow, KeyCode.UpArrow } },
+		{ "paper", new[] { KeyCode.RightArrow, KeyCode.RightArrow, KeyCode.RightArrow, KeyCode.RightArrow, KeyCode.UpArrow, KeyCode.RightArrow } },
+		{ "scissors", new[] { KeyCode.DownArrow, KeyCode.DownArrow } },
+		{ "mana", new[] { KeyCode.LeftArrow, KeyCode.LeftArrow, KeyCode.LeftArrow, KeyCode.LeftArrow, KeyCode.UpArrow, KeyCode.LeftArrow } },
+	};
+
+	static string kind(string cardID)
+	{
+		foreach (string k in toExit.Keys) if (cardID.StartsWith(k)) return k;
+		return null;
+	}
+
+	[Fact]
+	public void TheLostWoodsLetThroughOnlyTheWayTheDecksOrderShows()
+	{
+		enterFloor("Dream", 0);
+		Assert.Contains("Dark woods all around.", look());
+		closeChat();
+		string right = kind(dungeon.currentDeck[dungeon.currentDeck.Count - 1]);
+
+		walk(toExit[right]);
+		wait(2f);
+		Assert.Equal(1, LostWoodsLevelGenerator.currentWoodsIndex);
+		Assert.Equal(0, dungeon.currentLevelIndex);
+
+		// the first card shows its way twice or more (its value); another way out, stepped on, starts over
+		ActiveDungeonTile.Dir wrong = right == "scissors" ? ActiveDungeonTile.Dir.Up : ActiveDungeonTile.Dir.Down;
+		foreach (LostWoodsExit exit in Object.FindObjectsOfType<LostWoodsExit>()) if (exit.exitDirection == wrong) exit.activateTrap();
+		wait(3f);
+		Assert.Equal(0, LostWoodsLevelGenerator.currentWoodsIndex);
+		Assert.Contains("Back where I started.", look());
+		noErrors();
+	}
+
+	[Fact]
+	public void ThreeTeleportsWakeThePlayerAtTheComputerAndTheDreamEnds()
+	{
+		enterFloor("Dream", 1);
+		for (int i = 0; i < 3; i++)
+		{
+			walk(KeyCode.RightArrow, KeyCode.RightArrow, KeyCode.RightArrow);
+			wait(0.5f);
+		}
+		wait(3f);
+		Assert.Equal(2, dungeon.currentLevelIndex);
+		Assert.Contains("I must have fallen asleep", look());
+		closeChat();
+		Assert.Contains("From: ??? Subject: Were you dreaming?", look());
+		click("closeButtonPressed");
+		wait(4f);
+
+		Assert.True(GlobalManager.instance.haveWeSeenSequenceTrigger("Dream-complete"));
+		Assert.Equal("Hub", DungeonManager.currentLevelSetName);
+		noErrors();
+	}
+}
