@@ -411,7 +411,30 @@ public static class Levels
 		level("Finale", 0);
 		level("Finale", 1, null, Hub.roof);
 		level("NarrativeTest", 0, null, go => Builder.add<SunAndMoonStageDirector>(go).eventSequenceFile = "Levels/[lvl]/intermission");
-		level("NarrativeTest", 1);
+		level("NarrativeTest", 1, null, go =>
+		{
+			go.GetComponent<LevelGenerator>().localPrefabs = new[]
+			{
+				tile<DungeonEventTrigger>("meetingTrigger", t =>
+				{
+					StageDirector director = Builder.add<StageDirector>(t.gameObject);
+					director.requiresManualTrigger = true;
+					director.eventSequenceFile = "Levels/[lvl]/meeting";
+					director.zapPrefab = Prefabs.zap;
+				}),
+				tile<DungeonStageDirectorNPC>("narrator", t =>
+				{
+					t.tileID = "narrator";
+					t.stageDirectorToStart = "narrator_story";
+					t.chatFilename = "Levels/[lvl]/Chat/narrator_again";
+				}),
+				tile<DungeonTile>("gift", t => t.tileID = "gift"),
+			};
+			StageDirector story = Builder.add<StageDirector>(go);
+			story.id = "narrator_story";
+			story.requiresManualTrigger = true;
+			story.eventSequenceFile = "Levels/[lvl]/narrator_story";
+		});
 		level("Dream", 0, typeof(LostWoodsLevelGenerator), dream);
 		level("Dream", 1, null, go =>
 		{

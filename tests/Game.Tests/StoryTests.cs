@@ -85,4 +85,36 @@ public class StoryTests : PlayTest
 		Assert.Equal("Hub", DungeonManager.currentLevelSetName);
 		noErrors();
 	}
+
+	[Fact]
+	public void ATriggerTileAndAStoryNpcEachStartTheirStageSequence()
+	{
+		enterFloor("NarrativeTest", 1);
+		walk(KeyCode.DownArrow, KeyCode.RightArrow);
+		step(KeyCode.RightArrow);
+		wait(2f);
+		Assert.Contains("Wait there! I have something for you.", look());
+		Assert.Equal(DungeonManager.GameState.Text, dungeon.currentState);
+		key(KeyCode.Return);
+		wait(3f);
+
+		Assert.IsType<DungeonStageDirectorNPC>(dungeon.creatureAtPoint(new Vector2(4, 2)));
+		Assert.Equal(25, dungeon.playerMoney);
+		Assert.Null(dungeon.creatureAtPoint(new Vector2(6, 3)));
+		Assert.Contains("A card approaches!", look());
+		click("cardOneButton");
+		wait(2f);
+		Assert.Contains("rock_3", dungeon.currentDeck);
+		Assert.True(GlobalManager.instance.haveWeSeenSequenceTrigger("met-narrator"));
+		Assert.Equal(DungeonManager.GameState.Running, dungeon.currentState);
+
+		step(KeyCode.RightArrow);
+		key(KeyCode.Return);
+		wait(3f);
+		Assert.Contains("Off you go, back to", look());
+		closeChat();
+		wait(3f);
+		Assert.Equal("Hub", DungeonManager.currentLevelSetName);
+		noErrors();
+	}
 }
