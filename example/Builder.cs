@@ -24,6 +24,7 @@ public static class Builder
 		{ typeof(SelectCardWindow), new[] { typeof(DeckDisplayWindow) } },
 		{ typeof(BattleMoveToFrontCardWindow), new[] { typeof(DeckDisplayWindow) } },
 		{ typeof(Card), new[] { typeof(Animator), typeof(SpriteRenderer) } },
+		{ typeof(PulseShake), new[] { typeof(ObjShake) } },
 	};
 
 	public static GameObject obj(string name, Transform parent = null, float x = 0f, float y = 0f)

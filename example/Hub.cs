@@ -10,9 +10,7 @@ public static class Hub
 		intro.id = "hub_intro";
 		intro.eventSequenceFile = "Levels/[lvl]/hub_intro";
 		intro.computerWindow = computerWindow(go.transform);
-		GameObject titleCard = Builder.obj("TitleCard");
-		Builder.text("text", titleCard.transform, 0f, 0f, "Another day at the office");
-		intro.titleCardPrefab = Prefabs.prefab(titleCard);
+		intro.titleCardPrefab = titleCard("Another day at the office");
 		go.GetComponent<LevelGenerator>().localPrefabs = new[]
 		{
 			Levels.tile<ComputerDesk>("desk", t => t.additionalGridPos = new Vector2[0]),
@@ -37,6 +35,14 @@ public static class Hub
 		director.reviewText = Builder.add<StyledText>(Builder.obj("reviewText", go, 4f, 5f));
 		director.doneButton = Builder.button("doneButtonPressed", go, go.transform, 4f, -2f, "Done").gameObject;
 		director.doneButton.SetActive(false);
+	}
+
+	// A title over the screen while a level's intro runs
+	public static GameObject titleCard(string title)
+	{
+		GameObject card = Builder.obj("TitleCard");
+		Builder.text("text", card.transform, 0f, 0f, title);
+		return Prefabs.prefab(card);
 	}
 
 	// The desktop's icons, the inbox's e-mails, one e-mail read, the spells to equip and the stats

@@ -293,6 +293,7 @@ public static class Levels
 		{
 			t.battleEnemyID = "anvil";
 			t.introTextFile = "Levels/[lvl]/Chat/anvil_intro";
+			Builder.add<PulseShake>(t.gameObject).enabled = false;
 		});
 	}
 
@@ -335,7 +336,7 @@ public static class Levels
 		return Prefabs.prefab(go);
 	}
 
-	static void roomBased(string set, int index, string[] enemies)
+	static void roomBased(string set, int index, string[] enemies, Action<GameObject> events = null)
 	{
 		GameObject[] rooms = { room("plain"), room("pillars"), room("floors") };
 		GameObject[] exitRooms = { room("exit") };
@@ -352,6 +353,7 @@ public static class Levels
 			gen.maybeSpawnBonusTiles = prefabs("bonusCash");
 			gen.minNumBonusTiles = 1;
 			gen.maxNumBonusTiles = 2;
+			if (events != null) events(go);
 		});
 	}
 
@@ -385,7 +387,12 @@ public static class Levels
 		});
 		level("Hub", 1, null, Hub.elevator);
 		level("Hub", 2, null, go => Builder.add<SunAndMoonStageDirector>(go).eventSequenceFile = "Levels/[lvl]/night");
-		roomBased("Test", 0, new[] { "enemy", "enemy_shield_basic", "horizontalEnemy", "verticalEnemy" });
+		roomBased("Test", 0, new[] { "enemy", "enemy_shield_basic", "horizontalEnemy", "verticalEnemy" }, go =>
+		{
+			HRIntro intro = Builder.add<HRIntro>(go);
+			intro.eventSequenceFile = "Levels/[lvl]/hr_intro";
+			intro.titleCardPrefab = Hub.titleCard("F3. HR Department");
+		});
 		roomBased("Test", 1, new[] { "enemy_draw_cards", "enemy_buff_on_lose", "rookEnemy", "ghostEnemy" });
 		level("Test", 2, "atOnceNpc");
 		level("Test", 3, "printer", "shredder", "microwave", "frontFiler", "coffeeMachine", "waterCooler", "spellComputer",
@@ -407,7 +414,11 @@ public static class Levels
 		level("Accounting", 2, "balanceMoneyNpc", "balanceStepsNpc", "balanceMpNpc", "balanceKeyNpc", "allEnemiesNpc");
 		level("IT", 0, "enemy_full_heal", "enemy_invincible", "enemy_lock", "enemy_switch_weapons", "attackEven", "attackOdd", "itBossComputer");
 		level("Escort", 0);
-		level("Legal", 0, "anvil");
+		level("Legal", 0, null, go =>
+		{
+			go.GetComponent<LevelGenerator>().localPrefabs = prefabs("anvil");
+			Builder.add<LegalStageDirector>(go).eventSequenceFile = "Levels/[lvl]/legal_intro";
+		});
 		level("Finale", 0);
 		level("Finale", 1, null, Hub.roof);
 		level("NarrativeTest", 0, null, go => Builder.add<SunAndMoonStageDirector>(go).eventSequenceFile = "Levels/[lvl]/intermission");

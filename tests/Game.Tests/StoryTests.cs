@@ -117,4 +117,17 @@ public class StoryTests : PlayTest
 		Assert.Equal("Hub", DungeonManager.currentLevelSetName);
 		noErrors();
 	}
+
+	[Fact]
+	public void TheLegalFloorShakesAndTheAnvilPulsesWhileItsIntroSpeaks()
+	{
+		enterFloor("Legal", 0);
+		PulseShake pulse = dungeon.creatureAtPoint(new Vector2(3, 2)).GetComponent<PulseShake>();
+		Assert.Contains("The whole floor shakes.", look());
+		Assert.True(pulse.enabled);
+		closeChat();
+		Assert.False(pulse.enabled);
+		Assert.Equal(DungeonManager.GameState.Running, dungeon.currentState);
+		noErrors();
+	}
 }
