@@ -278,6 +278,19 @@ public static class Levels
 			t.questCompleteFilename = "Levels/[lvl]/Chat/stair_enemy_ready";
 		});
 
+		// The security desk's oracle: stepping near calls her up, hands over the Tower card and asks for the fight
+		add<DungeonEventTrigger>("oracleTrigger", t =>
+		{
+			TowerStageDirector director = Builder.add<TowerStageDirector>(t.gameObject);
+			director.requiresManualTrigger = true;
+			director.eventSequenceFile = "Levels/[lvl]/oracle";
+			director.oraclePrefab = tile<DungeonNPCEnemy>("oracle", oracle =>
+			{
+				oracle.battleEnemyID = "tower_boss";
+				oracle.introTextFile = "Levels/[lvl]/Chat/oracle_boss_chat";
+			});
+		});
+
 		// Dungeon enemies that fight as the special battle enemies
 		foreach (string id in new[] { "shield_basic", "draw_cards", "buff_on_lose", "burnout", "poison", "block_and_charge",
 			"double_buff", "hurts_self", "decay", "sneak_attack", "debuff", "erase_power", "shield_and_buff", "shield_weapon",
@@ -398,7 +411,7 @@ public static class Levels
 		level("Test", 3, "printer", "shredder", "microwave", "frontFiler", "coffeeMachine", "waterCooler", "spellComputer",
 			"rewardTrap", "deleteTrap", "moveTrap", "lockedDoor", "cardRequest", "monsterSecretary", "paperBlacksmith");
 		level("Gym", 0, null, Hub.gym);
-		level("Tower2", 0, "enemy_tower", "enemy_tower_boss");
+		level("Tower2", 0, "enemy_tower", "oracleTrigger");
 		random("Production", 0, new[] { "enemy_burnout", "enemy_poison", "enemy_block_and_charge", "enemy_double_buff" });
 		level("Production", 1, null, go =>
 		{

@@ -130,4 +130,26 @@ public class StoryTests : PlayTest
 		Assert.Equal(DungeonManager.GameState.Running, dungeon.currentState);
 		noErrors();
 	}
+
+	[Fact]
+	public void TheOracleAppearsHandsOverTheTowerAndAsksForTheFight()
+	{
+		enterFloor("Tower2", 0);
+		dungeon.removeEnemy(dungeon.enemies.Find(e => e.battleEnemyID == "tower"));
+		walk(KeyCode.RightArrow, KeyCode.RightArrow, KeyCode.RightArrow, KeyCode.RightArrow);
+		wait(2f);
+		Assert.IsType<DungeonNPCEnemy>(dungeon.creatureAtPoint(new Vector2(6, 2)));
+		Assert.Contains("The oracle slips a card", look());
+		key(KeyCode.Return);
+		wait(2f);
+		Assert.Contains("A card approaches!", look());
+		click("cardOneButton");
+		wait(2f);
+		Assert.Contains("the_tower", dungeon.currentDeck);
+		Assert.Contains("Battle this enemy?", look());
+		key(KeyCode.Return);
+		wait(3f);
+		Assert.IsType<BattleTowerBossEnemy>(GameManager.instance.currentEnemy);
+		noErrors();
+	}
 }
