@@ -370,7 +370,7 @@ public static class Levels
 		});
 	}
 
-	static void random(string set, int index, string[] enemies)
+	static void random(string set, int index, string[] enemies, Action<GameObject> events = null)
 	{
 		GameObject floorMaker = Builder.obj("FloorMaker");
 		Builder.add<FloorMakerDescriptor>(floorMaker);
@@ -382,6 +382,7 @@ public static class Levels
 			gen.maxNumFloors = 60;
 			gen.minEnemies = gen.maxEnemies = 3;
 			gen.maybeSpawnEnemyPrefabs = prefabs(enemies);
+			if (events != null) events(go);
 		});
 	}
 
@@ -411,8 +412,12 @@ public static class Levels
 		level("Test", 3, "printer", "shredder", "microwave", "frontFiler", "coffeeMachine", "waterCooler", "spellComputer",
 			"rewardTrap", "deleteTrap", "moveTrap", "lockedDoor", "cardRequest", "monsterSecretary", "paperBlacksmith");
 		level("Gym", 0, null, Hub.gym);
-		level("Tower2", 0, "enemy_tower", "oracleTrigger");
-		random("Production", 0, new[] { "enemy_burnout", "enemy_poison", "enemy_block_and_charge", "enemy_double_buff" });
+		level("Tower2", 0, null, go =>
+		{
+			go.GetComponent<LevelGenerator>().localPrefabs = prefabs("enemy_tower", "oracleTrigger");
+			Builder.add<Tower1Intro>(go);
+		});
+		random("Production", 0, new[] { "enemy_burnout", "enemy_poison", "enemy_block_and_charge", "enemy_double_buff" }, go => Builder.add<ManaOverdoseEvent>(go));
 		level("Production", 1, null, go =>
 		{
 			go.GetComponent<LevelGenerator>().localPrefabs = prefabs("minEnemiesBoss");
@@ -459,13 +464,14 @@ public static class Levels
 			story.requiresManualTrigger = true;
 			story.eventSequenceFile = "Levels/[lvl]/narrator_story";
 		});
-		level("Dream", 0, typeof(LostWoodsLevelGenerator), dream);
-		level("Dream", 1, null, go =>
+		level("Dream", 0, null, go => Builder.add<DreamIntro>(go));
+		level("Dream", 1, typeof(LostWoodsLevelGenerator), dream);
+		level("Dream", 2, null, go =>
 		{
 			go.GetComponent<LevelGenerator>().localPrefabs = new[] { tile<NormalTeleporter>("teleporterBack", t => t.relativeWarpPos = new Vector2(-3, 0)) };
 			Builder.add<MoveOnAfterTeleports>(go).neededTeleports = 3;
 		});
-		level("Dream", 2, null, go =>
+		level("Dream", 3, null, go =>
 		{
 			DreamEmailStageDirector director = Builder.add<DreamEmailStageDirector>(go);
 			director.eventSequenceFile = "Levels/[lvl]/wake_up";

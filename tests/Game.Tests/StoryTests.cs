@@ -45,7 +45,7 @@ public class StoryTests : PlayTest
 	[Fact]
 	public void TheLostWoodsLetThroughOnlyTheWayTheDecksOrderShows()
 	{
-		enterFloor("Dream", 0);
+		enterFloor("Dream", 1);
 		Assert.Contains("Dark woods all around.", look());
 		closeChat();
 		string right = kind(dungeon.currentDeck[dungeon.currentDeck.Count - 1]);
@@ -53,7 +53,7 @@ public class StoryTests : PlayTest
 		walk(toExit[right]);
 		wait(2f);
 		Assert.Equal(1, LostWoodsLevelGenerator.currentWoodsIndex);
-		Assert.Equal(0, dungeon.currentLevelIndex);
+		Assert.Equal(1, dungeon.currentLevelIndex);
 
 		// the first card shows its way twice or more (its value); another way out, stepped on, starts over
 		ActiveDungeonTile.Dir wrong = right == "scissors" ? ActiveDungeonTile.Dir.Up : ActiveDungeonTile.Dir.Down;
@@ -67,14 +67,14 @@ public class StoryTests : PlayTest
 	[Fact]
 	public void ThreeTeleportsWakeThePlayerAtTheComputerAndTheDreamEnds()
 	{
-		enterFloor("Dream", 1);
+		enterFloor("Dream", 2);
 		for (int i = 0; i < 3; i++)
 		{
 			walk(KeyCode.RightArrow, KeyCode.RightArrow, KeyCode.RightArrow);
 			wait(0.5f);
 		}
 		wait(3f);
-		Assert.Equal(2, dungeon.currentLevelIndex);
+		Assert.Equal(3, dungeon.currentLevelIndex);
 		Assert.Contains("I must have fallen asleep", look());
 		closeChat();
 		Assert.Contains("From: ??? Subject: Were you dreaming?", look());
