@@ -119,10 +119,15 @@ public static class Levels
 		add<ITBossKnockBackTrap>("knockBackTrap", t => t.zapPrefab = Prefabs.zap);
 		add<DungeonChest>("chest", t =>
 		{
+			t.tileID = "spell_chest";
 			t.newSpellToGrant = "s_drink";
 			t.backupMoney = 30;
 		});
-		add<DungeonMoneyChest>("moneyChest", t => t.moneyToGrant = 40);
+		add<DungeonMoneyChest>("moneyChest", t =>
+		{
+			t.tileID = "money_chest";
+			t.moneyToGrant = 40;
+		});
 		add<DungeonElevatorExit>("elevatorToHub", t =>
 		{
 			t.exitToSpecificLevel = true;
@@ -388,7 +393,7 @@ public static class Levels
 
 	static void levelSets()
 	{
-		level("Start", 0);
+		level("Start", 0, null, go => Builder.add<UnlockUIEvents>(go));
 		level("Start", 1, null, go =>
 		{
 			go.GetComponent<LevelGenerator>().localPrefabs = prefabs("stairEnemy");
@@ -407,7 +412,8 @@ public static class Levels
 			intro.eventSequenceFile = "Levels/[lvl]/hr_intro";
 			intro.titleCardPrefab = Hub.titleCard("F3. HR Department");
 		});
-		roomBased("Test", 1, new[] { "enemy_draw_cards", "enemy_buff_on_lose", "rookEnemy", "ghostEnemy" });
+		roomBased("Test", 1, new[] { "enemy_draw_cards", "enemy_buff_on_lose", "rookEnemy", "ghostEnemy" },
+			go => Builder.add<LabyrinthRewardEvent>(go).possibleSpells = new[] { "s_flee", "s_mind_read" });
 		level("Test", 2, "atOnceNpc");
 		level("Test", 3, "printer", "shredder", "microwave", "frontFiler", "coffeeMachine", "waterCooler", "spellComputer",
 			"rewardTrap", "deleteTrap", "moveTrap", "lockedDoor", "cardRequest", "monsterSecretary", "paperBlacksmith");
@@ -416,6 +422,10 @@ public static class Levels
 		{
 			go.GetComponent<LevelGenerator>().localPrefabs = prefabs("enemy_tower", "oracleTrigger");
 			Builder.add<Tower1Intro>(go);
+			StatsTest stats = Builder.add<StatsTest>(go);
+			stats.maxHp = 14;
+			stats.rockPower = 3;
+			stats.spell1 = "a_attack_1";
 		});
 		random("Production", 0, new[] { "enemy_burnout", "enemy_poison", "enemy_block_and_charge", "enemy_double_buff" }, go => Builder.add<ManaOverdoseEvent>(go));
 		level("Production", 1, null, go =>
@@ -423,6 +433,7 @@ public static class Levels
 			go.GetComponent<LevelGenerator>().localPrefabs = prefabs("minEnemiesBoss");
 			Builder.add<MinEnemiesQuest>(go).id = "min_enemies_quest";
 			Builder.add<ProductionPuzzleEvents>(go);
+			Builder.add<BurnoutEvent>(go);
 		});
 		random("Networking", 0, new[] { "enemy_hurts_self", "enemy_decay", "enemy_sneak_attack", "ghostEnemy" });
 		level("Networking", 1, typeof(SweeperLevelGenerator), Encounters.sweeper);
@@ -430,14 +441,18 @@ public static class Levels
 		roomBased("Accounting", 0, new[] { "bombEnemy", "localBombEnemy", "enemy_debuff", "enemy_erase_power", "enemy_shield_and_buff", "enemy_shield_weapon" });
 		level("Accounting", 1, typeof(RandomEncounterLevelGenerator), Encounters.randomEncounters);
 		level("Accounting", 2, "balanceMoneyNpc", "balanceStepsNpc", "balanceMpNpc", "balanceKeyNpc", "allEnemiesNpc");
-		level("IT", 0, "enemy_full_heal", "enemy_invincible", "enemy_lock", "enemy_switch_weapons", "attackEven", "attackOdd", "itBossComputer");
+		level("IT", 0, null, go =>
+		{
+			go.GetComponent<LevelGenerator>().localPrefabs = prefabs("enemy_full_heal", "enemy_invincible", "enemy_lock", "enemy_switch_weapons", "attackEven", "attackOdd", "itBossComputer");
+			Builder.add<RADIntro>(go);
+		});
 		level("Escort", 0);
 		level("Legal", 0, null, go =>
 		{
 			go.GetComponent<LevelGenerator>().localPrefabs = prefabs("anvil");
 			Builder.add<LegalStageDirector>(go).eventSequenceFile = "Levels/[lvl]/legal_intro";
 		});
-		level("Finale", 0);
+		level("Finale", 0, null, go => Builder.add<ReplaceDeckEvent>(go).newDeck = new[] { "rock_4", "rock_4", "paper_4", "paper_4", "scissors_4", "scissors_4", "mana_3", "heal_item" });
 		level("Finale", 1, null, Hub.roof);
 		level("NarrativeTest", 0, null, go => Builder.add<SunAndMoonStageDirector>(go).eventSequenceFile = "Levels/[lvl]/intermission");
 		level("NarrativeTest", 1, null, go =>

@@ -91,6 +91,11 @@ public class EncounterTests : PlayTest
 	public void TheSummonerFightsOnlyOnceEnoughOfTheFloorsEnemiesAreBeaten()
 	{
 		enterFloor("Production", 1);
+		Assert.Contains("The mana rush is over.", look());
+		key(KeyCode.Return);
+		wait(2f);
+		key(KeyCode.Return);
+		wait(1f);
 		MinEnemiesQuest quest = (MinEnemiesQuest)dungeon.getLevelEventsById("min_enemies_quest");
 		dungeon.removeEnemy(dungeon.enemies.Find(e => e is DungeonEnemyRook));
 		walk(KeyCode.DownArrow, KeyCode.DownArrow, KeyCode.DownArrow);

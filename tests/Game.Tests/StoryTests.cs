@@ -152,4 +152,17 @@ public class StoryTests : PlayTest
 		Assert.IsType<BattleTowerBossEnemy>(GameManager.instance.currentEnemy);
 		noErrors();
 	}
+
+	[Fact]
+	public void TheFinalFloorReplacesTheDeckAndShowsTheNewOne()
+	{
+		enterFloor("Finale", 0);
+		Assert.Contains("Your deck has been replaced!", look());
+		List<string> deck = new List<string>(dungeon.currentDeck);
+		deck.Sort();
+		Assert.Equal(new List<string> { "heal_item", "mana_3", "paper_4", "paper_4", "rock_4", "rock_4", "scissors_4", "scissors_4" }, deck);
+		closeChat();
+		Assert.Contains("Contents of Deck", look());
+		noErrors();
+	}
 }

@@ -887,9 +887,10 @@ public class DungeonManager : MonoBehaviour {
 		}
 	}
 
+	// A chat that a transition's end was waiting for (BurnoutEvent) hands the floor back to the player
 	protected IEnumerator startGameAgainNextFrame() {
 		yield return new WaitForEndOfFrame();
-		_currentState = _beforeChatState;
+		_currentState = _beforeChatState == GameState.Transition ? GameState.Running : _beforeChatState;
 	}
 
 	public void activateExitConfirm(DungeonExit exit, string question) {
