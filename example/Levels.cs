@@ -479,6 +479,17 @@ public static class Levels
 			story.requiresManualTrigger = true;
 			story.eventSequenceFile = "Levels/[lvl]/narrator_story";
 		});
+		level("NarrativeTest", 2, null, go =>
+		{
+			CardReadingStageDirector reading = Builder.add<CardReadingStageDirector>(go);
+			reading.eventSequenceFile = "Levels/[lvl]/card_reading";
+			reading.nextDayText = Builder.add<ScrollText>(Builder.obj("nextDayText", go, 4f, 5f));
+		});
+		level("NarrativeTest", 3, null, go =>
+		{
+			go.GetComponent<LevelGenerator>().localPrefabs = new[] { tile<DungeonTile>("phone", t => t.tileID = "phone") };
+			Builder.add<ApartmentStageDirector>(go).eventSequenceFile = "Levels/[lvl]/apartment";
+		});
 		level("Dream", 0, null, go => Builder.add<DreamIntro>(go));
 		level("Dream", 1, typeof(LostWoodsLevelGenerator), dream);
 		level("Dream", 2, null, go =>

@@ -165,4 +165,25 @@ public class StoryTests : PlayTest
 		Assert.Contains("Contents of Deck", look());
 		noErrors();
 	}
+
+	[Fact]
+	public void TheCardReadingAndTheApartmentRunTheirOwnEvents()
+	{
+		enterFloor("NarrativeTest", 2);
+		Assert.Contains("[card the_moon]", look());
+		Assert.Contains("The cards don't lie.", look());
+		closeChat();
+		wait(1f);
+		Assert.DoesNotContain("[card the_moon]", look());
+		Assert.DoesNotContain("[card the_sun]", look());
+		Assert.Contains("Tomorrow is another day.", look());
+
+		goTo("NarrativeTest", 3);
+		Assert.Contains("Did you get the job?", look());
+		DungeonTile phone = dungeon.floorAtPoint(new Vector2(4, 1));
+		Assert.NotNull(phone.GetComponent<ObjShake>());
+		closeChat();
+		Assert.Equal(DungeonManager.GameState.Running, dungeon.currentState);
+		noErrors();
+	}
 }
