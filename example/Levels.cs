@@ -452,6 +452,22 @@ public static class Levels
 			go.GetComponent<LevelGenerator>().localPrefabs = prefabs("anvil");
 			Builder.add<LegalStageDirector>(go).eventSequenceFile = "Levels/[lvl]/legal_intro";
 		});
+		level("Legal", 1, null, go =>
+		{
+			go.GetComponent<LevelGenerator>().localPrefabs = new[]
+			{
+				tile<DungeonTile>("david", t =>
+				{
+					t.tileID = "david";
+					t.type = DungeonTile.TileTypes.NPC;
+				}),
+				tile<DungeonEnemy>("lvl_1", t => t.tileID = "lvl_1"),
+				tile<DungeonEnemy>("monster_boss_actor", t => t.tileID = "monster_boss_actor"),
+			};
+			LegalConfrontationDirector director = Builder.add<LegalConfrontationDirector>(go);
+			director.eventSequenceFile = "Levels/[lvl]/confrontation";
+			director.zapPrefab = Prefabs.zap;
+		});
 		level("Finale", 0, null, go => Builder.add<ReplaceDeckEvent>(go).newDeck = new[] { "rock_4", "rock_4", "paper_4", "paper_4", "scissors_4", "scissors_4", "mana_3", "heal_item" });
 		level("Finale", 1, null, Hub.roof);
 		level("NarrativeTest", 0, null, go => Builder.add<SunAndMoonStageDirector>(go).eventSequenceFile = "Levels/[lvl]/intermission");

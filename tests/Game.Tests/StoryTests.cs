@@ -186,4 +186,19 @@ public class StoryTests : PlayTest
 		Assert.Equal(DungeonManager.GameState.Running, dungeon.currentState);
 		noErrors();
 	}
+
+	[Fact]
+	public void DavidCallsUpHisMonstersAndBanishesThem()
+	{
+		enterFloor("Legal", 1);
+		Assert.Contains("So you found me.", look());
+		closeChat();
+		wait(3f);
+		Assert.Contains("Gone, just like that.", look());
+		for (int x = 3; x <= 5; x++) Assert.Null(dungeon.creatureAtPoint(new Vector2(x, 8)));
+		closeChat();
+		step(KeyCode.UpArrow);
+		Assert.Equal(new Vector2(4, 2), dungeon.player.gridPos);
+		noErrors();
+	}
 }
