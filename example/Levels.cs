@@ -469,7 +469,8 @@ public static class Levels
 			director.zapPrefab = Prefabs.zap;
 		});
 		level("Finale", 0, null, go => Builder.add<ReplaceDeckEvent>(go).newDeck = new[] { "rock_4", "rock_4", "paper_4", "paper_4", "scissors_4", "scissors_4", "mana_3", "heal_item" });
-		level("Finale", 1, null, Hub.roof);
+		level("Finale", 1, null, boardRoom);
+		level("Finale", 2, null, Hub.roof);
 		level("NarrativeTest", 0, null, go => Builder.add<SunAndMoonStageDirector>(go).eventSequenceFile = "Levels/[lvl]/intermission");
 		level("NarrativeTest", 1, null, go =>
 		{
@@ -519,6 +520,27 @@ public static class Levels
 			director.eventSequenceFile = "Levels/[lvl]/wake_up";
 			director.computerWindow = Hub.computerWindow(go.transform);
 		});
+	}
+
+	// The executives' board room: David banishes the monster executive, the boss's healing flash restores the shadows
+	static void boardRoom(GameObject go)
+	{
+		GameObject shadow = tile<ActiveDungeonTile>("shadow", t => t.type = DungeonTile.TileTypes.NPC);
+		go.GetComponent<LevelGenerator>().localPrefabs = new[]
+		{
+			shadow,
+			tile<ActiveDungeonTile>("bossActor", t => { t.tileID = "boss_actor"; t.type = DungeonTile.TileTypes.NPC; }),
+			tile<ActiveDungeonTile>("monsterExecActor", t => { t.tileID = "monster_exec_actor"; t.type = DungeonTile.TileTypes.NPC; }),
+		};
+		BoardRoomStageDirector director = Builder.add<BoardRoomStageDirector>(go);
+		director.eventSequenceFile = "Levels/[lvl]/board_room";
+		director.zapPrefab = Prefabs.zap;
+		director.shadowPositions = new[] { new Vector2(2, 3), new Vector2(8, 3) };
+		director.shadowRestoredSprites = new[] { new Sprite(), new Sprite() };
+		director.davidActorPrefab = tile<ActiveDungeonTile>("davidActor", t => t.type = DungeonTile.TileTypes.NPC);
+		director.davidSpawnPos = new Vector2(6, 1);
+		director.audioClips = new[] { new AudioClip() };
+		director.healingFlash = Builder.add<SpriteRenderer>(Builder.obj("healingFlash", go));
 	}
 
 	static TextAsset[] grids(string path, int count)

@@ -174,7 +174,7 @@ public class HubTests : PlayTest
 	[Fact]
 	public void TheFinaleReviewsThePerformanceThenReturnsToTheTitle()
 	{
-		startPart("part3ButtonPressed", "Finale", 1);
+		startPart("part3ButtonPressed", "Finale", 2);
 		GlobalManager.instance.karmaGained = 3;
 		wait(15f);
 		Assert.Contains("Karma Gained: 3", look());

@@ -201,4 +201,26 @@ public class StoryTests : PlayTest
 		Assert.Equal(new Vector2(4, 2), dungeon.player.gridPos);
 		noErrors();
 	}
+
+	[Fact]
+	public void TheBoardRoomBanishesTheMonsterAndTheHealingRestoresTheShadows()
+	{
+		enterFloor("Finale", 1);
+		Assert.Contains("So the new hire made it", look());
+		closeChat();
+		closeChat();
+		wait(3f);
+		Assert.Null(dungeon.creatureAtPoint(new Vector2(5, 2)));
+		Assert.NotNull(dungeon.creatureAtPoint(new Vector2(6, 1)));
+		wait(10f);
+		Assert.Contains("The light heals what", look());
+		closeChat();
+		Assert.Contains("And the other.", look());
+		Assert.False(dungeon.creatureAtPoint(new Vector2(2, 3)).GetComponentInChildren<Animator>().enabled);
+		Assert.False(dungeon.creatureAtPoint(new Vector2(8, 3)).GetComponentInChildren<Animator>().enabled);
+		closeChat();
+		wait(3f);
+		Assert.Equal(2, dungeon.currentLevelIndex);
+		noErrors();
+	}
 }
