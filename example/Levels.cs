@@ -447,6 +447,16 @@ public static class Levels
 			Builder.add<RADIntro>(go);
 		});
 		level("Escort", 0);
+		level("Escort", 1, null, go =>
+		{
+			EscortBossStageDirector director = Builder.add<EscortBossStageDirector>(go);
+			director.eventSequenceFile = "Levels/[lvl]/boss";
+			director.oraclePrefab = tile<DungeonNPCEnemy>("escortOracle", t =>
+			{
+				t.battleEnemyID = "escort_boss";
+				t.introTextFile = "Levels/[lvl]/Chat/oracle_appears";
+			});
+		});
 		level("Legal", 0, null, go =>
 		{
 			go.GetComponent<LevelGenerator>().localPrefabs = prefabs("anvil");

@@ -223,4 +223,16 @@ public class StoryTests : PlayTest
 		Assert.Equal(2, dungeon.currentLevelIndex);
 		noErrors();
 	}
+
+	[Fact]
+	public void TheEscortsBossFloorFadesTheOracleIn()
+	{
+		enterFloor("Escort", 1);
+		DungeonNPCEnemy oracle = dungeon.creatureAtPoint(new Vector2(3, 3)) as DungeonNPCEnemy;
+		Assert.Equal("escort_boss", oracle.battleEnemyID);
+		Assert.Contains("Now face me", look());
+		closeChat();
+		Assert.Equal(DungeonManager.GameState.Running, dungeon.currentState);
+		noErrors();
+	}
 }
