@@ -60,13 +60,13 @@ public class LevelGenerator : MonoBehaviour
 					playerPos = new Vector2(x, y);
 				}
 				else if (code[0] == 'g' && code != "g0" && code != "g1") {
-					spawnTile(DungeonManager.instance.allTiles[int.Parse(code.Substring(1)) - 1], new Vector2(x, y));
+					DungeonTile.spawnTile(DungeonManager.instance.allTiles[int.Parse(code.Substring(1)) - 1], new Vector2(x, y), DungeonManager.instance.transform);
 				}
 				else if (code[0] == 'l') {
-					spawnTile(getLocalPrefab(int.Parse(code.Substring(1))), new Vector2(x, y));
+					DungeonTile.spawnTile(getLocalPrefab(int.Parse(code.Substring(1))), new Vector2(x, y), DungeonManager.instance.transform);
 				}
 				else if (code.StartsWith("id:") && tilePrefabFromID(code.Substring(3)) != null) {
-					spawnTile(tilePrefabFromID(code.Substring(3)), new Vector2(x, y));
+					DungeonTile.spawnTile(tilePrefabFromID(code.Substring(3)), new Vector2(x, y), DungeonManager.instance.transform);
 				}
 			}
 		}
@@ -74,7 +74,7 @@ public class LevelGenerator : MonoBehaviour
 		if (DungeonManager.useCustomPlayerLocation) {
 			playerPos = DungeonManager.customPlayerLocation;
 		}
-		spawnTile(GlobalLevelPrefabs.prefabs.playerPrefab, playerPos);
+		DungeonTile.spawnTile(GlobalLevelPrefabs.prefabs.playerPrefab, playerPos, DungeonManager.instance.transform);
 	}
 
 	// The grid's codes by [x, y], y = 0 at the bottom
@@ -120,21 +120,6 @@ public class LevelGenerator : MonoBehaviour
 			}
 		}
 		return grid;
-	}
-
-	protected DungeonTile spawnTile(GameObject prefab, Vector2 gridPos)
-	{
-		GameObject newObj = Instantiate(prefab);
-		newObj.transform.parent = DungeonManager.instance.transform;
-		newObj.transform.localScale = Vector3.one;
-		DungeonTile newTile = newObj.GetComponent<DungeonTile>();
-		newTile.gridPos = gridPos;
-		Vector2 actualPos = DungeonManager.instance.toActualCoord(gridPos);
-		newTile.x = actualPos.x;
-		newTile.y = actualPos.y;
-		newTile.init();
-		newTile.addSelfToGrid();
-		return newTile;
 	}
 
 	// A wall tile on every wall piece, its sprite chosen by which of its four neighbours are walls too
