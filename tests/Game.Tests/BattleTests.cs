@@ -7,9 +7,7 @@ public class BattleTests : PlayTest
 	// A new game, then the first floor's enemy bumped into and the battle confirmed; the enemy's info window is up
 	void enterBattle(System.Action beforeBattle = null)
 	{
-		start();
-		click("slot1ButtonPressed");
-		wait(2f);
+		newGame();
 		foreach (KeyCode k in new[] { KeyCode.DownArrow, KeyCode.DownArrow, KeyCode.RightArrow, KeyCode.RightArrow, KeyCode.RightArrow, KeyCode.RightArrow })
 		{
 			key(k);

@@ -8,9 +8,7 @@ public class DungeonTests : PlayTest
 
 	void enterDungeon()
 	{
-		start();
-		click("slot1ButtonPressed");
-		wait(2f);
+		newGame();
 		dungeon = DungeonManager.instance;
 	}
 

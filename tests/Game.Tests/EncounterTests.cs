@@ -5,19 +5,6 @@ public class EncounterTests : PlayTest
 {
 	DungeonManager dungeon { get { return DungeonManager.instance; } }
 
-	void enterFloor(string set, int index)
-	{
-		start();
-		click("slot1ButtonPressed");
-		wait(2f);
-		goTo(set, index);
-	}
-
-	void walk(params KeyCode[] steps)
-	{
-		foreach (KeyCode direction in steps) step(direction);
-	}
-
 	[Fact]
 	public void AMineLeadsIntoAFightRoomAndItsExitBackToTheKeptFloor()
 	{
@@ -92,10 +79,7 @@ public class EncounterTests : PlayTest
 	{
 		enterFloor("Production", 1);
 		Assert.Contains("The mana rush is over.", look());
-		key(KeyCode.Return);
-		wait(2f);
-		key(KeyCode.Return);
-		wait(1f);
+		closeChat();
 		MinEnemiesQuest quest = (MinEnemiesQuest)dungeon.getLevelEventsById("min_enemies_quest");
 		dungeon.removeEnemy(dungeon.enemies.Find(e => e is DungeonEnemyRook));
 		walk(KeyCode.DownArrow, KeyCode.DownArrow, KeyCode.DownArrow);
@@ -144,10 +128,7 @@ public class EncounterTests : PlayTest
 		dungeon.creatureAtPoint(new Vector2(6, 3)).GetComponent<DungeonEnemy>().die();
 		wait(1f);
 		Assert.Contains("Not all at once. They're back!", look());
-		key(KeyCode.Return);
-		wait(2f);
-		key(KeyCode.Return);
-		wait(1f);
+		closeChat();
 		Assert.IsType<DungeonSummonerEnemy>(dungeon.creatureAtPoint(new Vector2(6, 3)));
 
 		DungeonEnemy summoner = dungeon.enemies.Find(e => e is DungeonSummonerEnemy);

@@ -38,36 +38,25 @@ public class HubTests : PlayTest
 	[Fact]
 	public void TheGymSellsWorkoutsWhileTheMoneyLastsAndSavesOnTheWayBack()
 	{
-		start();
-		click("slot1ButtonPressed");
-		wait(2f);
+		newGame();
 		dungeon.playerMoney = 350;
 		goTo("Gym", 0);
 		Assert.Equal(350, dungeon.playerMoney);
 		Assert.Contains("Welcome to the gym!", look());
-		key(KeyCode.Return);
-		wait(2f);
-		key(KeyCode.Return);
-		wait(1f);
+		closeChat();
 
 		click("hpButtonPressed");
 		wait(1f);
 		Assert.Equal(14, dungeon.maxPlayerHp);
 		Assert.Equal(250, dungeon.playerMoney);
 		Assert.Contains("Cardio (HP+4): $150", look());
-		key(KeyCode.Return);
-		wait(2f);
-		key(KeyCode.Return);
-		wait(1f);
+		closeChat();
 
 		click("paperButtonPressed");
 		wait(1f);
 		Assert.Equal(50, dungeon.playerMoney);
 		Assert.Equal(3, GlobalManager.instance.basePaperPower);
-		key(KeyCode.Return);
-		wait(2f);
-		key(KeyCode.Return);
-		wait(1f);
+		closeChat();
 		click("rockButtonPressed");
 		wait(1f);
 		Assert.Equal(50, dungeon.playerMoney);
@@ -122,18 +111,10 @@ public class HubTests : PlayTest
 		noErrors();
 	}
 
-	void walk(params KeyCode[] steps)
-	{
-		foreach (KeyCode direction in steps) step(direction);
-	}
-
 	[Fact]
 	public void LeavingADepartmentEndsTheDayAndTheNextBeginsSaved()
 	{
-		start();
-		click("slot1ButtonPressed");
-		wait(2f);
-		goTo("Start", 1);
+		enterFloor("Start", 1);
 		walk(KeyCode.RightArrow, KeyCode.RightArrow, KeyCode.RightArrow, KeyCode.RightArrow, KeyCode.RightArrow, KeyCode.RightArrow, KeyCode.RightArrow, KeyCode.RightArrow);
 		key(KeyCode.Return);
 		wait(3f);
@@ -160,10 +141,7 @@ public class HubTests : PlayTest
 		click("closeButtonPressed");
 		wait(1f);
 		walk(KeyCode.DownArrow, KeyCode.LeftArrow);
-		key(KeyCode.Return);
-		wait(2f);
-		key(KeyCode.Return);
-		wait(1f);
+		closeChat();
 		Assert.Contains("Leave the Demo?", look());
 		key(KeyCode.Return);
 		wait(3f);

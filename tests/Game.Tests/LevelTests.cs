@@ -4,17 +4,10 @@ using Xunit;
 
 public class LevelTests : PlayTest
 {
-	void enterDungeon()
-	{
-		start();
-		click("slot1ButtonPressed");
-		wait(2f);
-	}
-
 	[Fact]
 	public void EveryLevelOfEverySetLoadsWithThePlayerOnIt()
 	{
-		enterDungeon();
+		newGame();
 		List<string> levels = new List<string>();
 		foreach (string path in Engine.registeredPrefabs) if (path.StartsWith("Levels/") && !path.Contains("/Rooms/")) levels.Add(path);
 		Assert.Equal(14, new HashSet<string>(levels.ConvertAll(p => p.Split('/')[1])).Count);
@@ -35,7 +28,7 @@ public class LevelTests : PlayTest
 	[Fact]
 	public void ArrowsMoveOneCellWallsBlockEnemiesTakeTheirTurnsAndFloorTilesAct()
 	{
-		enterDungeon();
+		newGame();
 		DungeonPlayer player = DungeonManager.instance.player;
 		DungeonTile enemy = at(6, 3);
 		Assert.Equal(new Vector2(1, 4), player.gridPos);
@@ -62,7 +55,7 @@ public class LevelTests : PlayTest
 	[Fact]
 	public void TheConfirmKeyFacingSomeoneOpensTheirChatUntilItCloses()
 	{
-		enterDungeon();
+		newGame();
 		step(KeyCode.DownArrow);
 		step(KeyCode.RightArrow);
 		Assert.Equal(new Vector2(1, 3), DungeonManager.instance.player.gridPos);
@@ -85,7 +78,7 @@ public class LevelTests : PlayTest
 	[Fact]
 	public void SteppingOnAnExitAsksFirstThenLeavesForWhereItLeads()
 	{
-		enterDungeon();
+		newGame();
 		goTo("Test", 2);
 		DungeonManager floor = DungeonManager.instance;
 		floor.playerMoney = 50;

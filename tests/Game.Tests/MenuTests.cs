@@ -3,13 +3,6 @@ using Xunit;
 
 public class MenuTests : PlayTest
 {
-	void newGame()
-	{
-		start();
-		click("slot1ButtonPressed");
-		wait(2f);
-	}
-
 	[Fact]
 	public void ThePauseMenuResumesShowsTheOptionsAndQuitsToTheTitleOnConfirm()
 	{

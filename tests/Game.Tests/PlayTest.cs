@@ -71,6 +71,35 @@ public abstract class PlayTest : GameTest
 		Assert.True(Player.click(name), "nothing to click named " + name);
 	}
 
+	// A new game in the first slot, on the first floor
+	protected void newGame()
+	{
+		start();
+		click("slot1ButtonPressed");
+		wait(2f);
+	}
+
+	// A new game, then that level of that set
+	protected void enterFloor(string set, int index)
+	{
+		newGame();
+		goTo(set, index);
+	}
+
+	protected void walk(params KeyCode[] steps)
+	{
+		foreach (KeyCode direction in steps) step(direction);
+	}
+
+	// Reads the open chat to its end and closes it
+	protected void closeChat()
+	{
+		key(KeyCode.Return);
+		wait(2f);
+		key(KeyCode.Return);
+		wait(1f);
+	}
+
 	// Leaves for level index of set, as an exit that names them does
 	protected void goTo(string set, int index)
 	{

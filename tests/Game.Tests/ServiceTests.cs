@@ -10,10 +10,7 @@ public class ServiceTests : PlayTest
 
 	void enterServiceFloor(params string[] extraCards)
 	{
-		start();
-		click("slot1ButtonPressed");
-		wait(2f);
-		goTo("Test", 3);
+		enterFloor("Test", 3);
 		dungeon.currentDeck.AddRange(extraCards);
 		dungeon.deck.updateDeck();
 		dungeon.playerMoney = 100;
@@ -27,11 +24,6 @@ public class ServiceTests : PlayTest
 		wait(3f);
 		key(KeyCode.Return);
 		wait(1f);
-	}
-
-	void walk(params KeyCode[] steps)
-	{
-		foreach (KeyCode direction in steps) step(direction);
 	}
 
 	int count(string cardID) { return dungeon.currentDeck.FindAll(id => id == cardID).Count; }
@@ -219,10 +211,7 @@ public class ServiceTests : PlayTest
 	[Fact]
 	public void TheEvenAndOddComputersDestroyTheEnemiesOfTheirKind()
 	{
-		start();
-		click("slot1ButtonPressed");
-		wait(2f);
-		goTo("IT", 0);
+		enterFloor("IT", 0);
 		List<DungeonEnemy> enemies = new List<DungeonEnemy>(dungeon.enemies);
 		for (int i = 0; i < enemies.Count; i++) enemies[i].hp = 10 + i;
 

@@ -6,27 +6,6 @@ public class StoryTests : PlayTest
 {
 	DungeonManager dungeon { get { return DungeonManager.instance; } }
 
-	void enterFloor(string set, int index)
-	{
-		start();
-		click("slot1ButtonPressed");
-		wait(2f);
-		goTo(set, index);
-	}
-
-	void walk(params KeyCode[] steps)
-	{
-		foreach (KeyCode direction in steps) step(direction);
-	}
-
-	void closeChat()
-	{
-		key(KeyCode.Return);
-		wait(2f);
-		key(KeyCode.Return);
-		wait(1f);
-	}
-
 	// From the clearing's middle to the way out on that side, around the filer
 	static readonly Dictionary<string, KeyCode[]> toExit = new Dictionary<string, KeyCode[]>
 	{
