@@ -393,8 +393,11 @@ public static class Levels
 
 	static void levelSets()
 	{
-		level("Start", 0, null, go => Builder.add<UnlockUIEvents>(go));
-		level("Start", 1, null, go =>
+		level("Start", 0, null, tutorial);
+		level("Start", 1, null, monstersTutorial);
+		level("Start", 2);
+		level("Start", 3, null, sleeveTutorial);
+		level("Start", 4, null, go =>
 		{
 			go.GetComponent<LevelGenerator>().localPrefabs = prefabs("stairEnemy");
 			Builder.add<IntroLevel2>(go).id = "intro_level_2";
@@ -530,6 +533,54 @@ public static class Levels
 			director.eventSequenceFile = "Levels/[lvl]/wake_up";
 			director.computerWindow = Hub.computerWindow(go.transform);
 		});
+	}
+
+	// A new game's tutorial: a fake battle that teaches the attacks and drawing, then the intern
+	static void tutorial(GameObject go)
+	{
+		StartTutorialDirector director = Builder.add<StartTutorialDirector>(go);
+		director.eventSequenceFile = "Levels/[lvl]/tutorial";
+		director.tutorialMusic = new AudioClip();
+		director.fakeEnemyToFight = fakeEnemy(go);
+		director.tutorialPlayerSprite = new Sprite();
+		director.internPrefab = tile<DungeonNPC>("intern", t => t.chatFilename = "Levels/[lvl]/Chat/intern");
+	}
+
+	// The monsters appear, the boss takes the player's power and the first spell wins the battle
+	static void monstersTutorial(GameObject go)
+	{
+		Builder.add<UnlockUIEvents>(go);
+		StartTutorialDirectorPart2 director = Builder.add<StartTutorialDirectorPart2>(go);
+		director.eventSequenceFile = "Levels/[lvl]/monsters";
+		director.bossConversationMusic = director.monsterMusic = director.themeMusic = new AudioClip();
+		director.titleCardPrefab = Hub.titleCard("Fortune-500");
+		director.secondTitleCardPrefab = Hub.titleCard("");
+		director.basicEnemyPrefab = tile<DungeonEnemy>("monster");
+		director.bossEnemyPrefab = tile<DungeonEnemy>("monsterBoss", t => t.battleEnemyID = "tutorial_boss");
+		director.zapPrefab = Prefabs.zap;
+		GameObject boss = Builder.obj("BossBattleSprite");
+		Builder.add<SpriteRenderer>(boss);
+		Builder.add<TutorialHealer>(boss).magicEffectPrefab = Prefabs.magicEffect;
+		director.bossBattleSpritePrefab = Prefabs.prefab(boss);
+	}
+
+	// The sleeve: a battle against a lovestruck enemy teaches pushing, pulling and the drink spell
+	static void sleeveTutorial(GameObject go)
+	{
+		SleeveTutorialDirector director = Builder.add<SleeveTutorialDirector>(go);
+		director.eventSequenceFile = "Levels/[lvl]/sleeve";
+		director.tutorialMusic = new AudioClip();
+		director.fakeEnemyToFight = fakeEnemy(go);
+		director.loverSpritePrefab = Prefabs.sprite("Lover");
+		director.heartAnimPrefab = Prefabs.sprite("Hearts");
+	}
+
+	// An enemy that is fought without standing on the floor
+	static DungeonEnemy fakeEnemy(GameObject level)
+	{
+		GameObject enemy = Builder.obj("fakeEnemy", level);
+		enemy.SetActive(false);
+		return Builder.add<DungeonEnemy>(enemy);
 	}
 
 	// The executives' board room: David banishes the monster executive, the boss's healing flash restores the shadows

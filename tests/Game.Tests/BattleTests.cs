@@ -4,10 +4,10 @@ using Xunit;
 
 public class BattleTests : PlayTest
 {
-	// A new game, then the first floor's enemy bumped into and the battle confirmed; the enemy's info window is up
+	// The first office floor's enemy bumped into and the battle confirmed; the enemy's info window is up
 	void enterBattle(System.Action beforeBattle = null)
 	{
-		newGame();
+		enterFloor("Start", 2);
 		foreach (KeyCode k in new[] { KeyCode.DownArrow, KeyCode.DownArrow, KeyCode.RightArrow, KeyCode.RightArrow, KeyCode.RightArrow, KeyCode.RightArrow })
 		{
 			key(k);
@@ -79,7 +79,7 @@ public class BattleTests : PlayTest
 		Assert.Equal("DungeonScene", Engine.sceneName);
 		Assert.Equal(0, DungeonManager.instance.currentLevelIndex);
 		Assert.Equal(DungeonManager.instance.maxPlayerHp, DungeonManager.instance.playerHp);
-		Assert.Equal(new Vector2(1, 4), DungeonManager.instance.player.gridPos);
+		Assert.Equal(new Vector2(1, 2), DungeonManager.instance.player.gridPos);
 		noErrors();
 	}
 

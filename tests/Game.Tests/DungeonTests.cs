@@ -8,7 +8,7 @@ public class DungeonTests : PlayTest
 
 	void enterDungeon()
 	{
-		newGame();
+		enterFloor("Start", 2);
 		dungeon = DungeonManager.instance;
 	}
 
@@ -73,7 +73,7 @@ public class DungeonTests : PlayTest
 		enterDungeon();
 		dungeon.startSwitchToNextLevel(TransitionEffect.TransitionMode.Random);
 		wait(2f);
-		Assert.Equal(1, DungeonManager.instance.currentLevelIndex);
+		Assert.Equal(3, DungeonManager.instance.currentLevelIndex);
 
 		DungeonExit exit = new GameObject("exit").AddComponent<DungeonExit>();
 		exit.exitToSpecificLevel = true;

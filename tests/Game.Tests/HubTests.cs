@@ -114,7 +114,7 @@ public class HubTests : PlayTest
 	[Fact]
 	public void LeavingADepartmentEndsTheDayAndTheNextBeginsSaved()
 	{
-		enterFloor("Start", 1);
+		enterFloor("Start", 4);
 		walk(KeyCode.RightArrow, KeyCode.RightArrow, KeyCode.RightArrow, KeyCode.RightArrow, KeyCode.RightArrow, KeyCode.RightArrow, KeyCode.RightArrow, KeyCode.RightArrow);
 		key(KeyCode.Return);
 		wait(3f);

@@ -28,7 +28,7 @@ public class LevelTests : PlayTest
 	[Fact]
 	public void ArrowsMoveOneCellWallsBlockEnemiesTakeTheirTurnsAndFloorTilesAct()
 	{
-		newGame();
+		enterFloor("Start", 2);
 		DungeonPlayer player = DungeonManager.instance.player;
 		DungeonTile enemy = at(6, 3);
 		Assert.Equal(new Vector2(1, 4), player.gridPos);
@@ -55,7 +55,7 @@ public class LevelTests : PlayTest
 	[Fact]
 	public void TheConfirmKeyFacingSomeoneOpensTheirChatUntilItCloses()
 	{
-		newGame();
+		enterFloor("Start", 2);
 		step(KeyCode.DownArrow);
 		step(KeyCode.RightArrow);
 		Assert.Equal(new Vector2(1, 3), DungeonManager.instance.player.gridPos);

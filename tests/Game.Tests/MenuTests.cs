@@ -6,7 +6,7 @@ public class MenuTests : PlayTest
 	[Fact]
 	public void ThePauseMenuResumesShowsTheOptionsAndQuitsToTheTitleOnConfirm()
 	{
-		newGame();
+		enterFloor("Start", 2);
 		key(KeyCode.Escape);
 		wait(1f);
 		Assert.Contains("Resume", look());
@@ -42,7 +42,7 @@ public class MenuTests : PlayTest
 	[Fact]
 	public void TheBattlesPauseMenuQuitsToTheTitle()
 	{
-		newGame();
+		enterFloor("Start", 2);
 		foreach (KeyCode k in new[] { KeyCode.DownArrow, KeyCode.DownArrow, KeyCode.RightArrow, KeyCode.RightArrow, KeyCode.RightArrow, KeyCode.RightArrow }) step(k);
 		key(KeyCode.Return);
 		wait(3f);
@@ -63,13 +63,16 @@ public class MenuTests : PlayTest
 	public void TheTutorialsEscapeAsksBeforeLeavingForTheTitle()
 	{
 		newGame();
-		DungeonManager.instance.tutorialMode = true;
+		key(KeyCode.Return);
+		wait(5f);
+		closeChat();
+		Assert.True(DungeonManager.instance.tutorialMode);
 		key(KeyCode.Escape);
 		wait(0.5f);
 		Assert.Contains("Exit to title screen?", look());
 		key(KeyCode.X);
 		wait(0.5f);
-		Assert.Equal(DungeonManager.GameState.Running, DungeonManager.instance.currentState);
+		Assert.Equal(GameManager.GameState.PlayerTurn, GameManager.instance.currentState);
 		key(KeyCode.Escape);
 		wait(0.5f);
 		key(KeyCode.Return);
@@ -81,7 +84,7 @@ public class MenuTests : PlayTest
 	[Fact]
 	public void IdleForHalfAMinuteAsksToResetAndYesGoesToTheTitle()
 	{
-		newGame();
+		enterFloor("Start", 2);
 		wait(26f);
 		Assert.DoesNotContain("Go back to the title?", look());
 		wait(3f);

@@ -257,6 +257,19 @@ public class DungeonManager : MonoBehaviour {
 		_instance = this;
 	}
 
+	void OnEnable() {
+		if(_directorInBattle != null) {
+			_directorInBattle.transform.parent = transform;
+			_directorInBattle = null;
+		}
+	}
+
+	void OnDestroy() {
+		if(_directorInBattle != null) {
+			Destroy(_directorInBattle.gameObject);
+		}
+	}
+
 	void Start() {
 		if(loadingSaveFile) {
 			loadingSaveFile = false;
@@ -551,6 +564,7 @@ public class DungeonManager : MonoBehaviour {
 		}
 
 		_currentLevelEvents.Clear();
+		tutorialMode = false;
 		enemies.Clear();
 		_movingPieces.Clear();
 		player = null;
@@ -785,7 +799,15 @@ public class DungeonManager : MonoBehaviour {
 		TransitionEffect.instance.transitionIn(gameObject, "finishEnteringBattle", TransitionEffect.TransitionMode.Random);
 	}
 
+	// A stage sequence that is running goes on through the battle, beside the dungeon put aside
+	protected StageDirector _directorInBattle;
+
 	public void finishEnteringBattle() {
+		_directorInBattle = StageDirector.currentDirector;
+		if(_directorInBattle != null) {
+			_directorInBattle.transform.parent = null;
+			DontDestroyOnLoad(_directorInBattle.gameObject);
+		}
 		DungeonLoader.instance.switchToLocalScene("BattleScene");
 		TransitionEffect.instance.transitionOut();
 	}
