@@ -449,7 +449,7 @@ public static class Levels
 			go.GetComponent<LevelGenerator>().localPrefabs = prefabs("enemy_full_heal", "enemy_invincible", "enemy_lock", "enemy_switch_weapons", "attackEven", "attackOdd", "itBossComputer");
 			Builder.add<RADIntro>(go);
 		});
-		level("Escort", 0);
+		level("Escort", 0, null, escort);
 		level("Escort", 1, null, go =>
 		{
 			EscortBossStageDirector director = Builder.add<EscortBossStageDirector>(go);
@@ -573,6 +573,43 @@ public static class Levels
 		director.fakeEnemyToFight = fakeEnemy(go);
 		director.loverSpritePrefab = Prefabs.sprite("Lover");
 		director.heartAnimPrefab = Prefabs.sprite("Hearts");
+	}
+
+	// Marketing's escort: Scott fights beside the player, who picks his spells, one more to learn each battle
+	static void escort(GameObject go)
+	{
+		go.GetComponent<LevelGenerator>().localPrefabs = new[]
+		{
+			tile<ActiveDungeonTile>("scott", t => { t.tileID = "scott"; t.type = DungeonTile.TileTypes.NPC; }),
+			tile<DungeonEnemy>("escortEnemy1", t => t.tileID = "escort_enemy_1"),
+			tile<DungeonEnemy>("escortEnemy2", t => t.tileID = "escort_enemy_2"),
+			tile<DungeonEnemy>("escortEnemy3", t => t.tileID = "escort_enemy_3"),
+		};
+		EscortStageDirector director = Builder.add<EscortStageDirector>(go);
+		director.eventSequenceFile = "Levels/[lvl]/escort";
+		director.boltSpellButtonPrefab = spellButton<BoltSpell>("Bolt", bolt =>
+		{
+			bolt.lightningPrefab = Prefabs.sprite("Lightning");
+			bolt.lightningSound = new AudioClip();
+		});
+		director.shieldSpellButtonPrefab = spellButton<ThunderShieldSpell>("Shield", shield => shield.thunderShieldPrefab = Battle.thunderShield);
+		director.chargeButtonPrefab = spellButton<Charge>("Charge");
+		GameObject stats = Builder.obj("ScottStats");
+		Builder.add<ScottStats>(stats);
+		director.scottStatsPrefab = Prefabs.prefab(stats);
+		director.escortBattleSprite = new Sprite();
+		director.playerBattleSpritePrefab = Prefabs.sprite("ScottBattleSprite");
+	}
+
+	// One of Scott's spells: a button with its label that sends buttonPressed to the spell
+	static GameObject spellButton<T>(string label, Action<T> setUp = null) where T : MonoBehaviour
+	{
+		SelranexButton button = Builder.button("buttonPressed", null, null, 0f, 0f, label);
+		button.targetObject = button.gameObject;
+		Builder.add<SpriteRenderer>(Builder.obj("sprite", button.gameObject));
+		T spell = Builder.add<T>(button.gameObject);
+		if (setUp != null) setUp(spell);
+		return Prefabs.prefab(button.gameObject);
 	}
 
 	// An enemy that is fought without standing on the floor

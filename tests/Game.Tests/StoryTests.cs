@@ -214,4 +214,56 @@ public class StoryTests : PlayTest
 		Assert.Equal(DungeonManager.GameState.Running, dungeon.currentState);
 		noErrors();
 	}
+
+	// Reads the chats that come up one after another, as many as are given
+	void readChats(int count)
+	{
+		for (int i = 0; i < count; i++)
+		{
+			wait(2f);
+			key(KeyCode.Return);
+			wait(1f);
+			key(KeyCode.Return);
+		}
+	}
+
+	[Fact]
+	public void TheEscortsBattlesGoThroughScottWhoLearnsTheBoltThenTheShield()
+	{
+		enterFloor("Escort", 0);
+		Assert.Contains("Marketing wants us", look());
+		closeChat();
+		wait(4f);
+		Assert.True(GameManager.instance.isEscortBattle);
+		click("flavorText");
+		wait(0.5f);
+
+		// the first attack chosen hands the fight to Scott and his bolt
+		click("rockAttackChosen");
+		readChats(6);
+		Assert.Contains("MP:200/200", look());
+		click("Bolt");
+		readChats(2);
+		Assert.Equal(GameManager.GameState.Won, GameManager.instance.currentState);
+		Assert.Equal(180, EscortStageDirector.scottMp);
+		click("doneButtonPressed");
+		wait(6f);
+
+		// the next enemy: the bolt leaves it standing, a second bolt is refused, the shield soaks the blow
+		Assert.Equal("BattleScene", Engine.sceneName);
+		click("flavorText");
+		wait(0.5f);
+		click("Bolt");
+		readChats(3);
+		Assert.Equal(1, GameManager.instance.currentEnemy.hp);
+		click("Bolt");
+		wait(1f);
+		Assert.Contains("Another bolt will not save us.", look());
+		readChats(1);
+		click("Shield");
+		readChats(2);
+		Assert.Equal(GameManager.instance.maxPlayerHp, GameManager.instance.playerHp);
+		Assert.True(EscortStageDirector.instance.thunderShield.currentCharge < 5);
+		noErrors();
+	}
 }
