@@ -204,7 +204,7 @@ public class StoryTests : PlayTest
 	}
 
 	[Fact]
-	public void TheEscortsBossFloorFadesTheOracleIn()
+	public void TheEscortsBossFloorFadesTheOracleInAndHerFightCastsScottsSpells()
 	{
 		enterFloor("Escort", 1);
 		DungeonNPCEnemy oracle = dungeon.creatureAtPoint(new Vector2(3, 3)) as DungeonNPCEnemy;
@@ -212,6 +212,21 @@ public class StoryTests : PlayTest
 		Assert.Contains("Now face me", look());
 		closeChat();
 		Assert.Equal(DungeonManager.GameState.Running, dungeon.currentState);
+
+		// the boss fights with Scott's spells: with no shield up it raises one first, for 10 MP
+		step(KeyCode.UpArrow);
+		key(KeyCode.UpArrow);
+		wait(1f);
+		closeChat();
+		key(KeyCode.Return);
+		wait(4f);
+		EscortBossEnemy boss = GameManager.instance.currentEnemy as EscortBossEnemy;
+		Assert.Contains("MP:200/200", look());
+		click("flavorText");
+		wait(1f);
+		click("rockAttackChosen");
+		wait(4f);
+		Assert.Equal(190, boss.mp);
 		noErrors();
 	}
 
