@@ -503,11 +503,26 @@ public static class Levels
 					t.chatFilename = "Levels/[lvl]/Chat/narrator_again";
 				}),
 				tile<DungeonTile>("gift", t => t.tileID = "gift"),
+				tile<DungeonStageDirectorNPCEnemy>("rival", t =>
+				{
+					t.tileID = "rival";
+					t.stageDirectorToStart = "rival_challenge";
+					t.stageDirectorOnDefeated = "rival_defeated";
+				}),
 			};
 			StageDirector story = Builder.add<StageDirector>(go);
 			story.id = "narrator_story";
 			story.requiresManualTrigger = true;
 			story.eventSequenceFile = "Levels/[lvl]/narrator_story";
+			foreach (string sequence in new[] { "rival_challenge", "rival_defeated" })
+			{
+				StageDirector rival = go.AddComponent<StageDirector>();
+				rival.id = sequence;
+				rival.requiresManualTrigger = true;
+				rival.eventSequenceFile = "Levels/[lvl]/" + sequence;
+				rival.zapPrefab = Prefabs.zap;
+				rival.audioClips = new[] { new AudioClip() };
+			}
 		});
 		level("NarrativeTest", 2, null, go =>
 		{

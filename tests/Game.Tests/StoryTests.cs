@@ -98,6 +98,44 @@ public class StoryTests : PlayTest
 	}
 
 	[Fact]
+	public void AStoryEnemysSceneMovesFlipsAndAnimatesItThenItsDefeatStartsAnotherThatChangesTheLevel()
+	{
+		enterFloor("NarrativeTest", 1);
+		walk(KeyCode.RightArrow, KeyCode.RightArrow, KeyCode.RightArrow, KeyCode.RightArrow, KeyCode.RightArrow, KeyCode.DownArrow, KeyCode.RightArrow);
+		key(KeyCode.Return);
+		wait(1.5f);
+		Assert.Contains("Prove you deserve it.", look());
+		key(KeyCode.Return);
+		wait(3f);
+		DungeonTile rival = dungeon.creatureAtPoint(new Vector2(7, 1));
+		Assert.IsType<DungeonStageDirectorNPCEnemy>(rival);
+		Assert.True(rival.GetComponentInChildren<SpriteRenderer>().flipX);
+		Assert.Equal(true, rival.GetComponentInChildren<Animator>().parameters["Angry"]);
+		Assert.Equal("Shout", rival.GetComponentInChildren<Animator>().state);
+		Assert.Equal(2, rival.GetComponentInChildren<Animator>().parameters["Mood"]);
+		Assert.Contains("Battle this enemy?", look());
+
+		key(KeyCode.Return);
+		wait(4f);
+		click("flavorText");
+		wait(0.5f);
+		GameManager.instance.currentEnemy.hp = 1;
+		for (int i = 0; i < 10 && GameManager.instance.currentState != GameManager.GameState.Won; i++)
+		{
+			click("rockAttackChosen");
+			wait(3f);
+		}
+		wait(2f);
+		click("doneButtonPressed");
+		wait(5f);
+		Assert.Contains("Go home, it is late.", look());
+		closeChat();
+		wait(3f);
+		Assert.Equal(3, dungeon.currentLevelIndex);
+		noErrors();
+	}
+
+	[Fact]
 	public void TheLegalFloorShakesAndTheAnvilPulsesWhileItsIntroSpeaks()
 	{
 		enterFloor("Legal", 0);
