@@ -396,8 +396,7 @@ public static class Levels
 		level("Start", 0, null, tutorial);
 		level("Start", 1, null, monstersTutorial);
 		level("Start", 2);
-		level("Start", 3, null, sleeveTutorial);
-		level("Start", 4, null, go =>
+		level("Start", 3, null, go =>
 		{
 			go.GetComponent<LevelGenerator>().localPrefabs = prefabs("stairEnemy");
 			Builder.add<IntroLevel2>(go).id = "intro_level_2";
@@ -417,8 +416,9 @@ public static class Levels
 		});
 		roomBased("Test", 1, new[] { "enemy_draw_cards", "enemy_buff_on_lose", "rookEnemy", "ghostEnemy" },
 			go => Builder.add<LabyrinthRewardEvent>(go).possibleSpells = new[] { "s_flee", "s_mind_read" });
-		level("Test", 2, "atOnceNpc");
-		level("Test", 3, "printer", "shredder", "microwave", "frontFiler", "coffeeMachine", "waterCooler", "spellComputer",
+		level("Test", 2, null, sleeveTutorial);
+		level("Test", 3, "atOnceNpc");
+		level("Test", 4, "printer", "shredder", "microwave", "frontFiler", "coffeeMachine", "waterCooler", "spellComputer",
 			"rewardTrap", "deleteTrap", "moveTrap", "lockedDoor", "cardRequest", "monsterSecretary", "paperBlacksmith");
 		level("Gym", 0, null, Hub.gym);
 		level("Tower2", 0, null, go =>

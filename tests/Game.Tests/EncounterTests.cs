@@ -124,7 +124,7 @@ public class EncounterTests : PlayTest
 	[Fact]
 	public void TheSummonerComesBackUnlessItsWholeTroopIsBeatenAtOnce()
 	{
-		enterFloor("Test", 2);
+		enterFloor("Test", 3);
 		dungeon.creatureAtPoint(new Vector2(6, 3)).GetComponent<DungeonEnemy>().die();
 		wait(1f);
 		Assert.Contains("Not all at once. They're back!", look());

@@ -114,7 +114,7 @@ public class HubTests : PlayTest
 	[Fact]
 	public void LeavingADepartmentEndsTheDayAndTheNextBeginsSaved()
 	{
-		enterFloor("Start", 4);
+		enterFloor("Start", 3);
 		walk(KeyCode.RightArrow, KeyCode.RightArrow, KeyCode.RightArrow, KeyCode.RightArrow, KeyCode.RightArrow, KeyCode.RightArrow, KeyCode.RightArrow, KeyCode.RightArrow);
 		key(KeyCode.Return);
 		wait(3f);

@@ -79,7 +79,7 @@ public class LevelTests : PlayTest
 	public void SteppingOnAnExitAsksFirstThenLeavesForWhereItLeads()
 	{
 		newGame();
-		goTo("Test", 2);
+		goTo("Test", 3);
 		DungeonManager floor = DungeonManager.instance;
 		floor.playerMoney = 50;
 		step(KeyCode.DownArrow);

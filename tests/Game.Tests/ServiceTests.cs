@@ -2,7 +2,7 @@ using System.Collections.Generic;
 using UnityEngine;
 using Xunit;
 
-// The service floor, Test 3: printer, shredder, microwave, filer, coffee, water cooler, spell computer, chest and
+// The service floor, Test 4: printer, shredder, microwave, filer, coffee, water cooler, spell computer, chest and
 // locked door along the top; the traps and the NPCs that ask for a card along the bottom.
 public class ServiceTests : PlayTest
 {
@@ -10,7 +10,7 @@ public class ServiceTests : PlayTest
 
 	void enterServiceFloor(params string[] extraCards)
 	{
-		enterFloor("Test", 3);
+		enterFloor("Test", 4);
 		dungeon.currentDeck.AddRange(extraCards);
 		dungeon.deck.updateDeck();
 		dungeon.playerMoney = 100;

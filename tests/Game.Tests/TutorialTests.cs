@@ -96,7 +96,7 @@ public class TutorialTests : PlayTest
 	[Fact]
 	public void TheSleeveTutorialTeachesPushingPullingAndTheDrinkThenMovesOn()
 	{
-		enterFloor("Start", 3);
+		enterFloor("Test", 2);
 		key(KeyCode.Return);
 		wait(5f);
 		Assert.Contains("only have eyes for each", look());
@@ -126,7 +126,8 @@ public class TutorialTests : PlayTest
 		closeChat();
 		wait(4f);
 		Assert.Equal("DungeonScene", Engine.sceneName);
-		Assert.Equal(4, DungeonManager.instance.currentLevelIndex);
+		Assert.Equal(3, DungeonManager.instance.currentLevelIndex);
+		Assert.True(GlobalManager.instance.haveWeSeenSequenceTrigger("auxDeckActive"));
 		noErrors();
 	}
 }
