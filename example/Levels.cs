@@ -19,7 +19,7 @@ public static class Levels
 		"localBombEnemy", "bombEnemy", "decayEnemy", "summonerEnemy", "summonCircle", "movingNpc",
 		"healthFloor", "manaFloor", "moneyFloor", "conveyerRight", "knockBackTrap", "chest", "moneyChest",
 		"elevatorToHub", "resetCircle", "sequenceNpc", "extendedNpc", "teleporterRight", "bonusCash", "elevator",
-		"encounterWarp", "mine", "warpNpc", "puzzleSpawner",
+		"encounterWarp", "mine", "warpNpc", "puzzleSpawner", "departmentDone",
 	};
 
 	public static void register()
@@ -171,6 +171,14 @@ public static class Levels
 		{
 			t.introTextFile = "Levels/[lvl]/Chat/warp_npc";
 			t.encounterRoom = "office";
+		});
+
+		// Before a department's way out: its sequence marks the department done for the elevator's choices
+		add<DungeonEventTrigger>("departmentDone", t =>
+		{
+			StageDirector director = Builder.add<StageDirector>(t.gameObject);
+			director.requiresManualTrigger = true;
+			director.eventSequenceFile = "Levels/[lvl]/complete";
 		});
 
 		// The deckbuilders and services

@@ -16,7 +16,7 @@ public class HubTests : PlayTest
 	}
 
 	[Fact]
-	public void TheElevatorListsTheDepartmentsTheDayOpensAndTakesThePlayerThere()
+	public void TheElevatorListsTheDepartmentsTheDayOpensTakesThePlayerThereAndMovesOnOnceOneIsDone()
 	{
 		startPart("part3ButtonPressed", "Hub", 1);
 		Assert.Contains("B2. Gym (improve stats)", look());
@@ -24,14 +24,20 @@ public class HubTests : PlayTest
 		Assert.DoesNotContain("F3. HR Department", look());
 		Assert.DoesNotContain("F22. Accounting", look());
 
-		GlobalManager.instance.justSawSequenceTrigger("Production-complete");
-		goTo("Hub", 1);
-		Assert.DoesNotContain("F4. Production", look());
-
 		click("B1. Security Desk");
 		wait(3f);
 		Assert.Equal("Tower2", DungeonManager.currentLevelSetName);
 		Assert.Equal(0, dungeon.currentLevelIndex);
+
+		// the floor before a department's elevator marks it done, and the elevator moves on
+		goTo("Legal", 1);
+		closeChat();
+		wait(3f);
+		closeChat();
+		walk(KeyCode.RightArrow, KeyCode.RightArrow);
+		Assert.True(GlobalManager.instance.haveWeSeenSequenceTrigger("Legal-complete"));
+		goTo("Hub", 1);
+		Assert.Contains("F500. Executive Suite", look());
 		noErrors();
 	}
 
