@@ -176,9 +176,7 @@ public static class Levels
 		// Before a department's way out: its sequence marks the department done for the elevator's choices
 		add<DungeonEventTrigger>("departmentDone", t =>
 		{
-			StageDirector director = Builder.add<StageDirector>(t.gameObject);
-			director.requiresManualTrigger = true;
-			director.eventSequenceFile = "Levels/[lvl]/complete";
+			waitingDirector<StageDirector>(t.gameObject, "complete");
 		});
 
 		// The deckbuilders and services
@@ -294,9 +292,7 @@ public static class Levels
 		// The security desk's oracle: stepping near calls her up, hands over the Tower card and asks for the fight
 		add<DungeonEventTrigger>("oracleTrigger", t =>
 		{
-			TowerStageDirector director = Builder.add<TowerStageDirector>(t.gameObject);
-			director.requiresManualTrigger = true;
-			director.eventSequenceFile = "Levels/[lvl]/oracle";
+			TowerStageDirector director = waitingDirector<TowerStageDirector>(t.gameObject, "oracle");
 			director.oraclePrefab = tile<DungeonNPCEnemy>("oracle", oracle =>
 			{
 				oracle.battleEnemyID = "tower_boss";
@@ -345,6 +341,15 @@ public static class Levels
 		if (setUp != null) setUp(go);
 		Engine.registerPrefab("Levels/" + set + "/" + index, Prefabs.prefab(go));
 		return go;
+	}
+
+	// A stage director that runs Levels/<set>/<sequence> once a trigger tile, a story NPC or enemy starts it
+	static T waitingDirector<T>(GameObject go, string sequence) where T : StageDirector
+	{
+		T director = go.AddComponent<T>();
+		director.requiresManualTrigger = true;
+		director.eventSequenceFile = "Levels/[lvl]/" + sequence;
+		return director;
 	}
 
 	static GameObject[] prefabs(params string[] names)
@@ -499,10 +504,7 @@ public static class Levels
 			{
 				tile<DungeonEventTrigger>("meetingTrigger", t =>
 				{
-					StageDirector director = Builder.add<StageDirector>(t.gameObject);
-					director.requiresManualTrigger = true;
-					director.eventSequenceFile = "Levels/[lvl]/meeting";
-					director.zapPrefab = Prefabs.zap;
+					waitingDirector<StageDirector>(t.gameObject, "meeting").zapPrefab = Prefabs.zap;
 				}),
 				tile<DungeonStageDirectorNPC>("narrator", t =>
 				{
@@ -518,16 +520,11 @@ public static class Levels
 					t.stageDirectorOnDefeated = "rival_defeated";
 				}),
 			};
-			StageDirector story = Builder.add<StageDirector>(go);
-			story.id = "narrator_story";
-			story.requiresManualTrigger = true;
-			story.eventSequenceFile = "Levels/[lvl]/narrator_story";
+			waitingDirector<StageDirector>(go, "narrator_story").id = "narrator_story";
 			foreach (string sequence in new[] { "rival_challenge", "rival_defeated" })
 			{
-				StageDirector rival = go.AddComponent<StageDirector>();
+				StageDirector rival = waitingDirector<StageDirector>(go, sequence);
 				rival.id = sequence;
-				rival.requiresManualTrigger = true;
-				rival.eventSequenceFile = "Levels/[lvl]/" + sequence;
 				rival.zapPrefab = Prefabs.zap;
 				rival.audioClips = new[] { new AudioClip() };
 			}
