@@ -64,10 +64,12 @@ public static class Battle
 		cam.gameObject.AddComponent<ScreenShake>();
 		Builder.add<TransitionSpawner>(Builder.obj("TransitionSpawner")).transitionObjPrefab = Prefabs.transition;
 
+		// The pause menu first, as in the dungeon, so that the key that opens it does not close it in the same frame
 		GameObject gmObj = Builder.obj("GameManager");
+		Transform root = gmObj.transform;
+		PauseMenu pauseMenu = Prefabs.pauseMenu(root);
 		GameManager gm = Builder.add<GameManager>(gmObj);
 		Builder.add<AudioSource>(gmObj);
-		Transform root = gmObj.transform;
 		gm.basicEnemyPrefab = basicEnemy;
 		gm.fortuneCardPrefab = Prefabs.basicCard;
 		gm.tokenCardAnimator = Prefabs.cardAnimator;
@@ -171,7 +173,7 @@ public static class Battle
 		gm.moveToFrontWindow = Prefabs.deckWindow<BattleMoveToFrontCardWindow>("MoveToFrontWindow", root.gameObject, "closeMoveToFrontWindowButtonPressed");
 		gm.enemyInfoWindow = Builder.add<EnemyInfoWindow>(Builder.obj("EnemyInfoWindow", root, 0f, -20f));
 		gm.enemyInfoWindow.infoText = Builder.text("infoText", gm.enemyInfoWindow.transform, -8f, 4f);
-		gm.pauseMenu = Prefabs.pauseMenu(root);
+		gm.pauseMenu = pauseMenu;
 		gm.holeOverlay = Builder.add<HoleOverlay>(Builder.obj("holeOverlay", root));
 		gm.enemyActionCard = Prefabs.cardIn(root);
 

@@ -62,10 +62,10 @@ public static class Hub
 		Builder.button("beglitchedButtonPressed", go, desktop, -8f, -2f, "Beglitched");
 
 		window.inboxObj = Builder.obj("inboxObj", go);
-		window.emailButtons = new EmailButton[6];
+		window.emailButtons = new EmailButton[11];
 		for (int i = 0; i < window.emailButtons.Length; i++)
 		{
-			SelranexButton button = Builder.button("email" + (i + 1), null, window.inboxObj.transform, -8f, 4f - 2f * i, "");
+			SelranexButton button = Builder.button("email" + (i + 1), null, window.inboxObj.transform, -8f, 4f - 1.2f * i, "");
 			button.targetObject = button.gameObject;
 			button.messageName = "emailButtonPressed";
 			window.emailButtons[i] = Builder.add<EmailButton>(button.gameObject);

@@ -86,7 +86,11 @@ public static class Levels
 		add<DungeonEnemyHorizontal>("horizontalEnemy");
 		add<DungeonEnemyVertical>("verticalEnemy");
 		add<DungeonEnemyRook>("rookEnemy");
-		add<DungeonGhostEnemy>("ghostEnemy", t => t.moveType = DungeonGhostEnemy.MoveType.Seek);
+		add<DungeonGhostEnemy>("ghostEnemy", t =>
+		{
+			t.moveType = DungeonGhostEnemy.MoveType.Seek;
+			t.shouldPathToPlayer = true;
+		});
 		add<DungeonLocalBombEnemy>("localBombEnemy", t =>
 		{
 			t.flipTextPrefab = flipText;
@@ -134,7 +138,13 @@ public static class Levels
 			t.specificLevelName = "Hub";
 			t.specificLevelIndex = 2;
 		});
-		add<DungeonElevatorExit>("elevator", t => t.confirmMessage = "Take the elevator?");
+		add<DungeonElevatorExit>("elevator", t =>
+		{
+			t.confirmMessage = "Take the elevator?";
+			t.exitToSpecificLevel = true;
+			t.specificLevelName = "Hub";
+			t.specificLevelIndex = 1;
+		});
 		add<DungeonResetFloorCircle>("resetCircle");
 		add<SequenceTriggerNPC>("sequenceNpc", t =>
 		{

@@ -29,17 +29,11 @@ public static class Player
 		frames(2);
 	}
 
-	// The active object of that name, the one in view first, or else a card in view showing its face with that card ID,
-	// or else the button whose label in view reads so
+	// The active object in view of that name, or else a card in view showing its face with that card ID, or else the
+	// button whose label in view reads so
 	public static GameObject find(string name)
 	{
-		Transform named = null;
-		foreach (Transform t in UnityEngine.Object.FindObjectsOfType<Transform>())
-		{
-			if (t.name == name && inView(t.position)) return t.gameObject;
-			if (t.name == name && named == null) named = t;
-		}
-		if (named != null) return named.gameObject;
+		foreach (Transform t in UnityEngine.Object.FindObjectsOfType<Transform>()) if (t.name == name && inView(t.position)) return t.gameObject;
 		foreach (Card card in UnityEngine.Object.FindObjectsOfType<Card>()) if (card.cardID == name && faceShown(card)) return card.gameObject;
 		foreach (tk2dTextMesh label in UnityEngine.Object.FindObjectsOfType<tk2dTextMesh>())
 		{

@@ -155,6 +155,10 @@ public static class Prefabs
 		manager.pauseMenu = pauseMenu(root.transform);
 		manager.deckDisplayWindow = deckWindow<DeckDisplayWindow>("DeckDisplayWindow", root, "closeButtonPressed");
 		manager.addCardWindow = deckWindow<AddCardWindow>("AddCardWindow", root, "closeAddWindowButtonPressed");
+		manager.addCardWindow.rewardObjs = Builder.obj("rewardObjs", manager.addCardWindow.gameObject);
+		manager.addCardWindow.cardOneButton = offer("cardOneButton", manager.addCardWindow.rewardObjs, -6f);
+		manager.addCardWindow.cardTwoButton = offer("cardTwoButton", manager.addCardWindow.rewardObjs, 0f);
+		manager.addCardWindow.cardThreeButton = offer("cardThreeButton", manager.addCardWindow.rewardObjs, 6f);
 		manager.deleteCardWindow = deckWindow<DeleteCardWindow>("DeleteCardWindow", root, "closeDeleteWindowButtonPressed");
 		manager.upgradeCardWindow = deckWindow<UpgradeCardWindow>("UpgradeCardWindow", root, "closeUpgradeWindowButtonPressed");
 		manager.moveToFrontCardWindow = deckWindow<MoveToFrontCardWindow>("MoveToFrontCardWindow", root, "closeMoveToFrontWindowButtonPressed");
@@ -185,6 +189,14 @@ public static class Prefabs
 		manager.playerMoneyText = Builder.text("playerMoneyText", manager.playerStatsObj.transform, 0f, -2f);
 		manager.pauseMenuButton = Builder.button("pauseMenuButtonPressed", managerObj, root.transform, 14f, 8f, "Menu").gameObject;
 		return prefab(root);
+	}
+
+	// A card offered to the deck, the button as big as the card it holds
+	static SelranexButton offer(string name, GameObject rewardObjs, float x)
+	{
+		GameObject go = Builder.obj(name, rewardObjs, x, 3f);
+		Builder.add<BoxCollider2D>(go).size = new Vector2(3.9f, 5.6f);
+		return Builder.add<SelranexButton>(go);
 	}
 
 	// The new spell and the three carried ones, one of them to give up

@@ -12,7 +12,7 @@ namespace UnityEngine
 		public static bool isEditor { get { return false; } }
 		public static bool isMobilePlatform { get { return false; } }
 		public static int loadedLevel { get { return Engine.sceneIndex; } }
-		public static string persistentDataPath = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "OfficeDungeon");
+		public static string persistentDataPath = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData, Environment.SpecialFolderOption.Create), "OfficeDungeon");
 
 		public static void LoadLevel(int index) { Engine.requestScene(Engine.sceneAt(index)); }
 		public static void LoadLevel(string name) { Engine.requestScene(name); }

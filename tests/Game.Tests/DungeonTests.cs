@@ -55,6 +55,19 @@ public class DungeonTests : PlayTest
 	}
 
 	[Fact]
+	public void TheGhostStepsTowardThePlayer()
+	{
+		enterDungeon();
+		generate("g1,g1,g1,g1,g1,g1,g1\ng1,g0,g0,g0,g0,g0,g1\ng1,ex,g0,g0,g0,g8,g1\ng1,g0,g0,g0,g0,l0,g1\ng1,g1,g1,g1,g1,g1,g1");
+		DungeonGhostEnemy ghost = (DungeonGhostEnemy)dungeon.creatureAtPoint(new Vector2(5, 2));
+
+		step(KeyCode.DownArrow);
+
+		Assert.Equal(new Vector2(4, 2), ghost.gridPos);
+		noErrors();
+	}
+
+	[Fact]
 	public void MovingACreatureMovesItInTheLayer()
 	{
 		enterDungeon();

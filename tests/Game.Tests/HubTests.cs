@@ -139,6 +139,31 @@ public class HubTests : PlayTest
 	}
 
 	[Fact]
+	public void TheOfficeDoorLeadsToTheElevatorAndTheNextMorningOpensTheInboxAgain()
+	{
+		start(true);
+		click("part2ButtonPressed");
+		wait(5f);
+		click("closeButtonPressed");
+		wait(1f);
+		walk(KeyCode.UpArrow, KeyCode.RightArrow, KeyCode.RightArrow, KeyCode.RightArrow, KeyCode.RightArrow, KeyCode.RightArrow, KeyCode.RightArrow, KeyCode.RightArrow, KeyCode.RightArrow, KeyCode.UpArrow);
+		key(KeyCode.Return);
+		wait(3f);
+		Assert.Contains("F3. HR Department", look());
+		click("F3. HR Department");
+		wait(3f);
+
+		goTo("Hub", 2);
+		key(KeyCode.Return);
+		wait(2f);
+		key(KeyCode.Return);
+		wait(6f);
+		Assert.Equal(2, GlobalManager.instance.dayNumber);
+		Assert.Contains("From: Facilities Subject: The gym is open", look());
+		noErrors();
+	}
+
+	[Fact]
 	public void TheBedEndsTheDemoAtTheTitle()
 	{
 		start(true);

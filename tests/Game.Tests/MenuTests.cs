@@ -40,7 +40,7 @@ public class MenuTests : PlayTest
 	}
 
 	[Fact]
-	public void TheBattlesPauseMenuQuitsToTheTitle()
+	public void TheBattlesPauseMenuOpensOnEscapeAndQuitsToTheTitle()
 	{
 		enterFloor("Start", 2);
 		foreach (KeyCode k in new[] { KeyCode.DownArrow, KeyCode.DownArrow, KeyCode.RightArrow, KeyCode.RightArrow, KeyCode.RightArrow, KeyCode.RightArrow }) step(k);
@@ -48,9 +48,11 @@ public class MenuTests : PlayTest
 		wait(3f);
 		click("flavorText");
 		wait(0.5f);
+		Assert.False(Player.click("musicVolume75"));
 
-		click("pauseMenuButtonPressed");
+		key(KeyCode.Escape);
 		wait(1f);
+		Assert.Contains("Resume\nDeck\nDiscard\nSpells\nOptions\nQuit", look());
 		click("quitButtonPressed");
 		wait(0.5f);
 		click("quitYesButtonPressed");

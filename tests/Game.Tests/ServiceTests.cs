@@ -38,10 +38,9 @@ public class ServiceTests : PlayTest
 		key(KeyCode.Return);
 		wait(1.5f);
 		Assert.Contains("Print a card!", look());
-		string chosen = dungeon.addCardWindow.cardID1;
-		Assert.NotNull(dungeon.addCardWindow.cardID3);
+		string chosen = dungeon.addCardWindow.cardID3;
 
-		click("cardOneButton");
+		click("cardThreeButton");
 		wait(1.5f);
 		click("closeAddWindowButtonPressed");
 		wait(1f);
@@ -107,9 +106,7 @@ public class ServiceTests : PlayTest
 		walk(KeyCode.DownArrow, KeyCode.DownArrow, KeyCode.DownArrow);
 		Assert.Contains("Swap a card!", look());
 		click("paper_2");
-		wait(1.5f);
-		click("closeMoveToFrontWindowButtonPressed");
-		wait(1f);
+		wait(2.5f);
 		Assert.Equal("paper_2", dungeon.currentDeck[dungeon.currentDeck.Count - 1]);
 		Assert.Null(dungeon.floorAtPoint(new Vector2(3, 1)));
 		noErrors();
