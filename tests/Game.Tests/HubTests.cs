@@ -136,6 +136,16 @@ public class HubTests : PlayTest
 		Assert.Equal(1, GlobalManager.instance.dayNumber);
 		Assert.Equal(1, SaveData.getDayNumber(GlobalManager.indexToSave));
 		noErrors();
+
+		for (int i = 0; i < 2; i++)
+		{
+			restart();
+			click("slot1ButtonPressed");
+			wait(5f);
+			Assert.Equal(0, dungeon.currentLevelIndex);
+			Assert.Equal(1, GlobalManager.instance.dayNumber);
+			Assert.Contains("From: HR Subject: Your first assignment", look());
+		}
 	}
 
 	[Fact]

@@ -206,6 +206,32 @@ public class ServiceTests : PlayTest
 	}
 
 	[Fact]
+	public void TheSecretaryAndTheBlacksmithHandTheGridBackAfterTheCardTheyAskedFor()
+	{
+		enterServiceFloor("monster_card");
+		walk(KeyCode.DownArrow, KeyCode.RightArrow, KeyCode.RightArrow, KeyCode.RightArrow, KeyCode.RightArrow, KeyCode.RightArrow, KeyCode.RightArrow, KeyCode.RightArrow, KeyCode.RightArrow);
+		closeChat();
+		Assert.Contains("Prove you're a monster?", look());
+		key(KeyCode.Return);
+		wait(1f);
+		click("monster_card");
+		wait(3f);
+		Assert.Contains("Oh! Go right in, sir monster.", look());
+		key(KeyCode.Return);
+		wait(1f);
+		Assert.Equal(DungeonManager.GameState.Running, dungeon.currentState);
+
+		walk(KeyCode.LeftArrow, KeyCode.LeftArrow, KeyCode.LeftArrow, KeyCode.LeftArrow, KeyCode.DownArrow);
+		talk(KeyCode.DownArrow);
+		click("rock_3");
+		wait(3f);
+		Assert.Contains("That isn't paper.", look());
+		key(KeyCode.Return);
+		wait(1f);
+		Assert.Equal(DungeonManager.GameState.Running, dungeon.currentState);
+	}
+
+	[Fact]
 	public void TheEvenAndOddComputersDestroyTheEnemiesOfTheirKind()
 	{
 		enterFloor("IT", 0);

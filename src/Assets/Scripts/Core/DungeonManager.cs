@@ -909,10 +909,11 @@ public class DungeonManager : MonoBehaviour {
 		}
 	}
 
-	// A chat that a transition's end was waiting for (BurnoutEvent) hands the floor back to the player
+	// A chat that a transition's end was waiting for (BurnoutEvent), or that a closing card window opened, hands the
+	// floor back to the player
 	protected IEnumerator startGameAgainNextFrame() {
 		yield return new WaitForEndOfFrame();
-		_currentState = _beforeChatState == GameState.Transition ? GameState.Running : _beforeChatState;
+		_currentState = _beforeChatState == GameState.Transition || _beforeChatState == GameState.Trap ? GameState.Running : _beforeChatState;
 	}
 
 	public void activateExitConfirm(DungeonExit exit, string question) {

@@ -89,6 +89,8 @@ public class SunAndMoonStageDirector : StageDirector {
 		DungeonManager.currentLevelSetName                = nextLevelName;
 		DungeonManager.loadingSpecificLevelIndex          = true;
 		DungeonManager.specificLevelIndexToLoad           = nextLevelIndex;
+		DungeonManager.instance.currentLevelIndex         = nextLevelIndex;
+		GlobalManager.instance.saveGame();
 		TransitionEffect.instance.transitionIn(this.gameObject, "finishChangingWorld", TransitionEffect.TransitionMode.Random);
 		
 	}
