@@ -271,6 +271,16 @@ public static class Levels
 			t.afterQuestFilename = "Levels/[lvl]/Chat/sages_guard_complete";
 			t.questCompletePath = new[] { new Vector2(0, 1) };
 		});
+		// The three sages the guard asks for: each beaten joins the deck as its card
+		foreach (string card in new[] { "tom_card", "snake_card", "fire_card" })
+		{
+			add<GrantCardOnWinEnemy>("sage_" + card, t =>
+			{
+				t.introTextFile = "Levels/[lvl]/Chat/sage";
+				t.cardToGrantID = card;
+				t.dieAfterWin = true;
+			});
+		}
 
 		add<MinEnemiesQuestEnemy>("minEnemiesBoss", t =>
 		{
@@ -463,7 +473,7 @@ public static class Levels
 		});
 		random("Networking", 0, new[] { "enemy_hurts_self", "enemy_decay", "enemy_sneak_attack", "ghostEnemy" });
 		level("Networking", 1, typeof(SweeperLevelGenerator), Encounters.sweeper);
-		level("Networking", 2, "enemy_networking_boss", "sagesGuard");
+		level("Networking", 2, "enemy_networking_boss", "sagesGuard", "sage_tom_card", "sage_snake_card", "sage_fire_card");
 		roomBased("Accounting", 0, new[] { "bombEnemy", "localBombEnemy", "enemy_debuff", "enemy_erase_power", "enemy_shield_and_buff", "enemy_shield_weapon" });
 		level("Accounting", 1, typeof(RandomEncounterLevelGenerator), Encounters.randomEncounters);
 		level("Accounting", 2, "balanceMoneyNpc", "balanceStepsNpc", "balanceMpNpc", "balanceKeyNpc", "allEnemiesNpc");

@@ -111,6 +111,25 @@ public abstract class PlayTest : GameTest
 		wait(2f);
 	}
 
+	// Confirms the battle the open chat offers, leaves the enemy one HP, duels until it falls and goes back
+	protected void winBattle()
+	{
+		key(KeyCode.Return);
+		wait(4f);
+		click("flavorText");
+		wait(0.5f);
+		GameManager.instance.currentEnemy.hp = 1;
+		GameManager.instance.currentEnemy.chanceOfSpawningReward = 0f;
+		for (int i = 0; i < 10 && GameManager.instance.currentState != GameManager.GameState.Won; i++)
+		{
+			click("rockAttackChosen");
+			wait(3f);
+		}
+		wait(2f);
+		click("doneButtonPressed");
+		wait(5f);
+	}
+
 	protected void noErrors()
 	{
 		Assert.Empty(Engine.errors);
