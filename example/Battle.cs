@@ -86,7 +86,7 @@ public static class Battle
 		gm.playerTile = Builder.add<SpriteRenderer>(Builder.obj("playerTile", gm.playerObjs));
 		gm.playerDuelSlot = Builder.obj("playerDuelSlot", root, -3f, 0f).transform;
 		gm.enemyDuelSlot = Builder.obj("enemyDuelSlot", root, 3f, 0f).transform;
-		gm.idleSlot1 = Builder.obj("idleSlot1", root, -14f, -6f).transform;
+		gm.idleSlot1 = Builder.obj("idleSlot1", root, -13f, -6f).transform;
 		gm.idleSlot2 = Builder.obj("idleSlot2", root, -10f, -6f).transform;
 		gm.idleSlot3 = Builder.obj("idleSlot3", root, -6f, -6f).transform;
 		gm.idleSlot4 = Builder.obj("idleSlot4", root, -2f, -6f).transform;

@@ -22,7 +22,8 @@ public static class Hub
 		};
 	}
 
-	// The roof: the city's lights go out, the credits fall, then the performance review and its button to the title
+	// The roof: the final battle, then, won, the credits fall, or, lost, a last word; the performance review and its
+	// button to the title
 	public static void roof(GameObject go)
 	{
 		RoofScenery scenery = Builder.add<RoofScenery>(go);
@@ -35,6 +36,25 @@ public static class Hub
 		director.reviewText = Builder.add<StyledText>(Builder.obj("reviewText", go, 4f, 5f));
 		director.doneButton = Builder.button("doneButtonPressed", go, go.transform, 4f, -2f, "Done").gameObject;
 		director.doneButton.SetActive(false);
+		director.requiresManualTrigger = true;
+		director.id = "final_boss_won";
+		FinaleStageDirector lost = go.AddComponent<FinaleStageDirector>();
+		lost.eventSequenceFile = "Levels/[lvl]/final_boss_lost";
+		lost.creditsText = director.creditsText;
+		lost.reviewText = director.reviewText;
+		lost.doneButton = director.doneButton;
+		lost.requiresManualTrigger = true;
+		lost.id = "final_boss_lost";
+		go.GetComponent<LevelGenerator>().localPrefabs = new[]
+		{
+			Levels.tile<DungeonFinalBossEnemy>("finalBoss", t =>
+			{
+				t.battleEnemyID = "final_boss";
+				t.introTextFile = "Levels/[lvl]/Chat/final_boss";
+				t.winLevelEventsID = "final_boss_won";
+				t.loseLevelEventsID = "final_boss_lost";
+			}),
+		};
 	}
 
 	// A title over the screen while a level's intro runs

@@ -190,10 +190,48 @@ public class HubTests : PlayTest
 		noErrors();
 	}
 
-	[Fact]
-	public void TheFinaleReviewsThePerformanceThenReturnsToTheTitle()
+	// The roof's final battle, fought with the attacks the seed picks, to ten wins of either side
+	void fightTheFinalBattle(int seed)
 	{
 		startPart("part3ButtonPressed", "Finale", 2);
+		walk(KeyCode.RightArrow, KeyCode.RightArrow);
+		closeChat();
+		key(KeyCode.Return);
+		wait(4f);
+		click("flavorText");
+		wait(0.5f);
+		Assert.Contains("So it comes to this.", look());
+		closeChat();
+		wait(2f);
+		Assert.True(GameManager.instance.isFinalBattle);
+		System.Random player = new System.Random(seed);
+		Random.InitState(seed);
+		string[] attacks = { "rockAttackChosen", "paperAttackChosen", "scissorsAttackChosen" };
+		for (int i = 0; i < 60 && Engine.sceneName == "BattleScene"; i++)
+		{
+			click(attacks[seed == 0 ? 0 : player.Next(3)]);
+			wait(3f);
+		}
+		wait(4f);
+	}
+
+	[Fact]
+	public void TheFinalBattleLostEndsInTheReview()
+	{
+		fightTheFinalBattle(0);
+		Assert.False(BattleFinalEnemy.playerWon);
+		Assert.Contains("Not this time.", look());
+		closeChat();
+		wait(15f);
+		Assert.Contains("Recommendation: Get some rest!", look());
+		noErrors();
+	}
+
+	[Fact]
+	public void TheFinalBattleWonRollsTheCreditsThenTheReviewReturnsToTheTitle()
+	{
+		fightTheFinalBattle(1);
+		Assert.True(BattleFinalEnemy.playerWon);
 		GlobalManager.instance.karmaGained = 3;
 		wait(15f);
 		Assert.Contains("Karma Gained: 3", look());
