@@ -482,6 +482,7 @@ public static class Levels
 			go.GetComponent<LevelGenerator>().localPrefabs = prefabs("enemy_full_heal", "enemy_invincible", "enemy_lock", "enemy_switch_weapons", "attackEven", "attackOdd", "itBossComputer");
 			Builder.add<RADIntro>(go);
 		});
+		level("IT", 1, null, itBoss);
 		level("Escort", 0, null, escort);
 		level("Escort", 1, null, go =>
 		{
@@ -613,6 +614,32 @@ public static class Levels
 		director.fakeEnemyToFight = fakeEnemy(go);
 		director.loverSpritePrefab = Prefabs.sprite("Lover");
 		director.heartAnimPrefab = Prefabs.sprite("Hearts");
+	}
+
+	// IT's boss with its arms behind the trap that throws back whoever comes while more than one enemy stands; the
+	// reboot man restores the printer, shredder and filer and the deck as they were
+	static void itBoss(GameObject go)
+	{
+		go.GetComponent<LevelGenerator>().localPrefabs = new[]
+		{
+			tile<DungeonEnemyITBoss>("itBoss", t => t.introTextFile = "Levels/[lvl]/Chat/it_boss"),
+			tile<DungeonEnemyITArm>("itArm", t => t.introTextFile = "Levels/[lvl]/Chat/it_arm"),
+			tile<DungeonPrinter>("itPrinter", t =>
+			{
+				t.tileID = "it_printer";
+				t.rewardID = "basic";
+			}),
+			tile<DungeonShredder>("itShredder", t => t.tileID = "it_shredder"),
+			tile<DungeonFrontFiler>("itFiler", t => t.tileID = "it_filer"),
+			tile<DungeonRestoreITNPC>("itRestore", t =>
+			{
+				t.chatFilename = "Levels/[lvl]/Chat/it_restore";
+				t.printerIDs = new[] { "it_printer" };
+				t.shredderIDs = new[] { "it_shredder" };
+				t.filerIDs = new[] { "it_filer" };
+				t.zapPrefab = Prefabs.zap;
+			}),
+		};
 	}
 
 	// Marketing's escort: Scott fights beside the player, who picks his spells, one more to learn each battle

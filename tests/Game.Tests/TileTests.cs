@@ -41,4 +41,46 @@ public class TileTests : PlayTest
 		Assert.IsType<NetworkingBossPrereqEnemy>(dungeon.creatureAtPoint(new Vector2(5, 3)));
 		noErrors();
 	}
+
+	[Fact]
+	public void TheITBossThrowsBackUntilItsArmsAreBeatenAndTheRebootRestoresTheEquipment()
+	{
+		enterFloor("IT", 1);
+		walk(KeyCode.UpArrow, KeyCode.UpArrow, KeyCode.UpArrow);
+		Assert.Contains("A blast of static", look());
+		closeChat();
+		Assert.Equal(new Vector2(5, 3), dungeon.player.gridPos);
+
+		walk(KeyCode.DownArrow, KeyCode.DownArrow, KeyCode.LeftArrow, KeyCode.LeftArrow, KeyCode.LeftArrow, KeyCode.LeftArrow, KeyCode.UpArrow, KeyCode.UpArrow, KeyCode.UpArrow, KeyCode.UpArrow);
+		closeChat();
+		key(KeyCode.Return);
+		wait(1.5f);
+		click("cardOneButton");
+		wait(1.5f);
+		click("closeAddWindowButtonPressed");
+		wait(1f);
+		DungeonPrinter printer = (DungeonPrinter)dungeon.findTileWithID("it_printer");
+		Assert.Equal(2, printer.numUses);
+		walk(KeyCode.DownArrow, KeyCode.DownArrow, KeyCode.RightArrow);
+		closeChat();
+		Assert.Contains("Reboot deck to reboot all equipment?", look());
+		key(KeyCode.Return);
+		wait(1f);
+		Assert.Equal(3, printer.numUses);
+		Assert.Equal(dungeon.savedFloorCurrentDeck, dungeon.currentDeck);
+
+		walk(KeyCode.UpArrow, KeyCode.RightArrow, KeyCode.RightArrow, KeyCode.RightArrow);
+		closeChat();
+		winBattle();
+		walk(KeyCode.RightArrow, KeyCode.RightArrow, KeyCode.RightArrow);
+		closeChat();
+		winBattle();
+		walk(KeyCode.UpArrow, KeyCode.UpArrow);
+		closeChat();
+		winBattle();
+		Assert.Empty(dungeon.enemies);
+		walk(KeyCode.UpArrow, KeyCode.RightArrow, KeyCode.RightArrow);
+		Assert.True(GlobalManager.instance.haveWeSeenSequenceTrigger("IT-complete"));
+		noErrors();
+	}
 }
