@@ -264,6 +264,7 @@ public static class Levels
 			t.questCompleteFilename = "Levels/[lvl]/Chat/all_enemies_complete";
 			t.afterQuestFilename = "Levels/[lvl]/Chat/balance_after";
 		});
+		add<AccountingBossDungeonEnemy>("accountingBoss", t => t.introTextFile = "Levels/[lvl]/Chat/boss");
 		add<NetworkingBossPrereqEnemy>("sagesGuard", t =>
 		{
 			t.chatFilename = t.questIncompleteFilename = "Levels/[lvl]/Chat/sages_guard";
@@ -476,7 +477,7 @@ public static class Levels
 		level("Networking", 2, "enemy_networking_boss", "sagesGuard", "sage_tom_card", "sage_snake_card", "sage_fire_card");
 		roomBased("Accounting", 0, new[] { "bombEnemy", "localBombEnemy", "enemy_debuff", "enemy_erase_power", "enemy_shield_and_buff", "enemy_shield_weapon" });
 		level("Accounting", 1, typeof(RandomEncounterLevelGenerator), Encounters.randomEncounters);
-		level("Accounting", 2, "balanceMoneyNpc", "balanceStepsNpc", "balanceMpNpc", "balanceKeyNpc", "allEnemiesNpc");
+		level("Accounting", 2, "balanceMoneyNpc", "balanceStepsNpc", "balanceMpNpc", "balanceKeyNpc", "allEnemiesNpc", "accountingBoss");
 		level("IT", 0, null, go =>
 		{
 			go.GetComponent<LevelGenerator>().localPrefabs = prefabs("enemy_full_heal", "enemy_invincible", "enemy_lock", "enemy_switch_weapons", "attackEven", "attackOdd", "itBossComputer");

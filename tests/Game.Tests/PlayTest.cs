@@ -111,16 +111,17 @@ public abstract class PlayTest : GameTest
 		wait(2f);
 	}
 
-	// Confirms the battle the open chat offers, leaves the enemy one HP, duels until it falls and goes back
-	protected void winBattle()
+	// Confirms the battle the open chat offers, leaves the loser one HP, duels until it falls and goes back
+	protected void winBattle(bool win = true)
 	{
 		key(KeyCode.Return);
 		wait(4f);
 		click("flavorText");
 		wait(0.5f);
-		GameManager.instance.currentEnemy.hp = 1;
+		GameManager.instance.currentEnemy.hp = win ? 1 : 99;
 		GameManager.instance.currentEnemy.chanceOfSpawningReward = 0f;
-		for (int i = 0; i < 10 && GameManager.instance.currentState != GameManager.GameState.Won; i++)
+		GameManager.instance.playerHp = win ? GameManager.instance.maxPlayerHp : 1;
+		for (int i = 0; i < 10 && GameManager.instance.currentState != GameManager.GameState.Won && GameManager.instance.currentState != GameManager.GameState.Lost; i++)
 		{
 			click("rockAttackChosen");
 			wait(3f);

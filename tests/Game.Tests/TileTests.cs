@@ -83,4 +83,38 @@ public class TileTests : PlayTest
 		Assert.True(GlobalManager.instance.haveWeSeenSequenceTrigger("IT-complete"));
 		noErrors();
 	}
+
+	// Faces the boss, reads its chat and fights it
+	void fightAccountingBoss(bool win)
+	{
+		step(KeyCode.DownArrow);
+		closeChat();
+		winBattle(win);
+	}
+
+	[Fact]
+	public void TheAccountingBossFallsOnlyWhenTheBattlesWonAndLostBalance()
+	{
+		enterFloor("Accounting", 2);
+		walk(KeyCode.RightArrow, KeyCode.RightArrow, KeyCode.RightArrow);
+		closeChat();
+		walk(KeyCode.RightArrow, KeyCode.RightArrow, KeyCode.RightArrow);
+		fightAccountingBoss(true);
+		Assert.Contains("These books do not balance.", look());
+		key(KeyCode.Return);
+		wait(1f);
+		fightAccountingBoss(false);
+		Assert.Equal(1, dungeon.playerHp);
+		fightAccountingBoss(true);
+		Assert.Contains("Closer", look());
+		key(KeyCode.Return);
+		wait(1f);
+		fightAccountingBoss(false);
+		fightAccountingBoss(false);
+		fightAccountingBoss(true);
+		Assert.Equal(3, dungeon.battlesWon);
+		Assert.Equal(3, dungeon.battlesLost);
+		Assert.Null(dungeon.creatureAtPoint(new Vector2(6, 1)));
+		noErrors();
+	}
 }
