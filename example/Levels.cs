@@ -467,6 +467,30 @@ public static class Levels
 		random("Production", 0, new[] { "enemy_burnout", "enemy_poison", "enemy_block_and_charge", "enemy_double_buff" }, go => Builder.add<ManaOverdoseEvent>(go));
 		level("Production", 1, null, go =>
 		{
+			go.GetComponent<LevelGenerator>().localPrefabs = new[]
+			{
+				tile<DungeonManaOverdoseTrigger>("manaOverdoseTrigger"),
+				tile<ManaOverdoseNPC>("manaDealer", t =>
+				{
+					t.chatFilename = "Levels/[lvl]/Chat/mana_dealer";
+					t.outroTextFile = "Levels/[lvl]/Chat/mana_dealer_outro";
+					t.zapPrefab = Prefabs.zap;
+				}),
+				tile<DungeonBurnoutEnemy>("burnoutEnemy", t =>
+				{
+					t.battleEnemyID = "burnout";
+					t.introTextFile = "Levels/[lvl]/Chat/burnout";
+				}),
+				tile<DungeonSummonerNPCEnemy>("circleSummoner", t =>
+				{
+					t.battleEnemyID = "lvl_1_basic_summoner";
+					t.introTextFile = "Levels/[lvl]/Chat/summoner";
+				}),
+			};
+			Builder.add<ManaOverdoseEvent>(go);
+		});
+		level("Production", 2, null, go =>
+		{
 			go.GetComponent<LevelGenerator>().localPrefabs = prefabs("minEnemiesBoss");
 			Builder.add<MinEnemiesQuest>(go).id = "min_enemies_quest";
 			Builder.add<ProductionPuzzleEvents>(go);

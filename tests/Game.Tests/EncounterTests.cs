@@ -77,7 +77,7 @@ public class EncounterTests : PlayTest
 	[Fact]
 	public void TheSummonerFightsOnlyOnceEnoughOfTheFloorsEnemiesAreBeaten()
 	{
-		enterFloor("Production", 1);
+		enterFloor("Production", 2);
 		Assert.Contains("The mana rush is over.", look());
 		closeChat();
 		MinEnemiesQuest quest = (MinEnemiesQuest)dungeon.getLevelEventsById("min_enemies_quest");

@@ -117,4 +117,54 @@ public class TileTests : PlayTest
 		Assert.Null(dungeon.creatureAtPoint(new Vector2(6, 1)));
 		noErrors();
 	}
+
+	[Fact]
+	public void ProductionsManaRushesAndItsSummonerTakesHisCirclesWithHim()
+	{
+		enterFloor("Production", 1);
+		dungeon.currentDeck.Add("mana_3");
+		dungeon.deck.updateDeck();
+		step(KeyCode.RightArrow);
+		Assert.Contains("A fountain of raw mana!", look());
+		closeChat();
+		Assert.True(dungeon.manaOverdose);
+
+		step(KeyCode.DownArrow);
+		talkTo(KeyCode.DownArrow);
+		Assert.Contains("Your mana source?", look());
+		click("rock_2");
+		wait(2f);
+		Assert.IsType<ManaOverdoseNPC>(dungeon.creatureAtPoint(new Vector2(2, 1)));
+		click("mana_3");
+		wait(3f);
+		Assert.Contains("Enjoy the rush while it lasts.", look());
+		closeChat();
+		Assert.Null(dungeon.creatureAtPoint(new Vector2(2, 1)));
+
+		int power = dungeon.playerRockPower;
+		foreach (string id in dungeon.currentDeck)
+		{
+			if (id.StartsWith("rock")) power += dungeon.playerRockPower;
+			if (id.StartsWith("paper")) power += dungeon.playerPaperPower;
+			if (id.StartsWith("scissors")) power += dungeon.playerScissorsPower;
+		}
+		DungeonEnemy burnout = (DungeonEnemy)dungeon.creatureAtPoint(new Vector2(3, 3));
+		Assert.Equal(power, burnout.hp);
+		walk(KeyCode.RightArrow, KeyCode.DownArrow, KeyCode.RightArrow, KeyCode.RightArrow, KeyCode.RightArrow);
+		Assert.Contains(dungeon.enemies, enemy => enemy is DungeonSummonCircle);
+		step(KeyCode.UpArrow);
+		closeChat();
+		winBattle();
+		wait(2f);
+		Assert.DoesNotContain(dungeon.enemies, enemy => enemy is DungeonSummonCircle || enemy is DungeonSummonerNPCEnemy);
+		Assert.Contains(burnout, dungeon.enemies);
+	}
+
+	// Faces the one to talk to and reads its chat to the end
+	void talkTo(KeyCode facing)
+	{
+		step(facing);
+		closeChat();
+		wait(1f);
+	}
 }
