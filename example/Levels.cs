@@ -521,7 +521,14 @@ public static class Levels
 		});
 		level("Legal", 0, null, go =>
 		{
-			go.GetComponent<LevelGenerator>().localPrefabs = prefabs("anvil");
+			go.GetComponent<LevelGenerator>().localPrefabs = new[]
+			{
+				tiles["anvil"],
+				tile<DavidIntroTrigger>("davidIntro", t => waitingDirector<StageDirector>(t.gameObject, "david_intro")),
+				tile<DavidBudgetNPC>("davidBudget", t => t.chatFilename = "Levels/[lvl]/Chat/david_budget"),
+				tile<HealthTradeBlacksmith>("healthBlacksmith"),
+				tile<ManaTradeBlacksmith>("manaBlacksmith"),
+			};
 			Builder.add<LegalStageDirector>(go).eventSequenceFile = "Levels/[lvl]/legal_intro";
 		});
 		level("Legal", 1, null, go =>

@@ -160,6 +160,69 @@ public class TileTests : PlayTest
 		Assert.Contains(burnout, dungeon.enemies);
 	}
 
+	// Takes the contract offered and reads the blacksmith's last word
+	void takeContract()
+	{
+		wait(1f);
+		click("cardOneButton");
+		wait(2f);
+		readChat();
+		dungeon.updateDeckAndDiscardLists();
+	}
+
+	[Fact]
+	public void LegalsDavidIntroducesHimselfAndPaysTheBudgetAndItsBlacksmithsTradeHpAndMpForContracts()
+	{
+		enterFloor("Legal", 0);
+		closeChat();
+		GlobalManager.instance.setDayNumber(2);
+		step(KeyCode.RightArrow);
+		Assert.Contains("I am David", readChat());
+
+		walk(KeyCode.DownArrow, KeyCode.DownArrow, KeyCode.RightArrow, KeyCode.RightArrow);
+		Assert.Contains("Here is $300", talk(KeyCode.RightArrow));
+		Assert.Equal(300, dungeon.playerMoney);
+
+		dungeon.playerHp = 3;
+		walk(KeyCode.LeftArrow, KeyCode.LeftArrow);
+		Assert.Contains("too little", talk(KeyCode.LeftArrow));
+		dungeon.playerHp = 10;
+		Assert.Contains("Trade 3/4 of your HP for a contract?", talk(KeyCode.LeftArrow));
+		takeContract();
+		Assert.Equal(3, dungeon.playerHp);
+		Assert.Contains("heal_contract_item", dungeon.currentDeck);
+
+		walk(KeyCode.UpArrow, KeyCode.UpArrow, KeyCode.RightArrow, KeyCode.RightArrow, KeyCode.RightArrow, KeyCode.RightArrow, KeyCode.DownArrow, KeyCode.DownArrow);
+		Assert.Contains("Trade 3 MP for a contract?", talk(KeyCode.RightArrow));
+		takeContract();
+		Assert.Equal(7, dungeon.playerMp);
+		Assert.Contains("shield_contract_item", dungeon.currentDeck);
+		Assert.Equal(DungeonManager.GameState.Running, dungeon.currentState);
+		noErrors();
+	}
+
+	// Faces the one to talk to, talks and reads the chat to its end; what it last showed
+	string talk(KeyCode facing)
+	{
+		step(facing);
+		key(KeyCode.Return);
+		return readChat();
+	}
+
+	// The open chat read to its end, as it last showed, then closed
+	string readChat()
+	{
+		string screen = look();
+		for (int i = 0; i < 6 && dungeon.chatWindow.isUp; i++)
+		{
+			wait(1f);
+			screen = look();
+			key(KeyCode.Return);
+		}
+		wait(1f);
+		return screen;
+	}
+
 	// Faces the one to talk to and reads its chat to the end
 	void talkTo(KeyCode facing)
 	{

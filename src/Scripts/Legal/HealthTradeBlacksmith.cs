@@ -5,7 +5,7 @@ public class HealthTradeBlacksmith : DungeonNPC
 {
 	public string cardToGrant = "heal_contract_item";
 	public string introFilename = "Levels/[lvl]/Chat/legal_heal_contract_0";
-	public string introNotEnoughFilename = "Levels/[lvl]/Caht/health_trade_intro_not_enough";
+	public string introNotEnoughFilename = "Levels/[lvl]/Chat/health_trade_intro_not_enough";
 	public string notEnoughHpFilename = "Levels/[lvl]/Chat/health_trade_not_enough";
 	public string afterFilename = "Levels/[lvl]/Chat/health_trade_after";
 	
