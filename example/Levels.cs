@@ -11,6 +11,7 @@ public static class Levels
 	public static GameObject levelPrefabs;
 	public static Dictionary<string, GameObject> tiles = new Dictionary<string, GameObject>();
 	public static GameObject flipText;
+	static RuntimeAnimatorController oracleAnimator = new RuntimeAnimatorController();
 
 	// The grid codes gN of the tiles, N - 1 being the index in DungeonManager.allTiles
 	static readonly string[] tileOrder =
@@ -76,6 +77,7 @@ public static class Levels
 
 	static void tileKinds()
 	{
+		oracleAnimator.events["Fade"] = Prefabs.events(0.5f, "exitAfterFade");
 		add<DungeonTile>("wall", t => t.type = DungeonTile.TileTypes.WALL);
 		add<DungeonNPC>("coworker", t => t.chatFilename = "GeneralChat/coworker");
 		add<DungeonEnemy>("enemy", t =>
@@ -318,7 +320,17 @@ public static class Levels
 			{
 				oracle.battleEnemyID = "tower_boss";
 				oracle.introTextFile = "Levels/[lvl]/Chat/oracle_boss_chat";
+				Animator sprite = oracle.GetComponentInChildren<Animator>();
+				sprite.runtimeAnimatorController = oracleAnimator;
+				sprite.gameObject.AddComponent<FakeEnemyOracle>();
 			});
+		});
+		// The oracle who slips the Tower card into the deck, then fades away; her own sprite's fade ends on her
+		add<DungeonEnemyOracleNPC>("enemyOracle", t =>
+		{
+			t.chatFilename = "Levels/[lvl]/Chat/enemy_oracle";
+			Builder.add<SpriteRenderer>(t.gameObject);
+			Builder.add<Animator>(t.gameObject).runtimeAnimatorController = oracleAnimator;
 		});
 
 		// Dungeon enemies that fight as the special battle enemies
@@ -457,7 +469,7 @@ public static class Levels
 		level("Gym", 0, null, Hub.gym);
 		level("Tower2", 0, null, go =>
 		{
-			go.GetComponent<LevelGenerator>().localPrefabs = prefabs("enemy_tower", "oracleTrigger");
+			go.GetComponent<LevelGenerator>().localPrefabs = prefabs("enemy_tower", "oracleTrigger", "enemyOracle");
 			Builder.add<Tower1Intro>(go);
 			StatsTest stats = Builder.add<StatsTest>(go);
 			stats.maxHp = 14;

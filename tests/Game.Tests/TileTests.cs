@@ -201,6 +201,26 @@ public class TileTests : PlayTest
 		noErrors();
 	}
 
+	[Fact]
+	public void TheTowerOracleSlipsTheTowerOnTopOfTheDeckAndFadesAway()
+	{
+		enterFloor("Tower2", 0);
+		dungeon.removeEnemy(dungeon.enemies.Find(e => e.battleEnemyID == "tower"));
+		step(KeyCode.DownArrow);
+		Assert.Contains("Your future needs a little push.", talk(KeyCode.DownArrow));
+		wait(1f);
+		click("cardOneButton");
+		wait(2f);
+		Assert.Contains("The Tower lies on top of your deck now.", readChat());
+		wait(1f);
+		Assert.Contains("She is gone", readChat());
+		Assert.Null(dungeon.creatureAtPoint(new Vector2(1, 1)));
+		Assert.Equal(DungeonManager.GameState.Running, dungeon.currentState);
+		dungeon.updateDeckAndDiscardLists();
+		Assert.Equal("the_tower", dungeon.currentDeck[dungeon.currentDeck.Count - 1]);
+		noErrors();
+	}
+
 	// Faces the one to talk to, talks and reads the chat to its end; what it last showed
 	string talk(KeyCode facing)
 	{
