@@ -559,7 +559,15 @@ public static class Levels
 			director.eventSequenceFile = "Levels/[lvl]/confrontation";
 			director.zapPrefab = Prefabs.zap;
 		});
-		level("Finale", 0, null, go => Builder.add<ReplaceDeckEvent>(go).newDeck = new[] { "rock_4", "rock_4", "paper_4", "paper_4", "scissors_4", "scissors_4", "mana_3", "heal_item" });
+		level("Finale", 0, null, go =>
+		{
+			Builder.add<ReplaceDeckEvent>(go).newDeck = new[] { "rock_4", "rock_4", "paper_4", "paper_4", "scissors_4", "scissors_4", "mana_3", "heal_item" };
+			go.GetComponent<LevelGenerator>().localPrefabs = new[]
+			{
+				tile<DungeonFinaleChest>("finaleChest", t => t.newSpellToGrant = "s_increase_all"),
+				tile<DungeonLibraryChest>("libraryChest", t => t.newSpellToGrant = "s_drink"),
+			};
+		});
 		level("Finale", 1, null, boardRoom);
 		level("Finale", 2, null, Hub.roof);
 		level("NarrativeTest", 0, null, go => Builder.add<SunAndMoonStageDirector>(go).eventSequenceFile = "Levels/[lvl]/intermission");
@@ -661,7 +669,8 @@ public static class Levels
 	}
 
 	// IT's boss with its arms behind the trap that throws back whoever comes while more than one enemy stands; the
-	// reboot man restores the printer, shredder and filer and the deck as they were
+	// reboot man restores the printer, shredder and filer and the deck as they were; the possessed printer prints once,
+	// then blows up what stands around it
 	static void itBoss(GameObject go)
 	{
 		go.GetComponent<LevelGenerator>().localPrefabs = new[]
@@ -682,6 +691,13 @@ public static class Levels
 				t.shredderIDs = new[] { "it_shredder" };
 				t.filerIDs = new[] { "it_filer" };
 				t.zapPrefab = Prefabs.zap;
+			}),
+			tile<DungeonExplosionPrinter>("possessedPrinter", t =>
+			{
+				t.rewardID = "basic";
+				t.numUses = 1;
+				t.explosionPrefab = Prefabs.sprite("Explosion");
+				t.ashTilePrefab = tile<DungeonTile>("ash", ash => ash.type = DungeonTile.TileTypes.WALL);
 			}),
 		};
 	}

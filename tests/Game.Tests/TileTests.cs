@@ -211,13 +211,45 @@ public class TileTests : PlayTest
 		wait(1f);
 		click("cardOneButton");
 		wait(2f);
-		Assert.Contains("The Tower lies on top of your deck now.", readChat());
-		wait(1f);
+		Assert.Contains("The Tower lies on top of your deck now.", look());
 		Assert.Contains("She is gone", readChat());
 		Assert.Null(dungeon.creatureAtPoint(new Vector2(1, 1)));
 		Assert.Equal(DungeonManager.GameState.Running, dungeon.currentState);
 		dungeon.updateDeckAndDiscardLists();
 		Assert.Equal("the_tower", dungeon.currentDeck[dungeon.currentDeck.Count - 1]);
+		noErrors();
+	}
+
+	[Fact]
+	public void TheFinaleChestForcesItsSpellTheLibraryReturnsHRsAndThePossessedPrinterBlowsUp()
+	{
+		start(true);
+		click("part3ButtonPressed");
+		wait(3f);
+		HubIntro.haveShownIntroAlready = true;
+		goTo("Finale", 0);
+		readChat();
+		click("closeButtonPressed");
+		wait(1f);
+		walk(KeyCode.DownArrow, KeyCode.DownArrow, KeyCode.RightArrow, KeyCode.RightArrow, KeyCode.RightArrow);
+		Assert.Contains("Spend MP to raise all your powers", talk(KeyCode.RightArrow));
+		click("closeButtonPressed");
+		wait(1f);
+		walk(KeyCode.UpArrow, KeyCode.RightArrow, KeyCode.RightArrow, KeyCode.DownArrow);
+		Assert.Contains("Spend MP to have a drink.", talk(KeyCode.RightArrow));
+		click("closeButtonPressed");
+		wait(1f);
+		Assert.Equal(new[] { "a_attack_1", "s_increase_all", "s_drink" }, new[] { dungeon.spellID1, dungeon.spellID2, dungeon.spellID3 });
+
+		goTo("IT", 1);
+		walk(KeyCode.RightArrow, KeyCode.RightArrow, KeyCode.RightArrow, KeyCode.RightArrow, KeyCode.UpArrow);
+		talk(KeyCode.UpArrow);
+		wait(1f);
+		click("cardOneButton");
+		wait(3f);
+		Assert.Null(dungeon.creatureAtPoint(new Vector2(9, 3)));
+		Assert.Equal("ash(Clone)", dungeon.creatureAtPoint(new Vector2(10, 3)).name);
+		Assert.Equal(DungeonManager.GameState.Running, dungeon.currentState);
 		noErrors();
 	}
 
@@ -232,14 +264,14 @@ public class TileTests : PlayTest
 	// The open chat read to its end, as it last showed, then closed
 	string readChat()
 	{
+		wait(1f);
 		string screen = look();
 		for (int i = 0; i < 6 && dungeon.chatWindow.isUp; i++)
 		{
-			wait(1f);
 			screen = look();
 			key(KeyCode.Return);
+			wait(1f);
 		}
-		wait(1f);
 		return screen;
 	}
 
