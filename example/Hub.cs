@@ -135,6 +135,7 @@ public static class Hub
 	// The hub's elevator: a button for each department the day and the completed sets open, and one back to the hub
 	public static void elevator(GameObject go)
 	{
+		go.GetComponent<LevelGenerator>().localPrefabs = new[] { Levels.tile<ElevatorInteriorTile>("elevatorInterior") };
 		HubElevator director = Builder.add<HubElevator>(go);
 		director.eventSequenceFile = "Levels/[lvl]/elevator";
 		director.levelButtonPrefab = worldButton("LevelButton", null, 0f, 0f, "");

@@ -161,6 +161,7 @@ public static class Levels
 		});
 		add<NormalTeleporter>("teleporterRight", t => t.relativeWarpPos = new Vector2(3, 0));
 		add<CashBonusTile>("bonusCash");
+		add<HealthBonusTile>("bonusHealth");
 		add<DungeonEncounterWarp>("encounterWarp", t => t.possibleEncounterRooms = new[] { "fight" });
 		add<DungeonEncounterWarp>("mine", t =>
 		{
@@ -206,6 +207,12 @@ public static class Levels
 		add<DungeonAttackEvenTile>("attackEven", spellTile);
 		add<DungeonAttackOddTile>("attackOdd", spellTile);
 		add<DungeonITBossComputer>("itBossComputer", spellTile);
+		add<DungeonKnockBackTile>("knockBackRight", t =>
+		{
+			spellTile(t);
+			t.knockDir = ActiveDungeonTile.Dir.Right;
+			t.mpCost = 2;
+		});
 		add<DungeonLockedDoor>("lockedDoor", t => t.zapPrefab = Prefabs.zap);
 		add<DungeonRewardTrap>("rewardTrap", t => Builder.add<SpriteRenderer>(t.gameObject));
 		add<DungeonDeleteTrap>("deleteTrap", t => Builder.add<SpriteRenderer>(t.gameObject));
@@ -414,7 +421,7 @@ public static class Levels
 			gen.maybeSpawnEnemies = prefabs(enemies);
 			gen.maybeSpawnDeckbuilders = prefabs("coworker", "moneyChest", "chest");
 			gen.minNumDeckbuilders = gen.maxNumDeckbuilders = 2;
-			gen.maybeSpawnBonusTiles = prefabs("bonusCash");
+			gen.maybeSpawnBonusTiles = prefabs("bonusCash", "bonusHealth");
 			gen.minNumBonusTiles = 1;
 			gen.maxNumBonusTiles = 2;
 			if (events != null) events(go);
@@ -469,7 +476,11 @@ public static class Levels
 		level("Gym", 0, null, Hub.gym);
 		level("Tower2", 0, null, go =>
 		{
-			go.GetComponent<LevelGenerator>().localPrefabs = prefabs("enemy_tower", "oracleTrigger", "enemyOracle");
+			go.GetComponent<LevelGenerator>().localPrefabs = new[]
+			{
+				tiles["enemy_tower"], tiles["oracleTrigger"], tiles["enemyOracle"],
+				tile<DungeonExtendedWall>("filingCabinets", t => t.additionalGridPos = new[] { new Vector2(1, 0) }),
+			};
 			Builder.add<Tower1Intro>(go);
 			StatsTest stats = Builder.add<StatsTest>(go);
 			stats.maxHp = 14;
@@ -510,13 +521,17 @@ public static class Levels
 		});
 		random("Networking", 0, new[] { "enemy_hurts_self", "enemy_decay", "enemy_sneak_attack", "ghostEnemy" });
 		level("Networking", 1, typeof(SweeperLevelGenerator), Encounters.sweeper);
-		level("Networking", 2, "enemy_networking_boss", "sagesGuard", "sage_tom_card", "sage_snake_card", "sage_fire_card");
+		level("Networking", 2, null, go =>
+		{
+			go.GetComponent<LevelGenerator>().localPrefabs = prefabs("enemy_networking_boss", "sagesGuard", "sage_tom_card", "sage_snake_card", "sage_fire_card");
+			Builder.add<NetworkingCircle>(Builder.obj("NetworkingCircle", go));
+		});
 		roomBased("Accounting", 0, new[] { "bombEnemy", "localBombEnemy", "enemy_debuff", "enemy_erase_power", "enemy_shield_and_buff", "enemy_shield_weapon" });
 		level("Accounting", 1, typeof(RandomEncounterLevelGenerator), Encounters.randomEncounters);
 		level("Accounting", 2, "balanceMoneyNpc", "balanceStepsNpc", "balanceMpNpc", "balanceKeyNpc", "allEnemiesNpc", "accountingBoss");
 		level("IT", 0, null, go =>
 		{
-			go.GetComponent<LevelGenerator>().localPrefabs = prefabs("enemy_full_heal", "enemy_invincible", "enemy_lock", "enemy_switch_weapons", "attackEven", "attackOdd", "itBossComputer");
+			go.GetComponent<LevelGenerator>().localPrefabs = prefabs("enemy_full_heal", "enemy_invincible", "enemy_lock", "enemy_switch_weapons", "attackEven", "attackOdd", "itBossComputer", "knockBackRight");
 			Builder.add<RADIntro>(go);
 		});
 		level("IT", 1, null, itBoss);

@@ -205,6 +205,31 @@ public class BattleTests : PlayTest
 	}
 
 	[Fact]
+	public void AWinWithoutADuelWonPaysTheHealthBonus()
+	{
+		BonusTile bonus = null;
+		enterBattle(() =>
+		{
+			DungeonManager.instance.spellID1 = "a_attack_1";
+			DungeonManager.instance.playerHp = 5;
+			bonus = (BonusTile)DungeonTile.spawnTile(Levels.tiles["bonusHealth"], DungeonManager.instance.enemies[0].gridPos + new Vector2(0, 1), DungeonManager.instance.transform);
+		});
+		closeInfoWindow();
+		battle.currentEnemy.hp = 1;
+		battle.currentEnemy.chanceOfSpawningReward = 0f;
+		click("switchModes");
+		wait(1f);
+		click("castSpell1");
+		wait(6f);
+		click("doneButtonPressed");
+		wait(4f);
+
+		Assert.Equal(7, DungeonManager.instance.playerHp);
+		Assert.True(bonus == null);
+		noErrors();
+	}
+
+	[Fact]
 	public void TheEnemysInfoShowsAtTheStartAndOnTheInfoButton()
 	{
 		enterBattle();

@@ -19,6 +19,7 @@ public class HubTests : PlayTest
 	public void TheElevatorListsTheDepartmentsTheDayOpensTakesThePlayerThereAndMovesOnOnceOneIsDone()
 	{
 		startPart("part3ButtonPressed", "Hub", 1);
+		Assert.IsType<ElevatorInteriorTile>(dungeon.floorAtPoint(new Vector2(3, 1)));
 		Assert.Contains("B2. Gym (improve stats)", look());
 		Assert.Contains("F4. Production", look());
 		Assert.DoesNotContain("F3. HR Department", look());

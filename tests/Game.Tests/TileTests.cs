@@ -21,6 +21,7 @@ public class TileTests : PlayTest
 	public void TheThreeSagesJoinTheDeckAndTheGuardStepsAside()
 	{
 		enterFloor("Networking", 2);
+		Assert.Single(Object.FindObjectsOfType<NetworkingCircle>());
 		step(KeyCode.RightArrow);
 		beatSage(KeyCode.RightArrow);
 		walk(KeyCode.DownArrow, KeyCode.RightArrow);
@@ -206,6 +207,8 @@ public class TileTests : PlayTest
 	{
 		enterFloor("Tower2", 0);
 		dungeon.removeEnemy(dungeon.enemies.Find(e => e.battleEnemyID == "tower"));
+		Assert.IsType<DungeonExtendedWall>(dungeon.creatureAtPoint(new Vector2(5, 1)));
+		Assert.Same(dungeon.creatureAtPoint(new Vector2(5, 1)), dungeon.creatureAtPoint(new Vector2(6, 1)));
 		step(KeyCode.DownArrow);
 		Assert.Contains("Your future needs a little push.", talk(KeyCode.DownArrow));
 		wait(1f);
@@ -250,6 +253,18 @@ public class TileTests : PlayTest
 		Assert.Null(dungeon.creatureAtPoint(new Vector2(9, 3)));
 		Assert.Equal("ash(Clone)", dungeon.creatureAtPoint(new Vector2(10, 3)).name);
 		Assert.Equal(DungeonManager.GameState.Running, dungeon.currentState);
+		noErrors();
+	}
+
+	[Fact]
+	public void TheKnockBackComputerPushesEveryEnemyThatCanMoveForItsMp()
+	{
+		enterFloor("IT", 0);
+		Vector2[] before = dungeon.enemies.ConvertAll(enemy => enemy.gridPos).ToArray();
+		Assert.Contains("Push all enemies RIGHT for 2 MP?", talk(KeyCode.UpArrow));
+		wait(3f);
+		Assert.Equal(System.Array.ConvertAll(before, point => point + Vector2.right), dungeon.enemies.ConvertAll(enemy => enemy.gridPos).ToArray());
+		Assert.Equal(8, dungeon.playerMp);
 		noErrors();
 	}
 
