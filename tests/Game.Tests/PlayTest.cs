@@ -111,6 +111,17 @@ public abstract class PlayTest : GameTest
 		wait(2f);
 	}
 
+	// Reads the open chat until the battle it leads to is offered
+	protected void readUntilBattleOffered()
+	{
+		for (int i = 0; i < 5 && !look().Contains("Battle this enemy?"); i++)
+		{
+			key(KeyCode.Return);
+			wait(1f);
+		}
+		Assert.Contains("Battle this enemy?", look());
+	}
+
 	// Confirms the battle the open chat offers, leaves the loser one HP, duels until it falls and goes back
 	protected void winBattle(bool win = true)
 	{
@@ -120,9 +131,10 @@ public abstract class PlayTest : GameTest
 		wait(0.5f);
 		GameManager.instance.currentEnemy.hp = win ? 1 : 99;
 		GameManager.instance.currentEnemy.chanceOfSpawningReward = 0f;
-		GameManager.instance.playerHp = win ? GameManager.instance.maxPlayerHp : 1;
-		for (int i = 0; i < 10 && GameManager.instance.currentState != GameManager.GameState.Won && GameManager.instance.currentState != GameManager.GameState.Lost; i++)
+		GameManager.instance.playerHp = 1;
+		for (int i = 0; i < 30 && GameManager.instance.currentState != GameManager.GameState.Won && GameManager.instance.currentState != GameManager.GameState.Lost; i++)
 		{
+			if (win) GameManager.instance.playerHp = GameManager.instance.maxPlayerHp;
 			click("rockAttackChosen");
 			wait(3f);
 		}

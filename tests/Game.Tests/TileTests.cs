@@ -10,8 +10,7 @@ public class TileTests : PlayTest
 	void beatSage(KeyCode direction)
 	{
 		step(direction);
-		closeChat();
-		Assert.Contains("Battle this enemy?", look());
+		readUntilBattleOffered();
 		winBattle();
 		click("cardOneButton");
 		wait(2f);
@@ -33,11 +32,9 @@ public class TileTests : PlayTest
 		Assert.Contains("snake_card", dungeon.currentDeck);
 		Assert.Contains("fire_card", dungeon.currentDeck);
 
-		step(KeyCode.RightArrow);
-		closeChat();
+		talk(KeyCode.RightArrow);
 		Assert.IsType<NetworkingBossPrereqEnemy>(dungeon.creatureAtPoint(new Vector2(5, 2)));
-		step(KeyCode.RightArrow);
-		closeChat();
+		talk(KeyCode.RightArrow);
 		wait(1f);
 		Assert.IsType<NetworkingBossPrereqEnemy>(dungeon.creatureAtPoint(new Vector2(5, 3)));
 		noErrors();
@@ -52,32 +49,27 @@ public class TileTests : PlayTest
 		closeChat();
 		Assert.Equal(new Vector2(5, 3), dungeon.player.gridPos);
 
-		walk(KeyCode.DownArrow, KeyCode.DownArrow, KeyCode.LeftArrow, KeyCode.LeftArrow, KeyCode.LeftArrow, KeyCode.LeftArrow, KeyCode.UpArrow, KeyCode.UpArrow, KeyCode.UpArrow, KeyCode.UpArrow);
-		closeChat();
-		key(KeyCode.Return);
-		wait(1.5f);
+		walk(KeyCode.DownArrow, KeyCode.DownArrow, KeyCode.LeftArrow, KeyCode.LeftArrow, KeyCode.LeftArrow, KeyCode.LeftArrow, KeyCode.UpArrow, KeyCode.UpArrow, KeyCode.UpArrow);
+		talk(KeyCode.UpArrow);
 		click("cardOneButton");
 		wait(1.5f);
 		click("closeAddWindowButtonPressed");
 		wait(1f);
 		DungeonPrinter printer = (DungeonPrinter)dungeon.findTileWithID("it_printer");
 		Assert.Equal(2, printer.numUses);
-		walk(KeyCode.DownArrow, KeyCode.DownArrow, KeyCode.RightArrow);
-		closeChat();
-		Assert.Contains("Reboot deck to reboot all equipment?", look());
-		key(KeyCode.Return);
-		wait(1f);
+		walk(KeyCode.DownArrow, KeyCode.DownArrow);
+		Assert.Contains("Reboot deck to reboot all equipment?", talk(KeyCode.RightArrow));
 		Assert.Equal(3, printer.numUses);
 		Assert.Equal(dungeon.savedFloorCurrentDeck, dungeon.currentDeck);
 
 		walk(KeyCode.UpArrow, KeyCode.RightArrow, KeyCode.RightArrow, KeyCode.RightArrow);
-		closeChat();
+		readUntilBattleOffered();
 		winBattle();
 		walk(KeyCode.RightArrow, KeyCode.RightArrow, KeyCode.RightArrow);
-		closeChat();
+		readUntilBattleOffered();
 		winBattle();
 		walk(KeyCode.UpArrow, KeyCode.UpArrow);
-		closeChat();
+		readUntilBattleOffered();
 		winBattle();
 		Assert.Empty(dungeon.enemies);
 		walk(KeyCode.UpArrow, KeyCode.RightArrow, KeyCode.RightArrow);
@@ -89,7 +81,7 @@ public class TileTests : PlayTest
 	void fightAccountingBoss(bool win)
 	{
 		step(KeyCode.DownArrow);
-		closeChat();
+		readUntilBattleOffered();
 		winBattle(win);
 	}
 
@@ -97,19 +89,15 @@ public class TileTests : PlayTest
 	public void TheAccountingBossFallsOnlyWhenTheBattlesWonAndLostBalance()
 	{
 		enterFloor("Accounting", 2);
-		walk(KeyCode.RightArrow, KeyCode.RightArrow, KeyCode.RightArrow);
-		closeChat();
+		walk(KeyCode.RightArrow, KeyCode.RightArrow);
+		talk(KeyCode.RightArrow);
 		walk(KeyCode.RightArrow, KeyCode.RightArrow, KeyCode.RightArrow);
 		fightAccountingBoss(true);
-		Assert.Contains("These books do not balance.", look());
-		key(KeyCode.Return);
-		wait(1f);
+		Assert.Contains("These books do not balance.", readChat());
 		fightAccountingBoss(false);
 		Assert.Equal(1, dungeon.playerHp);
 		fightAccountingBoss(true);
-		Assert.Contains("Closer", look());
-		key(KeyCode.Return);
-		wait(1f);
+		Assert.Contains("Closer", readChat());
 		fightAccountingBoss(false);
 		fightAccountingBoss(false);
 		fightAccountingBoss(true);
@@ -131,15 +119,14 @@ public class TileTests : PlayTest
 		Assert.True(dungeon.manaOverdose);
 
 		step(KeyCode.DownArrow);
-		talkTo(KeyCode.DownArrow);
+		talk(KeyCode.DownArrow);
 		Assert.Contains("Your mana source?", look());
 		click("rock_2");
 		wait(2f);
 		Assert.IsType<ManaOverdoseNPC>(dungeon.creatureAtPoint(new Vector2(2, 1)));
 		click("mana_3");
 		wait(3f);
-		Assert.Contains("Enjoy the rush while it lasts.", look());
-		closeChat();
+		Assert.Contains("Enjoy the rush while it lasts.", readChat());
 		Assert.Null(dungeon.creatureAtPoint(new Vector2(2, 1)));
 
 		int power = dungeon.playerRockPower;
@@ -154,7 +141,7 @@ public class TileTests : PlayTest
 		walk(KeyCode.RightArrow, KeyCode.DownArrow, KeyCode.RightArrow, KeyCode.RightArrow, KeyCode.RightArrow);
 		Assert.Contains(dungeon.enemies, enemy => enemy is DungeonSummonCircle);
 		step(KeyCode.UpArrow);
-		closeChat();
+		readUntilBattleOffered();
 		winBattle();
 		wait(2f);
 		Assert.DoesNotContain(dungeon.enemies, enemy => enemy is DungeonSummonCircle || enemy is DungeonSummonerNPCEnemy);
@@ -288,13 +275,5 @@ public class TileTests : PlayTest
 			wait(1f);
 		}
 		return screen;
-	}
-
-	// Faces the one to talk to and reads its chat to the end
-	void talkTo(KeyCode facing)
-	{
-		step(facing);
-		closeChat();
-		wait(1f);
 	}
 }
