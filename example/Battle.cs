@@ -116,10 +116,12 @@ public static class Battle
 		gm.deck = Builder.add<Deck>(deckObj);
 		gm.deck.cardPrefab = Prefabs.basicCard;
 		gm.deck.cardsParent = Builder.obj("cards", deckObj).transform;
+		Builder.add<DeckQuantityText>(Builder.text("deckQuantity", deckObj.transform, 0f, -2f).gameObject);
 		GameObject discardObj = pile("showDiscardContents", root, 10f, -6f);
 		gm.discardPile = Builder.add<DiscardPile>(discardObj);
 		gm.discardPile.cardPrefab = Prefabs.basicCard;
 		gm.discardPile.cardsParent = Builder.obj("cards", discardObj).transform;
+		Builder.add<DiscardQuantityText>(Builder.text("discardQuantity", discardObj.transform, 0f, -2f).gameObject);
 		GameObject auxObj = pile("pullButtonPressed", root, 6f, -6f);
 		gm.auxDeck = Builder.add<AuxDeck>(auxObj);
 		gm.auxDeck.cardsParent = Builder.obj("cards", auxObj).transform;

@@ -448,7 +448,7 @@ public static class Levels
 	{
 		level("Start", 0, null, tutorial);
 		level("Start", 1, null, monstersTutorial);
-		level("Start", 2);
+		level("Start", 2, null, go => Builder.add<KeyPressSymbol>(Builder.add<SpriteRenderer>(Builder.obj("returnKey", go)).gameObject).keyToCheck = KeyCode.Return);
 		level("Start", 3, null, go =>
 		{
 			go.GetComponent<LevelGenerator>().localPrefabs = prefabs("stairEnemy");
@@ -622,6 +622,7 @@ public static class Levels
 			CardReadingStageDirector reading = Builder.add<CardReadingStageDirector>(go);
 			reading.eventSequenceFile = "Levels/[lvl]/card_reading";
 			reading.nextDayText = Builder.add<ScrollText>(Builder.obj("nextDayText", go, 4f, 5f));
+			Builder.add<NextLevelOnSpace>(go);
 		});
 		level("NarrativeTest", 3, null, go =>
 		{

@@ -169,6 +169,8 @@ public static class Prefabs
 		manager.weaponStats = Builder.add<WeaponStatsWindow>(Builder.obj("WeaponStats", root, -12.9f, 0f));
 		manager.deck = Builder.add<DungeonDeck>(Builder.obj("DungeonDeck", root, 14f, -7f));
 		manager.deck.cardPrefab = basicCard;
+		Builder.add<DungeonDeckQuantityText>(Builder.text("deckQuantity", Builder.add<SpriteRenderer>(Builder.obj("deckPile", root, 14f, -7f)).transform, 0f, -1f).gameObject);
+		Builder.add<DungeonDiscardQuantityText>(Builder.text("discardQuantity", Builder.add<SpriteRenderer>(Builder.obj("discardPile", root, 11f, -7f)).transform, 0f, -1f).gameObject);
 
 		GameObject tooltipObj = Builder.obj("tooltip", root);
 		manager.tooltip = tooltipObj;

@@ -115,6 +115,7 @@ public class BattleTests : PlayTest
 		Assert.True(battle.cardSlots[0].ourCard.GetComponent<Card>() is HealItemCard);
 		Assert.Equal(1, battle.cardsDrawn);
 		Assert.Equal(deckSize - 1, battle.deck.cardList.Count);
+		Assert.Contains(string.Format("x{0:00}", deckSize - 1), look());
 		battle.playerHp = 5;
 		click("cardSlot1");
 		wait(1.5f);
@@ -136,6 +137,7 @@ public class BattleTests : PlayTest
 		click("rockAttackChosen");
 		wait(4f);
 		Assert.Equal(new List<string> { drawn }, battle.discardPile.cardIDList);
+		Assert.Contains("x01", look());
 		click("showDiscardContents");
 		wait(1f);
 		Assert.Contains("Contents of Discard Pile", look());

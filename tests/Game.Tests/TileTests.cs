@@ -255,6 +255,34 @@ public class TileTests : PlayTest
 		noErrors();
 	}
 
+	[Fact]
+	public void TheDungeonsPilesCountTheirCardsTheReturnKeyShowsPressedAndTheCardReadingMovesOnWithSpace()
+	{
+		enterFloor("Start", 2);
+		Assert.Contains(string.Format("x{0:00}", dungeon.deck.deckList.Count), look());
+		Assert.DoesNotContain("x00", look());
+		dungeon.deck.discardList.Add(dungeon.deck.deckList[0]);
+		dungeon.deck.deckList.RemoveAt(0);
+		wait(0.1f);
+		Assert.Contains(string.Format("x{0:00}", dungeon.deck.deckList.Count), look());
+		Assert.Contains("x01", look());
+		KeyPressSymbol symbol = Object.FindObjectsOfType<KeyPressSymbol>()[0];
+		Input.setKey(KeyCode.Return, true);
+		wait(0.1f);
+		Assert.Same(symbol.downSprite, symbol.GetComponent<SpriteRenderer>().sprite);
+		Input.setKey(KeyCode.Return, false);
+		wait(0.1f);
+		Assert.Same(symbol.upSprite, symbol.GetComponent<SpriteRenderer>().sprite);
+
+		goTo("NarrativeTest", 2);
+		wait(5f);
+		Assert.DoesNotContain("HP:", look());
+		key(KeyCode.Space);
+		wait(3f);
+		Assert.Equal(3, dungeon.currentLevelIndex);
+		noErrors();
+	}
+
 	// Faces the one to talk to, talks and reads the chat to its end; what it last showed
 	string talk(KeyCode facing)
 	{
