@@ -468,7 +468,7 @@ public static class Levels
 			intro.titleCardPrefab = Hub.titleCard("F3. HR Department");
 		});
 		roomBased("Test", 1, new[] { "enemy_draw_cards", "enemy_buff_on_lose", "rookEnemy", "ghostEnemy" },
-			go => Builder.add<LabyrinthRewardEvent>(go).possibleSpells = new[] { "s_flee", "s_mind_read" });
+			go => Builder.add<LabyrinthRewardEvent>(go).possibleSpells = new[] { "s_flee", "s_mind_read", "s_front_file" });
 		level("Test", 2, null, sleeveTutorial);
 		level("Test", 3, "atOnceNpc");
 		level("Test", 4, "printer", "shredder", "microwave", "frontFiler", "coffeeMachine", "waterCooler", "spellComputer",

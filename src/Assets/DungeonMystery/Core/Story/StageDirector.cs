@@ -36,7 +36,7 @@ public class StageDirector : LevelEvents {
 	protected DungeonManager.GameState _lastDungeonState;
 	protected GameManager.GameState _lastBattleState;
 	protected Dictionary<string,GameObject> _sceneObjects;
-	protected Queue<string> _queuedTriggers;
+	protected Queue<string> _queuedTriggers = new Queue<string>();
 
 	protected static StageDirector _currentDirector = null;
 	protected DungeonNPCEnemy _currentEnemy;
