@@ -170,6 +170,24 @@ public class BattleTests : PlayTest
 	}
 
 	[Fact]
+	public void TheFrontFileSpellMovesTheChosenCardToTheTopOfTheDeck()
+	{
+		enterBattle(() => DungeonManager.instance.spellID1 = "s_front_file");
+		closeInfoWindow();
+		click("switchModes");
+		wait(1f);
+		click("castSpell1");
+		wait(2f);
+		Assert.Contains("Swap a card!", look());
+		string chosen = battle.deck.cardList[0].cardID;
+		click(chosen);
+		wait(3f);
+		Assert.Equal(chosen, battle.deck.cardList[battle.deck.cardList.Count - 1].cardID);
+		Assert.DoesNotContain("Swap a card!", look());
+		noErrors();
+	}
+
+	[Fact]
 	public void AWinPaysTheRewardAndTheChosenCardJoinsTheDeck()
 	{
 		BonusTile bonus = null;

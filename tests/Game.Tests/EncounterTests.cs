@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using UnityEngine;
 using Xunit;
 
@@ -99,6 +100,28 @@ public class EncounterTests : PlayTest
 		key(KeyCode.Return);
 		wait(1f);
 		Assert.Contains("Battle this enemy?", look());
+		noErrors();
+	}
+
+	[Fact]
+	public void TheStairMonsterWaitsForTheFloorsFourEnemies()
+	{
+		enterFloor("Start", 3);
+		IntroLevel2 intro = (IntroLevel2)dungeon.getLevelEventsById("intro_level_2");
+		List<DungeonEnemy> monsters = dungeon.enemies.FindAll(enemy => !(enemy is Level2StairEnemy));
+		Assert.Equal(4, monsters.Count);
+		foreach (DungeonEnemy monster in monsters) dungeon.removeEnemy(monster);
+		walk(KeyCode.RightArrow, KeyCode.RightArrow, KeyCode.RightArrow, KeyCode.RightArrow, KeyCode.RightArrow, KeyCode.RightArrow, KeyCode.RightArrow, KeyCode.DownArrow, KeyCode.RightArrow, KeyCode.DownArrow);
+		key(KeyCode.Return);
+		wait(3f);
+		Assert.Contains("Beat four of the monsters on this floor", look());
+		key(KeyCode.Return);
+		wait(1f);
+		for (int i = 0; i < 4; i++) intro.onEnemyDefeated();
+		step(KeyCode.DownArrow);
+		key(KeyCode.Return);
+		wait(3f);
+		Assert.Contains("Four down. Now it's my turn!", look());
 		noErrors();
 	}
 

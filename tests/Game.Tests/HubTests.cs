@@ -43,6 +43,42 @@ public class HubTests : PlayTest
 	}
 
 	[Fact]
+	public void LegalsStairsLeadToItsLastFloorWhoseEndOpensTheExecutiveSuiteTheNextDay()
+	{
+		startPart("part3ButtonPressed", "Legal", 0);
+		GlobalManager.instance.setDayNumber(4);
+		closeChat();
+		step(KeyCode.RightArrow);
+		closeChat();
+		walk(KeyCode.RightArrow, KeyCode.RightArrow, KeyCode.RightArrow, KeyCode.RightArrow, KeyCode.RightArrow);
+		key(KeyCode.Return);
+		wait(3f);
+		Assert.Equal(1, dungeon.currentLevelIndex);
+		closeChat();
+		wait(3f);
+		closeChat();
+		walk(KeyCode.RightArrow, KeyCode.RightArrow, KeyCode.RightArrow);
+		Assert.True(GlobalManager.instance.haveWeSeenSequenceTrigger("Legal-complete"));
+		key(KeyCode.Return);
+		wait(3f);
+		key(KeyCode.Return);
+		wait(2f);
+		key(KeyCode.Return);
+		wait(6f);
+		Assert.Equal(0, dungeon.currentLevelIndex);
+		Assert.Contains("Inbox (11)", look());
+		click("closeButtonPressed");
+		wait(1f);
+		walk(KeyCode.UpArrow, KeyCode.RightArrow, KeyCode.RightArrow, KeyCode.RightArrow, KeyCode.RightArrow, KeyCode.RightArrow, KeyCode.RightArrow, KeyCode.RightArrow, KeyCode.RightArrow, KeyCode.UpArrow);
+		key(KeyCode.Return);
+		wait(3f);
+		click("F500. Executive Suite");
+		wait(3f);
+		Assert.Equal("Finale", DungeonManager.currentLevelSetName);
+		noErrors();
+	}
+
+	[Fact]
 	public void TheGymSellsWorkoutsWhileTheMoneyLastsAndSavesOnTheWayBack()
 	{
 		newGame();

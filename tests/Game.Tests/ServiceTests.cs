@@ -113,30 +113,54 @@ public class ServiceTests : PlayTest
 	}
 
 	[Fact]
-	public void CoffeeAndWaterAreSoldAndTheSpellComputerZapsTheEnemies()
+	public void TheSpellComputerZapsTheEnemyAndOnceItsBattleHurtsCoffeeAndWaterAreSold()
 	{
 		enterServiceFloor();
-		dungeon.playerHp = 5;
-		walk(KeyCode.RightArrow, KeyCode.RightArrow, KeyCode.RightArrow, KeyCode.RightArrow);
-		talk(KeyCode.UpArrow);
-		key(KeyCode.Return);
-		wait(1f);
-		Assert.Equal(8, dungeon.playerHp);
-		Assert.Equal(50, dungeon.playerMoney);
-
-		step(KeyCode.RightArrow);
-		talk(KeyCode.UpArrow);
-		Assert.Equal(DungeonManager.GameState.Running, dungeon.currentState);
-		Assert.Equal(50, dungeon.playerMoney);
-
 		DungeonEnemy enemy = dungeon.enemies[0];
 		int enemyHp = enemy.hp;
-		step(KeyCode.RightArrow);
+		walk(KeyCode.RightArrow, KeyCode.RightArrow, KeyCode.RightArrow, KeyCode.RightArrow, KeyCode.RightArrow, KeyCode.RightArrow);
 		talk(KeyCode.UpArrow);
 		key(KeyCode.Return);
 		wait(1.5f);
 		Assert.Equal(9, dungeon.playerMp);
 		Assert.Equal(enemyHp - 1, enemy.hp);
+
+		walk(KeyCode.RightArrow, KeyCode.RightArrow, KeyCode.RightArrow, KeyCode.UpArrow);
+		key(KeyCode.Return);
+		wait(4f);
+		click("flavorText");
+		wait(0.5f);
+		GameManager.instance.currentEnemy.chanceOfSpawningReward = 0f;
+		for (int i = 0; i < 30 && GameManager.instance.playerHp == GameManager.instance.maxPlayerHp; i++)
+		{
+			click("rockAttackChosen");
+			wait(3f);
+		}
+		GameManager.instance.currentEnemy.hp = 1;
+		for (int i = 0; i < 30 && GameManager.instance.currentState != GameManager.GameState.Won; i++)
+		{
+			click("paperAttackChosen");
+			wait(3f);
+		}
+		wait(2f);
+		click("doneButtonPressed");
+		wait(5f);
+		int hp = dungeon.playerHp;
+		dungeon.playerMoney = 100;
+		walk(KeyCode.LeftArrow, KeyCode.LeftArrow, KeyCode.LeftArrow, KeyCode.LeftArrow, KeyCode.LeftArrow);
+		talk(KeyCode.UpArrow);
+		key(KeyCode.Return);
+		wait(1f);
+		Assert.Equal(System.Math.Min(hp + 3, dungeon.maxPlayerHp), dungeon.playerHp);
+		Assert.Equal(50, dungeon.playerMoney);
+
+		step(KeyCode.RightArrow);
+		talk(KeyCode.UpArrow);
+		key(KeyCode.Return);
+		wait(1f);
+		Assert.Equal(10, dungeon.playerMp);
+		Assert.True(dungeon.playerMoney < 50);
+		Assert.Equal(DungeonManager.GameState.Running, dungeon.currentState);
 		noErrors();
 	}
 
