@@ -540,11 +540,13 @@ public static class Levels
 		{
 			EscortBossStageDirector director = Builder.add<EscortBossStageDirector>(go);
 			director.eventSequenceFile = "Levels/[lvl]/boss";
-			director.oraclePrefab = tile<DungeonNPCEnemy>("escortOracle", t =>
+			director.oraclePrefab = tile<DungeonStageDirectorNPCEnemy>("escortOracle", t =>
 			{
 				t.battleEnemyID = "escort_boss";
 				t.introTextFile = "Levels/[lvl]/Chat/oracle_appears";
+				t.stageDirectorOnDefeated = "oracle_defeated";
 			});
+			waitingDirector<StageDirector>(go, "oracle_defeated").id = "oracle_defeated";
 		});
 		level("Legal", 0, null, go =>
 		{
@@ -629,6 +631,7 @@ public static class Levels
 			go.GetComponent<LevelGenerator>().localPrefabs = new[] { tile<DungeonTile>("phone", t => t.tileID = "phone") };
 			Builder.add<ApartmentStageDirector>(go).eventSequenceFile = "Levels/[lvl]/apartment";
 		});
+		level("NarrativeTest", 4, null, go => Builder.add<SunAndMoonStageDirector>(go).eventSequenceFile = "Levels/Hub/night");
 		level("Dream", 0, null, go => Builder.add<DreamIntro>(go));
 		level("Dream", 1, typeof(LostWoodsLevelGenerator), dream);
 		level("Dream", 2, null, go =>

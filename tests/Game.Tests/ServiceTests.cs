@@ -139,6 +139,7 @@ public class ServiceTests : PlayTest
 		GameManager.instance.currentEnemy.hp = 1;
 		for (int i = 0; i < 30 && GameManager.instance.currentState != GameManager.GameState.Won; i++)
 		{
+			GameManager.instance.playerHp = GameManager.instance.maxPlayerHp - 1;
 			click("paperAttackChosen");
 			wait(3f);
 		}

@@ -33,6 +33,8 @@ public class StoryTests : PlayTest
 		wait(2f);
 		Assert.Equal(1, LostWoodsLevelGenerator.currentWoodsIndex);
 		Assert.Equal(1, dungeon.currentLevelIndex);
+		Assert.Same(dungeon.player, dungeon.creatureAtPoint(dungeon.player.gridPos));
+		Assert.Contains("@", Player.grid(dungeon));
 
 		// the first card shows its way twice or more (its value); another way out, stepped on, starts over
 		ActiveDungeonTile.Dir wrong = right == "scissors" ? ActiveDungeonTile.Dir.Up : ActiveDungeonTile.Dir.Down;
@@ -62,6 +64,8 @@ public class StoryTests : PlayTest
 
 		Assert.True(GlobalManager.instance.haveWeSeenSequenceTrigger("Dream-complete"));
 		Assert.Equal("Hub", DungeonManager.currentLevelSetName);
+		goTo("Hub", 1);
+		Assert.Contains("FXI. Legal", look());
 		noErrors();
 	}
 
@@ -91,9 +95,10 @@ public class StoryTests : PlayTest
 		key(KeyCode.Return);
 		wait(3f);
 		Assert.Contains("Off you go, back to", look());
-		closeChat();
+		key(KeyCode.Return);
 		wait(3f);
-		Assert.Equal("Hub", DungeonManager.currentLevelSetName);
+		Assert.Equal("NarrativeTest", DungeonManager.currentLevelSetName);
+		Assert.Equal(DungeonManager.GameState.Running, dungeon.currentState);
 		noErrors();
 	}
 
@@ -131,7 +136,7 @@ public class StoryTests : PlayTest
 		Assert.Contains("Go home, it is late.", look());
 		closeChat();
 		wait(3f);
-		Assert.Equal(3, dungeon.currentLevelIndex);
+		Assert.Equal(2, dungeon.currentLevelIndex);
 		noErrors();
 	}
 
@@ -195,12 +200,24 @@ public class StoryTests : PlayTest
 		Assert.DoesNotContain("[card the_sun]", look());
 		Assert.Contains("Tomorrow is another day.", look());
 
-		goTo("NarrativeTest", 3);
+		GlobalManager.instance.setDayNumber(3);
+		key(KeyCode.Space);
+		wait(4f);
+		Assert.Equal(3, dungeon.currentLevelIndex);
 		Assert.Contains("Did you get the job?", look());
 		DungeonTile phone = dungeon.floorAtPoint(new Vector2(4, 1));
 		Assert.NotNull(phone.GetComponent<ObjShake>());
-		closeChat();
-		Assert.Equal(DungeonManager.GameState.Running, dungeon.currentState);
+		key(KeyCode.Return);
+		wait(3f);
+		Assert.Equal(4, dungeon.currentLevelIndex);
+		key(KeyCode.Return);
+		wait(2f);
+		key(KeyCode.Return);
+		wait(6f);
+		Assert.Equal("Hub", DungeonManager.currentLevelSetName);
+		Assert.Equal(0, dungeon.currentLevelIndex);
+		Assert.Equal(4, GlobalManager.instance.dayNumber);
+		Assert.Equal(4, SaveData.getDayNumber(GlobalManager.indexToSave));
 		noErrors();
 	}
 
@@ -265,6 +282,22 @@ public class StoryTests : PlayTest
 		click("rockAttackChosen");
 		wait(4f);
 		Assert.Equal(190, boss.mp);
+
+		// her defeat leads on into the Dream
+		boss.hp = 0;
+		for (int i = 0; i < 30 && GameManager.instance.currentState != GameManager.GameState.Won; i++)
+		{
+			GameManager.instance.playerHp = GameManager.instance.maxPlayerHp;
+			click("rockAttackChosen");
+			wait(4f);
+		}
+		wait(2f);
+		click("doneButtonPressed");
+		wait(5f);
+		Assert.Contains("the dream is not over", look());
+		closeChat();
+		wait(3f);
+		Assert.Equal("Dream", DungeonManager.currentLevelSetName);
 		noErrors();
 	}
 

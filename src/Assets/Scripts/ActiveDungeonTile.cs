@@ -102,13 +102,13 @@ public class ActiveDungeonTile : DungeonTile
 		if(DungeonManager.isFloorTile(this))
 		{
 			DungeonManager.instance.floorLayer[(int)nextPathPos.x, (int)nextPathPos.y] = this;
-			if(DungeonManager.instance.floorLayer[(int)_gridPos.x, (int)_gridPos.y] == this)
+			if(DungeonManager.instance.floorLayer[(int)_gridPos.x, (int)_gridPos.y] == this && nextPathPos != _gridPos)
 				DungeonManager.instance.floorLayer[(int)_gridPos.x, (int)_gridPos.y] = null;
 		}
 		else
 		{
 			DungeonManager.instance.creatureLayer[(int)nextPathPos.x, (int)nextPathPos.y] = this;
-			if(DungeonManager.instance.creatureLayer[(int)_gridPos.x, (int)_gridPos.y] == this)
+			if(DungeonManager.instance.creatureLayer[(int)_gridPos.x, (int)_gridPos.y] == this && nextPathPos != _gridPos)
 				DungeonManager.instance.creatureLayer[(int)_gridPos.x, (int)_gridPos.y] = null;
 		}		
 	}
