@@ -81,8 +81,8 @@ public class EncounterTests : PlayTest
 		enterFloor("Production", 2);
 		Assert.Contains("The mana rush is over.", look());
 		closeChat();
-		MinEnemiesQuest quest = (MinEnemiesQuest)dungeon.getLevelEventsById("min_enemies_quest");
-		dungeon.removeEnemy(dungeon.enemies.Find(e => e is DungeonEnemyRook));
+		DungeonEnemy rook = dungeon.enemies.Find(e => e is DungeonEnemyRook);
+		dungeon.removeEnemy(rook);
 		walk(KeyCode.DownArrow, KeyCode.DownArrow, KeyCode.DownArrow);
 		wait(1f);
 		walk(KeyCode.RightArrow, KeyCode.RightArrow, KeyCode.RightArrow, KeyCode.RightArrow, KeyCode.RightArrow);
@@ -93,7 +93,15 @@ public class EncounterTests : PlayTest
 		key(KeyCode.Return);
 		wait(1f);
 
-		quest.onEnemyDefeated();
+		// a small monster beaten after the talk: the summoner scoffs, and it counts
+		dungeon.addEnemy(rook);
+		step(KeyCode.UpArrow);
+		readUntilBattleOffered();
+		winBattle();
+		Assert.Contains("That was just a small one.", look());
+		key(KeyCode.Return);
+		wait(1f);
+		step(KeyCode.RightArrow);
 		key(KeyCode.Return);
 		wait(3f);
 		Assert.Contains("Now face me!", look());
