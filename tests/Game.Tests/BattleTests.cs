@@ -29,6 +29,12 @@ public class BattleTests : PlayTest
 
 	GameManager battle { get { return GameManager.instance; } }
 
+	// A bonus tile of that kind on the floor just above the enemy to be fought
+	static BonusTile bonusBesideTheEnemy(string kind)
+	{
+		return (BonusTile)DungeonTile.spawnTile(Levels.tiles[kind], DungeonManager.instance.enemies[0].gridPos + new Vector2(0, 1), DungeonManager.instance.transform);
+	}
+
 	void duelUntil(GameManager.GameState end)
 	{
 		for (int i = 0; i < 30 && battle.currentState != end; i++)
@@ -193,7 +199,7 @@ public class BattleTests : PlayTest
 		BonusTile bonus = null;
 		enterBattle(() =>
 		{
-			bonus = (BonusTile)DungeonTile.spawnTile(Levels.tiles["bonusCash"], DungeonManager.instance.enemies[0].gridPos + new Vector2(0, 1), DungeonManager.instance.transform);
+			bonus = bonusBesideTheEnemy("bonusCash");
 		});
 		closeInfoWindow();
 		battle.currentEnemy.hp = 1;
@@ -232,7 +238,7 @@ public class BattleTests : PlayTest
 		{
 			DungeonManager.instance.spellID1 = "a_attack_1";
 			DungeonManager.instance.playerHp = 5;
-			bonus = (BonusTile)DungeonTile.spawnTile(Levels.tiles["bonusHealth"], DungeonManager.instance.enemies[0].gridPos + new Vector2(0, 1), DungeonManager.instance.transform);
+			bonus = bonusBesideTheEnemy("bonusHealth");
 		});
 		closeInfoWindow();
 		battle.currentEnemy.hp = 1;

@@ -131,7 +131,7 @@ public abstract class PlayTest : GameTest
 		wait(0.5f);
 		GameManager.instance.currentEnemy.hp = win ? 1 : 99;
 		GameManager.instance.currentEnemy.chanceOfSpawningReward = 0f;
-		GameManager.instance.playerHp = 1;
+		if (!win) GameManager.instance.playerHp = 1;
 		for (int i = 0; i < 30 && GameManager.instance.currentState != GameManager.GameState.Won && GameManager.instance.currentState != GameManager.GameState.Lost; i++)
 		{
 			if (win) GameManager.instance.playerHp = GameManager.instance.maxPlayerHp;
