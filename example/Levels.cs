@@ -175,9 +175,9 @@ public static class Levels
 				warp.hidden = true;
 				warp.warpPos = new Vector2(1, 4);
 			});
-			t.relativeMinBound = new Vector2(-3, -2);
-			t.relativeMaxBound = new Vector2(0, -1);
-			t.forbiddenRelativePoints = new[] { new Vector2(0, -2) };
+			t.relativeMinBound = new Vector2(-3, 0);
+			t.relativeMaxBound = new Vector2(-1, 2);
+			t.forbiddenRelativePoints = new Vector2[0];
 			t.numWarpTiles = 2;
 		});
 		add<DungeonEncounterWarpNPC>("warpNpc", t =>
@@ -281,8 +281,8 @@ public static class Levels
 			t.afterQuestFilename = "Levels/[lvl]/Chat/sages_guard_complete";
 			t.questCompletePath = new[] { new Vector2(0, 1) };
 		});
-		// The three sages the guard asks for: each beaten joins the deck as its card
-		foreach (string card in new[] { "tom_card", "snake_card", "fire_card" })
+		// The three sages the guard asks for, and the ghost won on the minesweeper floor: each beaten joins the deck as its card
+		foreach (string card in new[] { "tom_card", "snake_card", "fire_card", "ghost_card" })
 		{
 			add<GrantCardOnWinEnemy>("sage_" + card, t =>
 			{
@@ -520,10 +520,14 @@ public static class Levels
 			Builder.add<BurnoutEvent>(go);
 		});
 		random("Networking", 0, new[] { "enemy_hurts_self", "enemy_decay", "enemy_sneak_attack", "ghostEnemy" });
-		level("Networking", 1, typeof(SweeperLevelGenerator), Encounters.sweeper);
+		level("Networking", 1, typeof(SweeperLevelGenerator), go =>
+		{
+			Encounters.sweeper(go);
+			go.GetComponent<LevelGenerator>().localPrefabs = prefabs("sage_ghost_card");
+		});
 		level("Networking", 2, null, go =>
 		{
-			go.GetComponent<LevelGenerator>().localPrefabs = prefabs("enemy_networking_boss", "sagesGuard", "sage_tom_card", "sage_snake_card", "sage_fire_card");
+			go.GetComponent<LevelGenerator>().localPrefabs = prefabs("enemy_networking_boss", "sagesGuard", "sage_tom_card", "sage_snake_card", "sage_fire_card", "frontFiler");
 			Builder.add<NetworkingCircle>(Builder.obj("NetworkingCircle", go));
 		});
 		roomBased("Accounting", 0, new[] { "bombEnemy", "localBombEnemy", "enemy_debuff", "enemy_erase_power", "enemy_shield_and_buff", "enemy_shield_weapon" });

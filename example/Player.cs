@@ -44,13 +44,14 @@ public static class Player
 		return null;
 	}
 
-	// A card fanned out in a deck window shows only a strip at its left, the rest lying under the next card
+	// A card fanned out in a deck window shows only a strip at its left, the rest lying under the next card; it is
+	// clicked on its holder, where it lies when the mouse does not raise it
 	static Vector3 visibleStrip(GameObject target)
 	{
 		Transform holder = target.transform.parent;
 		DeckDisplayWindow window = holder == null || holder.parent == null ? null : holder.parent.GetComponent<DeckDisplayWindow>();
 		if (target.GetComponent<Card>() == null || window == null || holder.GetComponent<Collider2D>() == null) return Vector3.zero;
-		return new Vector3((window.distanceBetweenCards - window.cardWidth) / 2f, 0f, 0f);
+		return holder.position - target.transform.position + new Vector3((window.distanceBetweenCards - window.cardWidth) / 2f, 0f, 0f);
 	}
 
 	static bool faceShown(Card card)

@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using UnityEngine;
 using Xunit;
 
@@ -7,19 +8,50 @@ public class TileTests : PlayTest
 	DungeonManager dungeon { get { return DungeonManager.instance; } }
 
 	// Bumps the sage, reads its chat, beats it and takes its card
-	void beatSage(KeyCode direction)
+	void beatSage(params KeyCode[] steps)
 	{
-		step(direction);
+		walk(steps);
 		readUntilBattleOffered();
 		winBattle();
 		click("cardOneButton");
 		wait(2f);
 	}
 
-	[Fact]
-	public void TheThreeSagesJoinTheDeckAndTheGuardStepsAside()
+	// Crosses the minesweeper floor's corner from the start to its right column by a row that the hidden teleporters
+	// leave free, and gives that row
+	int crossTheCorner()
 	{
-		enterFloor("Networking", 2);
+		List<DungeonEnemy> teleporters = dungeon.enemies.FindAll(e => e is DungeonEncounterWarpTeleporter);
+		int row = 4;
+		while (teleporters.Exists(t => t.gridPos.y == row)) row--;
+		walk(KeyCode.RightArrow, KeyCode.RightArrow, KeyCode.RightArrow);
+		for (int y = 4; y > row; y--) step(KeyCode.DownArrow);
+		walk(KeyCode.RightArrow, KeyCode.RightArrow, KeyCode.RightArrow, KeyCode.RightArrow);
+		return row;
+	}
+
+	[Fact]
+	public void TheGhostWonPastTheMinesJoinsTheSagesWhoSealTheNetworkingBossAndNetworkingIsDone()
+	{
+		start(true);
+		click("loadTestDataButtonPressed");
+		key(KeyCode.Return);
+		restart();
+		click("slot1ButtonPressed");
+		wait(3f);
+		// Networking 1: the ghost waits past the corner's hidden teleporters, which read no clue once it is won
+		for (int y = crossTheCorner(); y < 4; y++) step(KeyCode.UpArrow);
+		beatSage();
+		Assert.Contains("ghost_card", dungeon.currentDeck);
+		((DungeonEncounterWarp)dungeon.enemies.Find(e => e is DungeonEncounterWarpTeleporter)).activateTrap();
+		wait(4f);
+		Assert.Equal(new Vector2(1, 4), dungeon.player.gridPos);
+		Assert.DoesNotContain("Back at the start!", look());
+		for (int y = crossTheCorner(); y > 1; y--) step(KeyCode.DownArrow);
+		key(KeyCode.Return);
+		wait(3f);
+
+		Assert.Equal(2, dungeon.currentLevelIndex);
 		Assert.Single(Object.FindObjectsOfType<NetworkingCircle>());
 		step(KeyCode.RightArrow);
 		beatSage(KeyCode.RightArrow);
@@ -37,6 +69,47 @@ public class TileTests : PlayTest
 		talk(KeyCode.RightArrow);
 		wait(1f);
 		Assert.IsType<NetworkingBossPrereqEnemy>(dungeon.creatureAtPoint(new Vector2(5, 3)));
+
+		// The filer puts two sages and the ghost on top of the deck; drawn together, they seal the boss
+		step(KeyCode.LeftArrow);
+		Assert.Contains("Move a card up front?", talk(KeyCode.DownArrow));
+		foreach (string sage in new[] { "tom_card", "snake_card", "ghost_card" })
+		{
+			click(sage);
+			wait(2f);
+		}
+		walk(KeyCode.RightArrow, KeyCode.RightArrow);
+		wait(4f);
+		click("infoText");
+		wait(0.5f);
+		Assert.True(GameManager.instance.currentEnemy.blocking);
+		for (int i = 0; i < 3; i++)
+		{
+			click("drawCard");
+			wait(1f);
+			closeChat();
+		}
+		Assert.Contains("Their magic seals the monster!", look());
+		closeChat();
+		Assert.False(GameManager.instance.currentEnemy.blocking);
+		click("rockAttackChosen");
+		wait(3f);
+		Assert.Equal(GameManager.GameState.Won, GameManager.instance.currentState);
+		wait(2f);
+		click("doneButtonPressed");
+		wait(5f);
+
+		// Past the floor's ghost enemy to the done tile and the elevator: the night saves Networking done
+		walk(KeyCode.RightArrow, KeyCode.RightArrow, KeyCode.RightArrow);
+		winBattle();
+		walk(KeyCode.RightArrow, KeyCode.RightArrow, KeyCode.UpArrow);
+		Assert.Contains("Leave this department?", look());
+		key(KeyCode.Return);
+		wait(3f);
+		closeChat();
+		wait(5f);
+		Assert.Equal("Hub", DungeonManager.currentLevelSetName);
+		Assert.Contains("Networking-complete", SaveData.getSequenceTriggers(0));
 		noErrors();
 	}
 
