@@ -610,6 +610,7 @@ public static class Levels
 				tile<DungeonStageDirectorNPCEnemy>("rival", t =>
 				{
 					t.tileID = "rival";
+					t.introTextFile = "Levels/[lvl]/Chat/rival";
 					t.stageDirectorToStart = "rival_challenge";
 					t.stageDirectorOnDefeated = "rival_defeated";
 				}),

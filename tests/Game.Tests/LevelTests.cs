@@ -23,6 +23,24 @@ public class LevelTests : PlayTest
 		}
 	}
 
+	// Accounting 2 is left out: beside its elevator lies the niche that its quest NPC steps into from the only way in
+	[Fact]
+	public void ADepartmentsElevatorIsReachedOnlyOverItsDoneTile()
+	{
+		newGame();
+		foreach (string floor in new[] { "Tower2 0", "Production 2", "Networking 2", "IT 1", "Legal 1" })
+		{
+			goTo(floor.Split(' ')[0], int.Parse(floor.Split(' ')[1]));
+			DungeonTile elevator = System.Array.Find(Object.FindObjectsOfType<DungeonElevatorExit>(), exit => exit.specificLevelIndex == 2);
+			foreach (DungeonManager.Dir dir in DungeonManager.cardinalDirs)
+			{
+				Vector2 point = DungeonManager.pointFromDir(elevator.gridPos, dir);
+				DungeonTile next = at((int)point.x, (int)point.y) ?? DungeonManager.instance.floorAtPoint(point);
+				Assert.True(next is DungeonEventTrigger || next.hasType(DungeonTile.TileTypes.WALL), floor);
+			}
+		}
+	}
+
 	DungeonTile at(int x, int y) { return DungeonManager.instance.creatureAtPoint(new Vector2(x, y)); }
 
 	[Fact]

@@ -120,19 +120,12 @@ public class StoryTests : PlayTest
 		Assert.Equal(2, rival.GetComponentInChildren<Animator>().parameters["Mood"]);
 		Assert.Contains("Battle this enemy?", look());
 
-		key(KeyCode.Return);
-		wait(4f);
-		click("flavorText");
-		wait(0.5f);
-		GameManager.instance.currentEnemy.hp = 1;
-		for (int i = 0; i < 10 && GameManager.instance.currentState != GameManager.GameState.Won; i++)
-		{
-			click("rockAttackChosen");
-			wait(3f);
-		}
-		wait(2f);
-		click("doneButtonPressed");
-		wait(5f);
+		// declined, he offers his battle again when talked to
+		key(KeyCode.X);
+		wait(1f);
+		walk(KeyCode.RightArrow, KeyCode.DownArrow);
+		readUntilBattleOffered();
+		winBattle();
 		Assert.Contains("Go home, it is late.", look());
 		closeChat();
 		wait(3f);

@@ -100,9 +100,9 @@ public class TileTests : PlayTest
 		wait(5f);
 
 		// Past the floor's ghost enemy to the done tile and the elevator: the night saves Networking done
-		walk(KeyCode.RightArrow, KeyCode.RightArrow, KeyCode.RightArrow);
+		walk(KeyCode.RightArrow, KeyCode.RightArrow);
 		winBattle();
-		walk(KeyCode.RightArrow, KeyCode.RightArrow, KeyCode.UpArrow);
+		walk(KeyCode.RightArrow, KeyCode.RightArrow, KeyCode.RightArrow, KeyCode.UpArrow);
 		Assert.Contains("Leave this department?", look());
 		key(KeyCode.Return);
 		wait(3f);
@@ -303,6 +303,7 @@ public class TileTests : PlayTest
 		click("closeButtonPressed");
 		wait(1f);
 		Assert.Equal(new[] { "a_attack_1", "s_increase_all", "s_drink" }, new[] { dungeon.spellID1, dungeon.spellID2, dungeon.spellID3 });
+		Assert.Contains("You already know All Up.", talk(KeyCode.LeftArrow));
 
 		goTo("IT", 1);
 		walk(KeyCode.RightArrow, KeyCode.RightArrow, KeyCode.RightArrow, KeyCode.RightArrow, KeyCode.UpArrow);
