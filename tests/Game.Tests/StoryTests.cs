@@ -185,6 +185,7 @@ public class StoryTests : PlayTest
 	public void TheCardReadingAndTheApartmentRunTheirOwnEvents()
 	{
 		enterFloor("NarrativeTest", 2);
+		dungeon.playerMoney = 95;
 		Assert.Contains("[card the_moon]", look());
 		Assert.Contains("The cards don't lie.", look());
 		closeChat();
@@ -211,6 +212,8 @@ public class StoryTests : PlayTest
 		Assert.Equal(0, dungeon.currentLevelIndex);
 		Assert.Equal(4, GlobalManager.instance.dayNumber);
 		Assert.Equal(4, SaveData.getDayNumber(GlobalManager.indexToSave));
+		Assert.Equal(95, SaveData.getCurrentMoney(GlobalManager.indexToSave));
+		Assert.Equal(95, SaveData.getMoneyAtStartOfDay(GlobalManager.indexToSave));
 		noErrors();
 	}
 

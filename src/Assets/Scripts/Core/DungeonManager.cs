@@ -615,6 +615,7 @@ public class DungeonManager : MonoBehaviour {
 	}
 
 	public void finishSwitchToNextLevel() {
+		GlobalManager.instance.updateCurrentMoney();
 		_currentLevelIndex++;
 		clearLevel();
 		loadLevel();
