@@ -448,7 +448,13 @@ public static class Levels
 	{
 		level("Start", 0, null, tutorial);
 		level("Start", 1, null, monstersTutorial);
-		level("Start", 2, null, go => Builder.add<KeyPressSymbol>(Builder.add<SpriteRenderer>(Builder.obj("returnKey", go)).gameObject).keyToCheck = KeyCode.Return);
+		level("Start", 2, null, go =>
+		{
+			KeyPressSymbol returnKey = Builder.add<KeyPressSymbol>(Builder.add<SpriteRenderer>(Builder.obj("returnKey", go)).gameObject);
+			returnKey.keyToCheck = KeyCode.Return;
+			returnKey.upSprite = new Sprite();
+			returnKey.downSprite = new Sprite();
+		});
 		level("Start", 3, null, go =>
 		{
 			go.GetComponent<LevelGenerator>().localPrefabs = prefabs("stairEnemy");

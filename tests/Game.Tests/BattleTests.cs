@@ -37,6 +37,7 @@ public class BattleTests : PlayTest
 
 	void duelUntil(GameManager.GameState end)
 	{
+		enemyPicks(end == GameManager.GameState.Won ? GameManager.AttackType.Scissors : GameManager.AttackType.Paper);
 		for (int i = 0; i < 30 && battle.currentState != end; i++)
 		{
 			click("rockAttackChosen");
@@ -206,6 +207,7 @@ public class BattleTests : PlayTest
 		battle.currentEnemy.chanceOfSpawningReward = 1f;
 		click("drawCard");
 		wait(1f);
+		enemyPicks(GameManager.AttackType.Rock);
 		for (int i = 0; i < 30 && battle.currentState != GameManager.GameState.Won; i++)
 		{
 			click("paperAttackChosen");

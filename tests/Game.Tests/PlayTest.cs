@@ -122,7 +122,16 @@ public abstract class PlayTest : GameTest
 		Assert.Contains("Battle this enemy?", look());
 	}
 
-	// Confirms the battle the open chat offers, leaves the loser one HP, duels until it falls and goes back
+	// From now on the battle's enemy picks only that attack, so each duel's outcome is sure
+	protected void enemyPicks(GameManager.AttackType attack)
+	{
+		Enemy enemy = GameManager.instance.currentEnemy;
+		enemy.startRockChances = enemy.rockChances = attack == GameManager.AttackType.Rock ? 1 : 0;
+		enemy.startPaperChances = enemy.paperChances = attack == GameManager.AttackType.Paper ? 1 : 0;
+		enemy.startScissorsChances = enemy.scissorsChances = attack == GameManager.AttackType.Scissors ? 1 : 0;
+	}
+
+	// Confirms the battle the open chat offers, leaves the loser one HP, duels with rock until it falls and goes back
 	protected void winBattle(bool win = true)
 	{
 		key(KeyCode.Return);
@@ -131,6 +140,7 @@ public abstract class PlayTest : GameTest
 		wait(0.5f);
 		GameManager.instance.currentEnemy.hp = win ? 1 : 99;
 		GameManager.instance.currentEnemy.chanceOfSpawningReward = 0f;
+		enemyPicks(win ? GameManager.AttackType.Scissors : GameManager.AttackType.Paper);
 		if (!win) GameManager.instance.playerHp = 1;
 		for (int i = 0; i < 30 && GameManager.instance.currentState != GameManager.GameState.Won && GameManager.instance.currentState != GameManager.GameState.Lost; i++)
 		{

@@ -131,12 +131,14 @@ public class ServiceTests : PlayTest
 		click("flavorText");
 		wait(0.5f);
 		GameManager.instance.currentEnemy.chanceOfSpawningReward = 0f;
+		enemyPicks(GameManager.AttackType.Paper);
 		for (int i = 0; i < 30 && GameManager.instance.playerHp == GameManager.instance.maxPlayerHp; i++)
 		{
 			click("rockAttackChosen");
 			wait(3f);
 		}
 		GameManager.instance.currentEnemy.hp = 1;
+		enemyPicks(GameManager.AttackType.Rock);
 		for (int i = 0; i < 30 && GameManager.instance.currentState != GameManager.GameState.Won; i++)
 		{
 			GameManager.instance.playerHp = GameManager.instance.maxPlayerHp - 1;
