@@ -7,8 +7,6 @@ public static class Player
 {
 	public static void start()
 	{
-		System.Globalization.CultureInfo.DefaultThreadCurrentCulture = System.Globalization.CultureInfo.InvariantCulture;
-		System.Globalization.CultureInfo.CurrentCulture = System.Globalization.CultureInfo.InvariantCulture;
 		Scenes.register();
 		Engine.loadScene("TitleScene");
 		frames(1);

@@ -1,4 +1,5 @@
 using UnityEngine;
+using System.Globalization;
 
 
 public class BattleEnemyShieldBasic : Enemy {
@@ -31,7 +32,7 @@ public class BattleEnemyShieldBasic : Enemy {
 		} else {
 			base.changeStatsBasedOnLevel(level);
 			chargedPower = startRockPower;
-			blockPower = Mathf.FloorToInt(chargedPower * float.Parse(EnemiesDatabase.getAttribute(enemyID,"XScaling")));
+			blockPower = Mathf.FloorToInt(chargedPower * float.Parse(EnemiesDatabase.getAttribute(enemyID,"XScaling"), CultureInfo.InvariantCulture));
 		}
 	}
 	

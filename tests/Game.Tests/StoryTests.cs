@@ -60,6 +60,8 @@ public class StoryTests : PlayTest
 		closeChat();
 		Assert.Contains("From: ??? Subject: Were you dreaming?", look());
 		click("closeButtonPressed");
+		wait(0.5f);
+		Assert.Equal(DungeonManager.GameState.Transition, dungeon.currentState);
 		wait(4f);
 
 		Assert.True(GlobalManager.instance.haveWeSeenSequenceTrigger("Dream-complete"));
@@ -136,6 +138,7 @@ public class StoryTests : PlayTest
 	[Fact]
 	public void TheLegalFloorShakesAndTheAnvilPulsesWhileItsIntroSpeaks()
 	{
+		commaDecimals();
 		enterFloor("Legal", 0);
 		PulseShake pulse = dungeon.creatureAtPoint(new Vector2(3, 2)).GetComponent<PulseShake>();
 		Assert.Contains("The whole floor shakes.", look());
@@ -184,6 +187,7 @@ public class StoryTests : PlayTest
 	[Fact]
 	public void TheCardReadingAndTheApartmentRunTheirOwnEvents()
 	{
+		commaDecimals();
 		enterFloor("NarrativeTest", 2);
 		dungeon.playerMoney = 95;
 		Assert.Contains("[card the_moon]", look());
@@ -257,6 +261,7 @@ public class StoryTests : PlayTest
 	[Fact]
 	public void TheEscortsBossFloorFadesTheOracleInAndHerFightCastsScottsSpells()
 	{
+		commaDecimals();
 		enterFloor("Escort", 1);
 		DungeonNPCEnemy oracle = dungeon.creatureAtPoint(new Vector2(3, 3)) as DungeonNPCEnemy;
 		Assert.Equal("escort_boss", oracle.battleEnemyID);

@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.IO;
 using UnityEngine;
 using Xunit;
@@ -9,6 +10,7 @@ using Xunit;
 public abstract class GameTest : IDisposable
 {
 	protected readonly string saveFolder = Path.Combine(Path.GetTempPath(), "game-tests-" + Guid.NewGuid().ToString("N"));
+	readonly CultureInfo culture = CultureInfo.CurrentCulture;
 
 	protected GameTest()
 	{
@@ -16,8 +18,15 @@ public abstract class GameTest : IDisposable
 		Application.persistentDataPath = saveFolder;
 	}
 
+	// The machine writes decimals with a comma, as a German one does
+	protected void commaDecimals()
+	{
+		CultureInfo.CurrentCulture = new CultureInfo("de-DE");
+	}
+
 	public void Dispose()
 	{
+		CultureInfo.CurrentCulture = culture;
 		if (Directory.Exists(saveFolder)) Directory.Delete(saveFolder, true);
 	}
 }

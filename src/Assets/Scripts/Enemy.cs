@@ -1,5 +1,6 @@
 using UnityEngine;
 using System.Collections.Generic;
+using System.Globalization;
 
 public class Enemy : MonoBehaviour {
 
@@ -191,16 +192,16 @@ public class Enemy : MonoBehaviour {
 
 		int levelsDifference = (level - 1);
 
-		float hpScaling = float.Parse(EnemiesDatabase.getAttribute(enemyID, "HPScaling"));
+		float hpScaling = float.Parse(EnemiesDatabase.getAttribute(enemyID, "HPScaling"), CultureInfo.InvariantCulture);
 		maxHp += Mathf.FloorToInt(levelsDifference * hpScaling);
 
-		float rockScaling = float.Parse(EnemiesDatabase.getAttribute(enemyID, "RScaling"));
+		float rockScaling = float.Parse(EnemiesDatabase.getAttribute(enemyID, "RScaling"), CultureInfo.InvariantCulture);
 		startRockPower += Mathf.FloorToInt(levelsDifference * rockScaling);
 
-		float paperScaling = float.Parse(EnemiesDatabase.getAttribute(enemyID, "PScaling"));
+		float paperScaling = float.Parse(EnemiesDatabase.getAttribute(enemyID, "PScaling"), CultureInfo.InvariantCulture);
 		startPaperPower += Mathf.FloorToInt(levelsDifference * paperScaling);
 
-		float scissorsScaling = float.Parse(EnemiesDatabase.getAttribute(enemyID, "SScaling"));
+		float scissorsScaling = float.Parse(EnemiesDatabase.getAttribute(enemyID, "SScaling"), CultureInfo.InvariantCulture);
 		startScissorsPower += Mathf.FloorToInt(levelsDifference * scissorsScaling);
 
 		_baseRewardMoney += (10 * levelsDifference);
@@ -456,7 +457,7 @@ public class Enemy : MonoBehaviour {
 		string spriteName = string.Format("BattleEnemies/Sprites/{0}", EnemiesDatabase.getAttribute(enemyID, "Sprite"));
 		_spriteRender.sprite = Resources.Load<Sprite>(spriteName);
 
-		chanceOfSpawningReward = float.Parse(EnemiesDatabase.getAttribute(enemyID, "RewardChance"));
+		chanceOfSpawningReward = float.Parse(EnemiesDatabase.getAttribute(enemyID, "RewardChance"), CultureInfo.InvariantCulture);
 
 		string rewardCardList = EnemiesDatabase.getAttribute(enemyID, "FirstRewards");
 		bool hasReward = true;

@@ -1,6 +1,7 @@
 using UnityEngine;
 using System.Collections;
 using System.Xml;
+using System.Globalization;
 
 public class FinaleStageDirector : StageDirector {
     public StyledText creditsText;
@@ -13,8 +14,8 @@ public class FinaleStageDirector : StageDirector {
     {
         if (eventToStart.Name == "dropCard")
         {
-            float newX = float.Parse(eventToStart.GetAttribute("x"));
-            float newZ = float.Parse(eventToStart.GetAttribute("z"));
+            float newX = float.Parse(eventToStart.GetAttribute("x"), CultureInfo.InvariantCulture);
+            float newZ = float.Parse(eventToStart.GetAttribute("z"), CultureInfo.InvariantCulture);
             string cardID = eventToStart.GetAttribute("id");
             GameObject tempCard = DungeonManager.instance.deck.spawnCard(cardID);
             tempCard.transform.parent = this.transform;
@@ -53,14 +54,14 @@ public class FinaleStageDirector : StageDirector {
             float newY = cameraObject.transform.position.y;
             if (eventToStart.HasAttribute("x"))
             {
-                newX += float.Parse(eventToStart.GetAttribute("x"));
+                newX += float.Parse(eventToStart.GetAttribute("x"), CultureInfo.InvariantCulture);
             }
             if (eventToStart.HasAttribute("y"))
             {
-                newY += float.Parse(eventToStart.GetAttribute("y"));
+                newY += float.Parse(eventToStart.GetAttribute("y"), CultureInfo.InvariantCulture);
             }
             _waitingForTween = true;
-            float moveTime = float.Parse(eventToStart.GetAttribute("time"));
+            float moveTime = float.Parse(eventToStart.GetAttribute("time"), CultureInfo.InvariantCulture);
             iTween.MoveTo(cameraObject, iTween.Hash("x", newX, "y", newY, "time", moveTime, "easetype", iTween.EaseType.easeInOutQuad, "oncompletetarget", this.gameObject, "oncomplete", "finishTween"));
         }
         else if (eventToStart.Name == "lightsOut")
@@ -94,7 +95,7 @@ public class FinaleStageDirector : StageDirector {
         int numHours = (int)(totalTime / 3600f);
         int numMinutes = ((int)(totalTime / 60f)) % 60;
         int numSeconds = ((int)(totalTime)) % 60;
-        reviewString += string.Format("Total Time Logged: [h]{0}:{1}:{2}[/h]\n", numHours, numMinutes, numSeconds);
+        reviewString += string.Format("Total Time Logged: [h]{0}:{1:00}:{2:00}[/h]\n", numHours, numMinutes, numSeconds);
         reviewText.setText(reviewString);
         yield return new WaitForSeconds(1f);
         int duelsWonCurrent = 0;

@@ -1,6 +1,7 @@
 using UnityEngine;
 using System.Collections.Generic;
 using System.Xml;
+using System.Globalization;
 
 public class StartTutorialDirector : StageDirector {
 
@@ -65,10 +66,10 @@ public class StartTutorialDirector : StageDirector {
 
 	protected override void startEvent(XmlElement eventToStart) {
 		if (eventToStart.Name == "activateOverlay") {
-			float tHoleVal = float.Parse(eventToStart.GetAttribute("t"));
-			float rHoleVal = float.Parse(eventToStart.GetAttribute("r"));
-			float bHoleVal = float.Parse(eventToStart.GetAttribute("b"));
-			float lHoleVal = float.Parse(eventToStart.GetAttribute("l"));
+			float tHoleVal = float.Parse(eventToStart.GetAttribute("t"), CultureInfo.InvariantCulture);
+			float rHoleVal = float.Parse(eventToStart.GetAttribute("r"), CultureInfo.InvariantCulture);
+			float bHoleVal = float.Parse(eventToStart.GetAttribute("b"), CultureInfo.InvariantCulture);
+			float lHoleVal = float.Parse(eventToStart.GetAttribute("l"), CultureInfo.InvariantCulture);
 
 			GameManager.instance.holeOverlay.formHoleViaBorders(tHoleVal, rHoleVal, bHoleVal, lHoleVal);
 			

@@ -2,6 +2,7 @@ using UnityEngine;
 using System.Collections.Generic;
 using System.Collections;
 using System.Xml;
+using System.Globalization;
 
 public class StartTutorialDirectorPart2 : StageDirector {
 
@@ -152,9 +153,9 @@ public class StartTutorialDirectorPart2 : StageDirector {
 			
 			_shakeStartPos = Camera.main.transform.position;
 
-			_delayCounter = float.Parse(eventToStart.GetAttribute("time")); // use delay for "duration" here
+			_delayCounter = float.Parse(eventToStart.GetAttribute("time"), CultureInfo.InvariantCulture); // use delay for "duration" here
 
-			_shakeMagnitude = float.Parse(eventToStart.GetAttribute("amount"));
+			_shakeMagnitude = float.Parse(eventToStart.GetAttribute("amount"), CultureInfo.InvariantCulture);
 		}
 		else if (eventToStart.Name == "enemiesAppear") {
 			_spawningEnemies = true;

@@ -2,6 +2,7 @@ using UnityEngine;
 using System;
 using System.Collections;
 using System.Xml;
+using System.Globalization;
 
 public class LegalConfrontationDirector : StageDirector
 {
@@ -77,8 +78,8 @@ public class LegalConfrontationDirector : StageDirector
 		{
 			DungeonManager.instance.playRumbleSound();
 			_shakeStartPos = Camera.main.transform.position;
-			_delayCounter = float.Parse(eventToStart.GetAttribute("time"));
-			_shakeMagnitude = float.Parse(eventToStart.GetAttribute("amount"));
+			_delayCounter = float.Parse(eventToStart.GetAttribute("time"), CultureInfo.InvariantCulture);
+			_shakeMagnitude = float.Parse(eventToStart.GetAttribute("amount"), CultureInfo.InvariantCulture);
 		}
 		else if (eventToStart.Name == "spawnEnemies")
 		{

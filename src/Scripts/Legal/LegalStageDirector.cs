@@ -1,6 +1,7 @@
 using UnityEngine;
 using System;
 using System.Xml;
+using System.Globalization;
 
 public class LegalStageDirector : StageDirector
 {
@@ -13,8 +14,8 @@ public class LegalStageDirector : StageDirector
 		{
 			DungeonManager.instance.playRumbleSound();
 			_shakeStartPos = Camera.main.transform.position;
-			_delayCounter = float.Parse(eventToStart.GetAttribute("time"));
-			_shakeMagnitude = float.Parse(eventToStart.GetAttribute("amount"));
+			_delayCounter = float.Parse(eventToStart.GetAttribute("time"), CultureInfo.InvariantCulture);
+			_shakeMagnitude = float.Parse(eventToStart.GetAttribute("amount"), CultureInfo.InvariantCulture);
 		}
 		else if (eventToStart.Name == "startPulse")
 		{

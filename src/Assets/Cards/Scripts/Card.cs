@@ -1,4 +1,5 @@
 using UnityEngine;
+using System.Globalization;
 
 public class Card : MonoBehaviour { 
 	public delegate void BasicEvent();
@@ -191,7 +192,7 @@ public class Card : MonoBehaviour {
 			_description = CardsDatabase.getAttribute(cardID, "Description");
 			cardText.text = CardsDatabase.getAttribute(cardID, "Text").Replace("[n]", "\n");
 
-			float yOffset = float.Parse(CardsDatabase.getAttribute(cardID, "SpriteYOffset")) / CameraResize.PTMRatio;
+			float yOffset = float.Parse(CardsDatabase.getAttribute(cardID, "SpriteYOffset"), CultureInfo.InvariantCulture) / CameraResize.PTMRatio;
 			cardFrontSprite.transform.localPosition = new Vector3(cardFrontSprite.transform.localPosition.x, yOffset, cardFrontSprite.transform.localPosition.z);
 
 			if(isFortuneCard && !CardsDatabase.cardIsSpecial(cardID))

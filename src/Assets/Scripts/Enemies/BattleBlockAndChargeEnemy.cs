@@ -1,4 +1,5 @@
 using UnityEngine;
+using System.Globalization;
 
 public class BattleBlockAndChargeEnemy : Enemy
 {
@@ -47,7 +48,7 @@ public class BattleBlockAndChargeEnemy : Enemy
 
             chargedPower = startRockPower;
 
-            blockPower = Mathf.FloorToInt(chargedPower * float.Parse(EnemiesDatabase.getAttribute(enemyID, "XScaling")));
+            blockPower = Mathf.FloorToInt(chargedPower * float.Parse(EnemiesDatabase.getAttribute(enemyID, "XScaling"), CultureInfo.InvariantCulture));
         }
 
 	}

@@ -1,4 +1,5 @@
 using UnityEngine;
+using System.Globalization;
 
 public class BattleBuffOnLoseEnemy : Enemy 
 {
@@ -8,7 +9,7 @@ public class BattleBuffOnLoseEnemy : Enemy
 	{
 		base.changeStatsBasedOnLevel (level);
 		
-		increaseAmount = Mathf.FloorToInt(level * float.Parse(EnemiesDatabase.getAttribute(enemyID, "XScaling")));
+		increaseAmount = Mathf.FloorToInt(level * float.Parse(EnemiesDatabase.getAttribute(enemyID, "XScaling"), CultureInfo.InvariantCulture));
 	}
 	
 	public override void performPostDuelMove (GameManager.DuelResult lastDuelResult)

@@ -1,5 +1,6 @@
 using UnityEngine;
 using System.Xml;
+using System.Globalization;
 
 public class ApartmentStageDirector : StageDirector {
 	public Sprite offHookPhoneSprite;
@@ -15,7 +16,7 @@ public class ApartmentStageDirector : StageDirector {
 				shake = obj.AddComponent<ObjShake>();
 			}
 			
-			shake.shakeTime = float.Parse(eventToStart.GetAttribute("time"));
+			shake.shakeTime = float.Parse(eventToStart.GetAttribute("time"), CultureInfo.InvariantCulture);
 			shake.shakeMagnitude = 0.1f;
 			shake.shake();
 			

@@ -1,5 +1,6 @@
 using UnityEngine;
 using System.Xml;
+using System.Globalization;
 
 public class CardReadingStageDirector : StageDirector {
 	public ScrollText nextDayText;
@@ -7,12 +8,12 @@ public class CardReadingStageDirector : StageDirector {
 	protected override void startEvent(XmlElement eventToStart) {
 		if (eventToStart.Name == "spawnCard") {
 			string id = eventToStart.GetAttribute("id");
-			float x = float.Parse(eventToStart.GetAttribute("x"));
-			float y = float.Parse(eventToStart.GetAttribute("y"));
+			float x = float.Parse(eventToStart.GetAttribute("x"), CultureInfo.InvariantCulture);
+			float y = float.Parse(eventToStart.GetAttribute("y"), CultureInfo.InvariantCulture);
 			float z = 0;
 			
 			if (eventToStart.HasAttribute("z")) {
-				z = float.Parse(eventToStart.GetAttribute("z"));
+				z = float.Parse(eventToStart.GetAttribute("z"), CultureInfo.InvariantCulture);
 			}
 			
 			string cardID = eventToStart.GetAttribute("cardID");
@@ -53,16 +54,16 @@ public class CardReadingStageDirector : StageDirector {
 			startNextEvent();
 		} else if (eventToStart.Name == "moveCard") {
 			string id = eventToStart.GetAttribute("id");
-			float x = float.Parse(eventToStart.GetAttribute("x"));
-			float y = float.Parse(eventToStart.GetAttribute("y"));
-			float time = float.Parse(eventToStart.GetAttribute("time"));
+			float x = float.Parse(eventToStart.GetAttribute("x"), CultureInfo.InvariantCulture);
+			float y = float.Parse(eventToStart.GetAttribute("y"), CultureInfo.InvariantCulture);
+			float time = float.Parse(eventToStart.GetAttribute("time"), CultureInfo.InvariantCulture);
 			
 			iTween.MoveTo(_sceneObjects[id], iTween.Hash("x", x, "y", y, "time", time));
 			startNextEvent();
 		} else if (eventToStart.Name == "rotateCard") {
 			string id = eventToStart.GetAttribute("id");
-			float angle = float.Parse(eventToStart.GetAttribute("angle"));
-			float time = float.Parse(eventToStart.GetAttribute("time"));
+			float angle = float.Parse(eventToStart.GetAttribute("angle"), CultureInfo.InvariantCulture);
+			float time = float.Parse(eventToStart.GetAttribute("time"), CultureInfo.InvariantCulture);
 			
 			iTween.RotateTo(_sceneObjects[id], iTween.Hash("z", angle, "time", time));
 			startNextEvent();

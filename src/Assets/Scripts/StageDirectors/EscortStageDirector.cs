@@ -673,10 +673,10 @@ public class EscortStageDirector : StageDirector {
 	/// Dungeon Portion!
 	/// </summary>
 	protected IEnumerator returnPlayerStats () {
-		_waitingForPlayerStatsReturn = true;
-		
 		if (dungeonStatsObj == null)
 			yield break;
+		
+		_waitingForPlayerStatsReturn = true;
 		
 		float statsX = dungeonStatsObj.transform.position.x;
 		iTween.MoveTo(dungeonStatsObj, iTween.Hash(

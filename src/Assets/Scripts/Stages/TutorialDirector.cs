@@ -2,6 +2,7 @@ using UnityEngine;
 using System.Collections.Generic;
 using System.Collections;
 using System.Xml;
+using System.Globalization;
 
 
 public class SleeveTutorialDirector : StageDirector {
@@ -123,10 +124,10 @@ public class SleeveTutorialDirector : StageDirector {
 		
 		//Activates one side of the overlay.
 		if (eventToStart.Name == "activateOverlay") {
-			float topPerc    = float.Parse(eventToStart.GetAttribute("t"));
-			float rightPerc  = float.Parse(eventToStart.GetAttribute("r"));
-			float bottomPerc = float.Parse(eventToStart.GetAttribute("b"));
-			float leftPerc   = float.Parse(eventToStart.GetAttribute("l"));
+			float topPerc    = float.Parse(eventToStart.GetAttribute("t"), CultureInfo.InvariantCulture);
+			float rightPerc  = float.Parse(eventToStart.GetAttribute("r"), CultureInfo.InvariantCulture);
+			float bottomPerc = float.Parse(eventToStart.GetAttribute("b"), CultureInfo.InvariantCulture);
+			float leftPerc   = float.Parse(eventToStart.GetAttribute("l"), CultureInfo.InvariantCulture);
 			
 			GameManager.instance.holeOverlay.formHoleViaBorders(topPerc, rightPerc, bottomPerc, leftPerc);
 			
@@ -224,7 +225,7 @@ public class SleeveTutorialDirector : StageDirector {
 			GameManager.instance.auxDeck.GetComponent<SelranexButton>().enabled                         = false;
 			
 			GameManager.instance.auxDeck.pushButton.GetComponent<ButtonOnlyActiveOnPlayerTurn>().enabled = false;
-			GameManager.instance.auxDeck.GetComponent<SelranexButton>().enabled                              = false;
+			GameManager.instance.auxDeck.pushButton.GetComponent<SelranexButton>().enabled                   = false;
 			
 			
 			freeManagerState();

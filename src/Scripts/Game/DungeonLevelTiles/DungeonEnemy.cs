@@ -1,4 +1,5 @@
 using UnityEngine;
+using System.Globalization;
 
 public class DungeonEnemy : ActiveDungeonTile {
 
@@ -111,7 +112,7 @@ public class DungeonEnemy : ActiveDungeonTile {
     }
 
     public virtual int maxHpForLevel(int level) {
-        float scale = float.Parse(EnemiesDatabase.getAttribute(battleEnemyID, "HPScaling"));
+        float scale = float.Parse(EnemiesDatabase.getAttribute(battleEnemyID, "HPScaling"), CultureInfo.InvariantCulture);
         int baseHp = int.Parse(EnemiesDatabase.getAttribute(battleEnemyID, "HP"));
         int actualLevel = level - 1; //base level is 1
         int actualHp = baseHp + Mathf.FloorToInt(actualLevel * scale);

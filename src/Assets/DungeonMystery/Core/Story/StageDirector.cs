@@ -3,6 +3,7 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Xml;
+using System.Globalization;
 
 public class StageDirector : LevelEvents {
 
@@ -180,8 +181,8 @@ public class StageDirector : LevelEvents {
 			// and manually set camera x,y from the xml event
 			Camera.main.GetComponent<CameraFollowPlayer>().enabled = false;
 
-			float x = float.Parse(eventToStart.GetAttribute("x"));
-			float y = float.Parse(eventToStart.GetAttribute("y"));
+			float x = float.Parse(eventToStart.GetAttribute("x"), CultureInfo.InvariantCulture);
+			float y = float.Parse(eventToStart.GetAttribute("y"), CultureInfo.InvariantCulture);
 
 			Camera.main.transform.position = new Vector3(x,y,Camera.main.transform.position.z);
 
@@ -274,7 +275,7 @@ public class StageDirector : LevelEvents {
 			float moveSpeed = tile.defaultMoveSpeed;
 
 			if(eventToStart.HasAttribute("speed")) {
-				moveSpeed = float.Parse(eventToStart.GetAttribute("speed"));
+				moveSpeed = float.Parse(eventToStart.GetAttribute("speed"), CultureInfo.InvariantCulture);
 			}
 
 			if(tile.hasType(2u)) {
@@ -302,8 +303,8 @@ public class StageDirector : LevelEvents {
 
 			for(int i = 0; i < points.Length; i++) {
 				string[] xyCoords = pathPoints[i].Split(new char[] { ',' });
-				float x = float.Parse(xyCoords[0]);
-				float y = float.Parse(xyCoords[1]);
+				float x = float.Parse(xyCoords[0], CultureInfo.InvariantCulture);
+				float y = float.Parse(xyCoords[1], CultureInfo.InvariantCulture);
 
 				points[i] = new Vector2(x,y);
 			}
@@ -311,7 +312,7 @@ public class StageDirector : LevelEvents {
 			float moveSpeed = tile.defaultMoveSpeed;
 
 			if(eventToStart.HasAttribute("speed")) {
-				moveSpeed = float.Parse(eventToStart.GetAttribute("speed"));
+				moveSpeed = float.Parse(eventToStart.GetAttribute("speed"), CultureInfo.InvariantCulture);
 			}
 
 			tile.followPath(points,moveSpeed,false,null);
@@ -337,8 +338,8 @@ public class StageDirector : LevelEvents {
 
 			for(int i = 0; i < points.Length; i++) {
 				string[] xyCoords = pathPoints[i].Split(new char[] { ',' });
-				float x = float.Parse(xyCoords[0]);
-				float y = float.Parse(xyCoords[1]);
+				float x = float.Parse(xyCoords[0], CultureInfo.InvariantCulture);
+				float y = float.Parse(xyCoords[1], CultureInfo.InvariantCulture);
 
 				points[i] = new Vector2(x,y);
 			}
@@ -346,7 +347,7 @@ public class StageDirector : LevelEvents {
 			float moveSpeed = tile.defaultMoveSpeed;
 
 			if(eventToStart.HasAttribute("speed")) {
-				moveSpeed = float.Parse(eventToStart.GetAttribute("speed"));
+				moveSpeed = float.Parse(eventToStart.GetAttribute("speed"), CultureInfo.InvariantCulture);
 			}
 
 			tile.followPath(points,moveSpeed,true,null);
@@ -373,8 +374,8 @@ public class StageDirector : LevelEvents {
 
 			for(int i = 0; i < points.Length; i++) {
 				string[] xyCoords = pathPoints[i].Split(new char[] { ',' });
-				float x = float.Parse(xyCoords[0]);
-				float y = float.Parse(xyCoords[1]);
+				float x = float.Parse(xyCoords[0], CultureInfo.InvariantCulture);
+				float y = float.Parse(xyCoords[1], CultureInfo.InvariantCulture);
 
 				points[i] = new Vector2(x,y);
 			}
@@ -405,8 +406,8 @@ public class StageDirector : LevelEvents {
 
 			for(int i = 0; i < points.Length; i++) {
 				string[] xyCoords = pathPoints[i].Split(new char[] { ',' });
-				float x = float.Parse(xyCoords[0]);
-				float y = float.Parse(xyCoords[1]);
+				float x = float.Parse(xyCoords[0], CultureInfo.InvariantCulture);
+				float y = float.Parse(xyCoords[1], CultureInfo.InvariantCulture);
 
 				points[i] = new Vector2(x,y);
 			}
@@ -490,7 +491,7 @@ public class StageDirector : LevelEvents {
             startNextEvent();
         } else if(eventToStart.Name == "delay") {
             changeManagerState();
-			float time = float.Parse(eventToStart.GetAttribute("time"));
+			float time = float.Parse(eventToStart.GetAttribute("time"), CultureInfo.InvariantCulture);
 			_delayCounter = time;
 		} else if(eventToStart.Name == "transitionIn") {
 			_waitingForTransition = true;
@@ -733,6 +734,9 @@ public class StageDirector : LevelEvents {
 		}
 		if(_currentEvent.Name == "waitForChatTrigger") {
 			// we should check queued triggers here
+			while(_queuedTriggers.Count > 0 && _queuedTriggers.Peek() != _triggerWereWaitingFor) {
+				_queuedTriggers.Dequeue();
+			}
 			if(_queuedTriggers.Count > 0 && _queuedTriggers.Peek() == _triggerWereWaitingFor) {
 				_queuedTriggers.Dequeue();
 				return true;
@@ -772,7 +776,7 @@ public class StageDirector : LevelEvents {
 		if(_currentEvent.Name == "transitionIn") {
 			return !_waitingForTransition;
 		}
-		if(_currentEvent.Name == "changingWorld") {
+		if(_currentEvent.Name == "changeWorld") {
 			return !(DungeonManager.instance.currentState == DungeonManager.GameState.Transition);
 		}
         if(_currentEvent.Name == "forceAddCard") {
