@@ -85,6 +85,8 @@ public class RandomLevelGenerator : LevelGenerator {
 
 		// Copy a floor maker with the properties from an existing floor maker
 		public FloorMaker(FloorMaker makerToCopy) {
+			this._currentX = makerToCopy._currentX;
+			this._currentY = makerToCopy._currentY;
 			this.roomChance = makerToCopy.roomChance;
 			this.roomWidth = makerToCopy.roomWidth;
 			this.roomHeight = makerToCopy.roomHeight;
@@ -356,7 +358,7 @@ public class RandomLevelGenerator : LevelGenerator {
 			for (int x = 0; x < gridWidth; x++) {
 				for (int y = 0; y < gridHeight; y++) {
 					// Make sure there's no wall here and no player here
-					int distFromPlayer = (int)Mathf.Abs((float)x - playerTile.x) + (int)Mathf.Abs((float)y - playerTile.y);
+					int distFromPlayer = (int)Mathf.Abs((float)x - playerTile.gridPos.x) + (int)Mathf.Abs((float)y - playerTile.gridPos.y);
 					if (!wallMap[x, y] && DungeonManager.instance.creatureLayer[x, y] == null && distFromPlayer > this.minEnemyDistFromPlayer) {
 						emptySpots.Add(new Vector2(x, y));
 					}
@@ -391,7 +393,7 @@ public class RandomLevelGenerator : LevelGenerator {
 		for (int x = 0; x < gridWidth; x++) {
 			for (int y = 0; y < gridHeight; y++) {
 				// Make sure there's no wall here and no player here
-				int distFromPlayer = (int)Mathf.Abs((float)x - playerTile.x) + (int)Mathf.Abs((float)y - playerTile.y);
+				int distFromPlayer = (int)Mathf.Abs((float)x - playerTile.gridPos.x) + (int)Mathf.Abs((float)y - playerTile.gridPos.y);
 				if (!wallMap[x, y] && DungeonManager.instance.creatureLayer[x, y] == null && distFromPlayer > this.minEnemyDistFromPlayer) {
 					emptySpots.Add(new Vector2(x, y));
 				}

@@ -44,6 +44,22 @@ public class LevelTests : PlayTest
 	DungeonTile at(int x, int y) { return DungeonManager.instance.creatureAtPoint(new Vector2(x, y)); }
 
 	[Fact]
+	public void ARandomFloorSpawnsItsEnemiesAwayFromThePlayer()
+	{
+		newGame();
+		for (int seed = 0; seed < 10; seed++)
+		{
+			Random.InitState(seed);
+			goTo("Production", 0);
+			Vector2 player = DungeonManager.instance.player.gridPos;
+			foreach (DungeonEnemy enemy in Object.FindObjectsOfType<DungeonEnemy>())
+			{
+				Assert.True(Mathf.Abs(enemy.gridPos.x - player.x) + Mathf.Abs(enemy.gridPos.y - player.y) > 2, "seed " + seed);
+			}
+		}
+	}
+
+	[Fact]
 	public void ArrowsMoveOneCellWallsBlockEnemiesTakeTheirTurnsAndFloorTilesAct()
 	{
 		enterFloor("Start", 2);

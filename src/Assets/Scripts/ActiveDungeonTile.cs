@@ -217,7 +217,8 @@ public class ActiveDungeonTile : DungeonTile
 		   _anim.SetBool("Walking", _moveSpeed != 0);
 		}
 		
-		_spriteRender.sortingOrder = -(int)(_gridPos).y;
+		if(_spriteRender != null)
+			_spriteRender.sortingOrder = -(int)(_gridPos).y;
 		
 		if(!DungeonManager.instance.spriteCanMove || DungeonManager.instance.currentState == DungeonManager.GameState.Text)
 			_spriteTarget = Vector2.zero;
@@ -280,6 +281,7 @@ public class ActiveDungeonTile : DungeonTile
 				{
 					_stoppedMovingThisFrame = true;
 					_moveSpeed = 0;
+					_velocity = Vector2.zero;
 					_followingPath = false;
 					_follower = null;
 				}
@@ -319,6 +321,7 @@ public class ActiveDungeonTile : DungeonTile
 			{
 				_stoppedMovingThisFrame=true;
 				_moveSpeed = 0;
+				_velocity = Vector2.zero;
 			}
 
 			return;

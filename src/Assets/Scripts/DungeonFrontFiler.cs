@@ -69,7 +69,7 @@ public class DungeonFrontFiler : DungeonNPC {
 		if (limitedUses && numUses <= 0) {
 			return false;
 		}
-		if (!limitedUses && DungeonManager.instance.playerMoney < filerCost) {
+		if (DungeonManager.instance.playerMoney < filerCost) {
 			return false;
 		}
 		return true;
@@ -158,7 +158,7 @@ public class DungeonFrontFiler : DungeonNPC {
 		if (limitedUses) {
 			GlobalManager.instance.justSawSequenceTrigger("filer-uses");
 		}
-		if (filerCost > 0) {
+		if (!limitedUses || filerCost > 0) {
 			GlobalManager.instance.justSawSequenceTrigger("filer-cost");
 		}
 		

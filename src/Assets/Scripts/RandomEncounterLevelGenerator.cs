@@ -160,7 +160,7 @@ public class RandomEncounterLevelGenerator : SweeperLevelGenerator {
 								Vector2 pos = new Vector2(x, y);
 								DungeonTile floor = DungeonManager.instance.floorAtPoint(pos);
 								DungeonTile creature = DungeonManager.instance.creatureAtPoint(pos);
-								if (floor == null && creature == null) {
+								if (!_wallMap[x, y] && floor == null && creature == null) {
 									_possibleWarpPositions.Add(pos);
 								}
 							}

@@ -79,6 +79,7 @@ public class SweeperPuzzleSpawner : DungeonTile {
         (DungeonManager.instance.currentGenerator as SweeperLevelGenerator).maybeRestoreShadow(x, y);
 
         Vector2 currentRelativePt = new Vector2(x, y);
+        MineClue clue = (DungeonManager.instance.currentGenerator as SweeperLevelGenerator).mineClueAtPoint(currentRelativePt);
         bool isForbidden = false;
         foreach (Vector2 forbiddenRelativePt in forbiddenRelativePoints) {
           Vector2 forbiddenAbsolutePt = _gridPos + forbiddenRelativePt;
@@ -88,7 +89,7 @@ public class SweeperPuzzleSpawner : DungeonTile {
           }
         }
         if (isForbidden) {
-          (DungeonManager.instance.currentGenerator as SweeperLevelGenerator).mineClueAtPoint(currentRelativePt).hideClue();
+          if (clue != null) clue.hideClue();
           continue;
         }
 
@@ -96,7 +97,7 @@ public class SweeperPuzzleSpawner : DungeonTile {
         DungeonTile creature = DungeonManager.instance.creatureAtPoint(currentRelativePt);
         if (creature == null) {
           freeRelativeTiles.Add(currentRelativePt);
-          (DungeonManager.instance.currentGenerator as SweeperLevelGenerator).mineClueAtPoint(currentRelativePt).hideClue();
+          if (clue != null) clue.hideClue();
         }
       }
     }
@@ -113,7 +114,7 @@ public class SweeperPuzzleSpawner : DungeonTile {
       }
       else {
         // An encounter, move the creature
-        DungeonManager.instance.floorLayer[(int)nextPos.x, (int)nextPos.y] = warpTile;
+        DungeonManager.instance.moveCreaturePoint(warpTile.gridPos, nextPos);
       }
       warpTile.gridPos = nextPos;
       Vector2 newLocalPos = DungeonManager.instance.toActualCoord(nextPos);

@@ -103,7 +103,7 @@ public class DungeonPrinter : DungeonNPC
 	{
 		int sum = DungeonManager.instance.deck.deckList.Count + DungeonManager.instance.deck.discardList.Count; // The number of cards in the player's deck.
 		
-		if(sum >= MAX_CARDS)
+		if(sum >= MAX_CARDS && !overrideMaxCards)
 		{
 			return false;
 		}
@@ -115,7 +115,7 @@ public class DungeonPrinter : DungeonNPC
 				return false;
 			}
 		}
-		else if(DungeonManager.instance.playerMoney < printerCost)
+		if(DungeonManager.instance.playerMoney < printerCost)
 		{
 			return false;
 		}
@@ -222,7 +222,7 @@ public class DungeonPrinter : DungeonNPC
 		{
 			GlobalManager.instance.justSawSequenceTrigger("printer-uses");
 		}
-		if(printerCost > 0)
+		if(!limitedUses || printerCost > 0)
 		{
 			GlobalManager.instance.justSawSequenceTrigger("printer-cost");
 		}

@@ -140,7 +140,7 @@ public class DungeonMicrowave : DungeonNPC
 			return false;
 		}
 
-		if(limitedUses == false && DungeonManager.instance.playerMoney < microwaveCost)
+		if(DungeonManager.instance.playerMoney < microwaveCost)
 		{
 			return false;
 		}

@@ -138,7 +138,7 @@ public class DungeonShredder : DungeonNPC
         {
             GlobalManager.instance.justSawSequenceTrigger("shredder-uses");
         }
-        if (this.shredderCost > 0)
+        if (!this.limitedUses || this.shredderCost > 0)
         {
             GlobalManager.instance.justSawSequenceTrigger("shredder-cost");
         }
@@ -167,7 +167,7 @@ public class DungeonShredder : DungeonNPC
         {
             return false;
         }
-        if (!this.limitedUses && (DungeonManager.instance.playerMoney < this.shredderCost))
+        if (DungeonManager.instance.playerMoney < this.shredderCost)
         {
             return false;
         }

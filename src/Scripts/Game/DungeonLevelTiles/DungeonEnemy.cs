@@ -217,6 +217,9 @@ public class DungeonEnemy : ActiveDungeonTile {
                     }
                 }
             }
+            if (!_deferredTurn) {
+                _isOurTurn = false;
+            }
         }
         else {
             _isOurTurn = false;

@@ -204,19 +204,19 @@ public class MonsterSecretaryNPC : DungeonNPC
                                 }
                                 if (dir == DungeonManager.Dir.Up)
                                 {
-                                    shouldBeActive = p.lastMoveDir == ActiveDungeonTile.Dir.Down;
+                                    shouldBeActive |= p.lastMoveDir == ActiveDungeonTile.Dir.Down;
                                 }
                                 else if (dir == DungeonManager.Dir.Right)
                                 {
-                                    shouldBeActive = p.lastMoveDir == ActiveDungeonTile.Dir.Left;
+                                    shouldBeActive |= p.lastMoveDir == ActiveDungeonTile.Dir.Left;
                                 }
                                 else if (dir == DungeonManager.Dir.Down)
                                 {
-                                    shouldBeActive = p.lastMoveDir == ActiveDungeonTile.Dir.Up;
+                                    shouldBeActive |= p.lastMoveDir == ActiveDungeonTile.Dir.Up;
                                 }
                                 else if (dir == DungeonManager.Dir.Left)
                                 {
-                                    shouldBeActive = p.lastMoveDir == ActiveDungeonTile.Dir.Right;
+                                    shouldBeActive |= p.lastMoveDir == ActiveDungeonTile.Dir.Right;
                                 }
                                 break;
                             }
