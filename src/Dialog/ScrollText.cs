@@ -56,7 +56,7 @@ public class ScrollText : MonoBehaviour
                 if( c == '^' )
                 {
                     // add an invisible block
-                    _currentCharIndex += 10;
+                    _currentCharIndex = Mathf.Min( _currentCharIndex + 10, _fullString.Length );
                     c = _fullString[_currentCharIndex - 1];
                 }
                 else

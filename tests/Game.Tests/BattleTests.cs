@@ -275,10 +275,13 @@ public class BattleTests : PlayTest
 	[Fact]
 	public void AnEnemyKindFromTheTableFightsAsItsClassSays()
 	{
+		commaDecimals();
 		enterBattle(() => DungeonManager.instance.enemies[0].battleEnemyID = "decay");
 		Assert.Contains("(Decay)", look());
 		closeInfoWindow();
 		Assert.IsType<BattleDecayEnemy>(battle.currentEnemy);
+		// a level 2 enemy gains half a power point a level over the first, rounded down
+		Assert.Contains("R (2}):", look());
 		int hp = battle.currentEnemy.hp;
 
 		click("rockAttackChosen");

@@ -30,6 +30,7 @@ public class SpellSwitcherSlot : MonoBehaviour
 	public void fillWithSpell(string spellID)
 	{
 		maybeInitComponents();
+		_spellID = spellID;
 
 		if (spellID == string.Empty)
 		{
@@ -39,8 +40,6 @@ public class SpellSwitcherSlot : MonoBehaviour
 		}
 		else
 		{
-			_spellID = spellID;
-
 			string spriteName = CardsDatabase.getAttribute(spellID, "Sprite");
 			string spritePath = string.Format("Cards/Sprites/{0}", spriteName);
 			_iconSprite.sprite = Resources.Load<Sprite>(spritePath);

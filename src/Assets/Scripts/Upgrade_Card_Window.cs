@@ -134,8 +134,10 @@ public class UpgradeCardWindow : MonoBehaviour {
 		selectedCard.transform.parent = transform;
 		iTween.MoveTo(selectedCard.gameObject, iTween.Hash("islocal", true, "x", 0, "y", 2f, "time", 0.25f, "oncompletetarget", gameObject, "oncomplete", "continueUpgrade"));
 
-		_microwaveTarget.justUsed();
-		builderInfoText.text = _microwaveTarget.builderInfoText();
+		if (_microwaveTarget != null) {
+			_microwaveTarget.justUsed();
+			builderInfoText.text = _microwaveTarget.builderInfoText();
+		}
 
 		//wait for the base display, then continue
 		while (_canContinueUpgrade == false) {
@@ -176,7 +178,7 @@ public class UpgradeCardWindow : MonoBehaviour {
 		}
 
 		//is the microwave/builder still usable?
-		if (_microwaveTarget.canUseAgain() == true) {
+		if (_microwaveTarget == null || _microwaveTarget.canUseAgain() == true) {
 			_isUp = true;
 			_deckDisplayWindow.isUp = true;
 		}

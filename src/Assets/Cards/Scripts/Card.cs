@@ -413,7 +413,6 @@ public class Card : MonoBehaviour {
 
 	public virtual void grantAsReward()
 	{
-		_isRewardCard = false;
 		if(GameManager.instance != null)
 		{
 			if(GameManager.instance.currentState != GameManager.GameState.Won)
@@ -435,6 +434,7 @@ public class Card : MonoBehaviour {
 		else //DUNGEON MANAGER
 		{
 		}
+		_isRewardCard = false;
 		onAddToDeck ();
 		if(_grantAsRewardEvent != null) {
 			_grantAsRewardEvent();

@@ -41,22 +41,22 @@ public class SpellShieldCard : SpellCard
 		GameObject spawnTextObj2 = null;
 		if (_shieldToIncrease == GameManager.AttackType.Rock)
 		{
-			GameManager.instance.currentEnemy.rockPower--;
-			GameManager.instance.currentEnemy.paperPower--;
+			GameManager.instance.currentEnemy.rockPower -= _decreaseAmount;
+			GameManager.instance.currentEnemy.paperPower -= _decreaseAmount;
 			spawnTextObj1 = GameManager.instance.currentEnemy.rockPowerText.gameObject;
 			spawnTextObj2 = GameManager.instance.currentEnemy.paperPowerText.gameObject;
 		}
 		else if (_shieldToIncrease == GameManager.AttackType.Paper)
 		{
-			GameManager.instance.currentEnemy.paperPower--;
-			GameManager.instance.currentEnemy.scissorsPower--;
+			GameManager.instance.currentEnemy.paperPower -= _decreaseAmount;
+			GameManager.instance.currentEnemy.scissorsPower -= _decreaseAmount;
 			spawnTextObj1 = GameManager.instance.currentEnemy.paperPowerText.gameObject;
 			spawnTextObj2 = GameManager.instance.currentEnemy.scissorsPowerText.gameObject;
 		}
 		else if (_shieldToIncrease == GameManager.AttackType.Scissors)
 		{
-			GameManager.instance.currentEnemy.scissorsPower--;
-			GameManager.instance.currentEnemy.rockPower--;
+			GameManager.instance.currentEnemy.scissorsPower -= _decreaseAmount;
+			GameManager.instance.currentEnemy.rockPower -= _decreaseAmount;
 			spawnTextObj1 = GameManager.instance.currentEnemy.rockPowerText.gameObject;
 			spawnTextObj2 = GameManager.instance.currentEnemy.scissorsPowerText.gameObject;
 		}

@@ -1358,7 +1358,7 @@ public class GameManager : MonoBehaviour {
 			if (currentKarma < _karma) {
 				currentKarma ++;
 				
-				if(currentCardsDrawn >= 2) {
+				if(currentKarma >= 2) {
 					currentDelayTime -= 0.05f;
 					if(currentDelayTime <= 0f) {
 						currentDelayTime = 0.05f;
@@ -1385,7 +1385,7 @@ public class GameManager : MonoBehaviour {
 		                                     _currentEnemy.baseRewardMoney, moneyPerCardDrawn, _cardsDrawn, moneyPerKarma, _karma, GlobalFuncs.ColorToStr(enemyColor), _rewardMoneyToSpawn);
 
 		if(!_isEscortBattle) {
-			_playerMoney += _rewardMoneyToSpawn;
+			playerMoney += _rewardMoneyToSpawn;
 			grantRewardMoney();
 		}
 		

@@ -107,6 +107,7 @@ public class ComputerWindow : MonoBehaviour {
 			// Update the number of emails waiting
 			topMenuText.text = string.Format("Inbox ({0})", emailFiles.Length);
 		}
+		_numEmails = emailFiles.Length;
 	}
 
 	// Tween the window off screen and notify the close target when done

@@ -196,6 +196,9 @@ public class DeckDisplayWindow : MonoBehaviour {
 		_closeTarget = closeTarget;
 
 		// Make sure that the previous round of cards are disposed of
+		foreach (Collider2D cardColl in _cardColliders) {
+			GameObject.Destroy(cardColl.gameObject);
+		}
 		_cardColliders.Clear();
 		_cards.Clear();
 		_cardDescs.Clear();
@@ -223,7 +226,7 @@ public class DeckDisplayWindow : MonoBehaviour {
 			_cardDescs.Sort(compareCardDescriptors);
 		
 		// Determine the desired scaling the deck texture
-		float cardWidth = ((cardIDs.Count + extraCardsForWidth - 1) * distanceBetweenCards) + this.cardWidth;
+		float cardWidth = ((_cardDescs.Count + extraCardsForWidth - 1) * distanceBetweenCards) + this.cardWidth;
 		float desiredWidth = Mathf.Clamp((cardWidth * 10.0f) + 5.0f, minWidth, maxWidth);
 		float desiredXScale = desiredWidth / 2.0f;
 		float desiredDeckX = (desiredWidth / (CameraResize.PTMRatio * 2.0f)); // Yay for magic numbers
@@ -234,7 +237,7 @@ public class DeckDisplayWindow : MonoBehaviour {
 		deckDisplayRight.transform.localPosition = new Vector3(desiredDeckX, 0f, 0f);
 
 		// Now let's show the cards
-		cardWidth = ((cardIDs.Count - 1) * distanceBetweenCards) + this.cardWidth;
+		cardWidth = ((_cardDescs.Count - 1) * distanceBetweenCards) + this.cardWidth;
 		float minDeckX = (this.cardWidth - cardWidth)/2.0f;
 		for (int i=0; i < _cardDescs.Count; i++) {
 			float newCardX = minDeckX + (i * distanceBetweenCards);
@@ -273,6 +276,9 @@ public class DeckDisplayWindow : MonoBehaviour {
 		_closeTarget = closeTarget;
 		
 		// Make sure that the previous round of cards are disposed of
+		foreach (Collider2D cardColl in _cardColliders) {
+			GameObject.Destroy(cardColl.gameObject);
+		}
 		_cardColliders.Clear();
 		_cards.Clear();
 		_cardDescs.Clear();

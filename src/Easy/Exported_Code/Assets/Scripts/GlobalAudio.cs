@@ -300,7 +300,7 @@ public class GlobalAudio
         }
         if(_fadingOutBattleAudio){
             float f = _battleAudio.volume;
-            f -= _battleAudioFadeSpeed;
+            f -= Time.unscaledDeltaTime * _battleAudioFadeSpeed;
             if(f <= 0){
                 _battleAudio.Pause();
                 f = 0;

@@ -319,6 +319,7 @@ public class GlobalManager
         _dayNumber = 0;
         _startDungeonLevel = 0;
         _currentMoney = 0;
+        _moneyAtStartOfDay = 0;
         _startDungeonWorld = "Start";
         _baseMaxHp = 10;
         _baseMaxMp = 10;

@@ -4,6 +4,7 @@ using UnityEngine;
 public static class InputMan {
 	public static bool cancelConfirmUp = false;
 	static int _confirmUpTakenFrame = -1;
+	static int _confirmDownFrame = -1;
 
 	public static bool GetUpButton() { return Input.GetKey(KeyCode.UpArrow) || Input.GetKey(KeyCode.W); }
 	public static bool GetRightButton() { return Input.GetKey(KeyCode.RightArrow) || Input.GetKey(KeyCode.D); }
@@ -14,7 +15,10 @@ public static class InputMan {
 	// the frame that took it.
 	public static bool GetConfirmButtonDown() {
 		if(Input.GetKeyDown(KeyCode.Return)) {
-			cancelConfirmUp = false;
+			if(_confirmDownFrame != Time.frameCount) {
+				cancelConfirmUp = false;
+				_confirmDownFrame = Time.frameCount;
+			}
 			return true;
 		}
 		return false;

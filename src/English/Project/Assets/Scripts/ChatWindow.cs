@@ -126,7 +126,7 @@ public class ChatWindow : MonoBehaviour
 		XmlDocument doc = new XmlDocument();
 		doc.LoadXml(assetFile.text);
 		
-		if (!GlobalManager.devMode || ((doc.FirstChild as XmlElement).HasAttribute("version") && (doc.FirstChild as XmlElement).GetAttribute("version") == "final"))
+		if (!GlobalManager.devMode || (doc.DocumentElement.HasAttribute("version") && doc.DocumentElement.GetAttribute("version") == "final"))
 		{
 			placeholderText.gameObject.SetActive(false);
 		}

@@ -47,9 +47,11 @@ using System;
 		public void activateSpellSwitcher()
 		{
 			_isUp = true;
-			if( _alreadyActivated )
+			if( !_alreadyActivated )
 			{
-				return;
+				_spell1IconPos = spell1Sprite.transform.localPosition;
+				_spell2IconPos = spell2Sprite.transform.localPosition;
+				_spell3IconPos = spell3Sprite.transform.localPosition;
 			}
 			_alreadyActivated = true;
 			
@@ -65,9 +67,6 @@ using System;
 			_spell2Collider = spell2Obj.GetComponentInChildren<Collider2D>();
 			_spell3Collider = spell3Obj.GetComponentInChildren<Collider2D>();
 			
-			_spell1IconPos = spell1Sprite.transform.localPosition;
-			_spell2IconPos = spell2Sprite.transform.localPosition;
-			_spell3IconPos = spell3Sprite.transform.localPosition;
 
 			string spell = DungeonManager.instance.spellID1;
 			_spell1ID = spell;
@@ -154,6 +153,7 @@ using System;
 		
 		public void deactivateSpellSwitcher()
 		{
+			_isUp = false;
 			int updatedSlots = 0;
 			
 			if( _spell1ID != string.Empty )
