@@ -67,7 +67,6 @@ using System;
 			_spell2Collider = spell2Obj.GetComponentInChildren<Collider2D>();
 			_spell3Collider = spell3Obj.GetComponentInChildren<Collider2D>();
 			
-
 			string spell = DungeonManager.instance.spellID1;
 			_spell1ID = spell;
 			if( spell != string.Empty )
