@@ -96,7 +96,12 @@ public class BattleTests : PlayTest
 		enterBattle(() => DungeonManager.instance.spellID1 = "s_flee");
 		closeInfoWindow();
 
+		Assert.True(GlobalAudio.instance.isBattleMusicPlaying());
+		float full = GlobalAudio.instance.battleAudio.volume;
 		click("castSpell1");
+		for (int i = 0; i < 200 && !GlobalAudio.instance.fadingOutBattleAudio; i++) wait(0.02f);
+		wait(0.1f);
+		Assert.InRange(GlobalAudio.instance.battleAudio.volume, 0.01f, full - 0.01f);
 		wait(4f);
 
 		Assert.Equal("DungeonScene", Engine.sceneName);
