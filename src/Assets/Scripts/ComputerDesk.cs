@@ -11,7 +11,7 @@ public class ComputerDesk : ActiveDungeonTile
 	{
 		base.init();
 		
-		this.type = 8;
+		this.type = DungeonTile.TileTypes.NPC;
 		_hubManager = DungeonManager.instance.getLevelEventsById("hub_intro") as HubIntro;
 	}
 	
@@ -47,7 +47,7 @@ public class ComputerDesk : ActiveDungeonTile
 					if(DungeonManager.instance.inGrid(targetPos))
 					{
 						DungeonTile targetTile = DungeonManager.instance.creatureAtPoint(targetPos);
-						if(targetTile != null && targetTile.hasType(2))
+						if(targetTile != null && targetTile.hasType(DungeonTile.TileTypes.PLAYER))
 						{						
 							DungeonPlayer player = targetTile as DungeonPlayer;
 							if(!isNearPlayer)
@@ -85,7 +85,7 @@ public class ComputerDesk : ActiveDungeonTile
 						if(DungeonManager.instance.inGrid(targetPos))
 						{
 							DungeonTile targetTile = DungeonManager.instance.creatureAtPoint(targetPos);
-							if(targetTile != null && targetTile.hasType(2))
+							if(targetTile != null && targetTile.hasType(DungeonTile.TileTypes.PLAYER))
 							{						
 								DungeonPlayer player = targetTile as DungeonPlayer;
 								if(!isNearPlayer)

@@ -34,7 +34,7 @@ public class DungeonFrontFiler : DungeonNPC {
 			string badTextColor     = GlobalFuncs.ColorToStr(DungeonManager.instance.enemyColor);
 			string tt = string.Format("{0}Filer", neutralTextColor);
 			if (limitedUses) {
-				tt += string.Format("\n{0}Uses: {1}{2}", neutralTextColor, badTextColor, numUses);;
+				tt += string.Format("\n{0}Uses: {1}{2}", neutralTextColor, badTextColor, numUses);
 			} else {
 				tt += string.Format("\n{0}Cost: {1}${2}", neutralTextColor, badTextColor, filerCost);
 			}

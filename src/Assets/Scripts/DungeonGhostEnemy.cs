@@ -109,7 +109,7 @@ public class DungeonGhostEnemy : DungeonEnemy {
 		}
 		
 		// if this is the player, we want to attack.
-		if (creature.hasType(2u)) {
+		if (creature.hasType(DungeonTile.TileTypes.PLAYER)) {
 			if (DungeonManager.instance.enemyWillAttackPlayerOnQuiet || DungeonManager.instance.inBattle) {
 				_isOurTurn = false;
 				return true;
