@@ -17,9 +17,9 @@ public class DungeonElevatorExit : DungeonExit
     {
 		base.init();
 
-		type = 16u;
+		type = DungeonTile.TileTypes.EXIT_TILE;
 		if (!open) {
-			type = 1u;
+			type = DungeonTile.TileTypes.WALL;
 			doors.sortingOrder = -(int)_gridPos.y;
 			doorsAnim.Play("DoorsClosed");
 		}

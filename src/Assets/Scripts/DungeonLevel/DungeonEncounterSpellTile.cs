@@ -19,7 +19,7 @@ public class DungeonEncounterSpellTile : DungeonNPC
 
 		int numEnemies = 0;
 		foreach (DungeonEnemy enemy in DungeonManager.instance.enemies) {
-			if (enemy.hasType(512u) || !enemy.hasType(1028u)) continue;
+			if (enemy.hasType(DungeonTile.TileTypes.ENCOUNTER_WARP) || !enemy.hasType(DungeonTile.TileTypes.ENEMY | DungeonTile.TileTypes.IT_ARM)) continue;
 			numEnemies++;
 		}
 		
@@ -60,7 +60,7 @@ public class DungeonEncounterSpellTile : DungeonNPC
 		float oldCameraFollowSpeed = Camera.main.GetComponent<CameraFollowPlayer>().followSpeed;
 		Camera.main.GetComponent<CameraFollowPlayer>().followSpeed = oldCameraFollowSpeed/160f;
 		foreach (DungeonEnemy enemy in DungeonManager.instance.enemies) {
-			if (enemy.hasType(512u) || !enemy.hasType(1028u)) continue;
+			if (enemy.hasType(DungeonTile.TileTypes.ENCOUNTER_WARP) || !enemy.hasType(DungeonTile.TileTypes.ENEMY | DungeonTile.TileTypes.IT_ARM)) continue;
 			
 			Camera.main.GetComponent<CameraFollowPlayer>().updatePlayerTarget(enemy.transform);
 			Instantiate(zapPrefab, enemy.transform.position - Vector3.forward*.10f, Quaternion.identity);

@@ -20,7 +20,7 @@ public class DungeonEncounterWarp : DungeonEnemy
     {
 		base.init();
 			
-		type = 608u;
+		type = DungeonTile.TileTypes.ENCOUNTER_WARP | DungeonTile.TileTypes.TRAP | DungeonTile.TileTypes.FLOOR;
 		if (moveType == MoveType.Horizontal) {
 			moveDir = ActiveDungeonTile.Dir.Right;
 		} else if (moveType == MoveType.Vertical) {
@@ -95,7 +95,7 @@ public class DungeonEncounterWarp : DungeonEnemy
 if (moveType == MoveType.None) return;
 
 		DungeonTile anyCreatureHere = DungeonManager.instance.creatureAtPoint(_gridPos);
-		if (anyCreatureHere != null && anyCreatureHere.hasType(2u)) return;
+		if (anyCreatureHere != null && anyCreatureHere.hasType(DungeonTile.TileTypes.PLAYER)) return;
 
 		if (moveType == MoveType.Horizontal) {
 
@@ -161,13 +161,13 @@ if (moveType == MoveType.None) return;
         DungeonTile creatureTile = DungeonManager.instance.creatureAtPoint(tryingToMovePoint);
 		
 		//if we move forward and hit the player, just do a normal turn
-		if (creatureTile != null && creatureTile.hasType(2u)) {
+		if (creatureTile != null && creatureTile.hasType(DungeonTile.TileTypes.PLAYER)) {
 			if (DungeonManager.instance.enemyWillAttackPlayerOnQuiet || DungeonManager.instance.inBattle) {
 				return true;
 			}
 		}
 		
-		if (creatureTile != null && !creatureTile.hasType(2u)) {
+		if (creatureTile != null && !creatureTile.hasType(DungeonTile.TileTypes.PLAYER)) {
 			return false;
 		}
         moveToPoint(DungeonManager.instance.toActualCoord(tryingToMovePoint), defaultMoveSpeed);

@@ -10,7 +10,7 @@ public class LostWoodsExit : DungeonTile {
 		base.init();
 
 		// set ourselves up as a checkpoint
-		type = 32u;
+		type = DungeonTile.TileTypes.TRAP;
 	}
 
 	/// <summary>

@@ -12,7 +12,7 @@ public class NormalTeleporter : DungeonTile {
 		base.init();
 
 		// set ourselves up as a trap
-		type = 96u;
+		type = DungeonTile.ACTIVATED_TRAP;
 
 		// make sure our numTeleports is reset
 		numTeleports = 0;
