@@ -13,10 +13,10 @@ public class AllEnemiesDefeatedQuestNPC : DungeonQuestNPC
 	
 	public override void onChat() 
 	{
-		if(!fi)
+		if(!_haveChatted)
 		{
 			questIncompleteFilename = questIntroFile;
-			fi=true;
+			_haveChatted=true;
 		}
 		else
 		{

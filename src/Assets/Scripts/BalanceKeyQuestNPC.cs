@@ -16,11 +16,11 @@ public class BalanceKeyQuestNPC : DungeonQuestNPC
 	
 	public override void onChat() 
 	{
-		if(!fi)
+		if(!_haveChatted)
 		{
 			questIncompleteFilename = questIntroFile;
 			questCompleteFilename = questIntroFileComplete;
-			fi=true;
+			_haveChatted=true;
 		}
 		else
 		{

@@ -14,11 +14,11 @@ public class BalanceLeftRightStepsQuestNPC : DungeonQuestNPC {
 	
 	public override void onChat() 
 	{
-		if(!fi)
+		if(!_haveChatted)
 		{
 			questIncompleteFilename = questIntroFile;
 			questCompleteFilename = questIntroFileComplete;
-			fi=true;
+			_haveChatted=true;
 		}
 		else
 		{

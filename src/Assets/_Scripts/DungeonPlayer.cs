@@ -71,7 +71,7 @@ public class DungeonPlayer : ActiveDungeonTile
 	public override void init()
 	{
 		base.init();
-		type = 2;
+		type = DungeonTile.TileTypes.PLAYER;
 		DungeonManager.instance.player = this;
 	}
 	

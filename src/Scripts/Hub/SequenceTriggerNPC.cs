@@ -8,7 +8,7 @@ public class SequenceTriggerNPC : DungeonNPC
 	{
 		if (GlobalManager.instance.haveWeSeenSequenceTrigger(onChatSequenceTrigger))
 		{
-			fi = true;
+			_haveChatted = true;
 		}
 		else
 		{

@@ -14,7 +14,7 @@ public class HealthTradeBlacksmith : DungeonNPC
 		if (DungeonManager.instance.playerHp < 4)
 		{
 			chatFilename = notEnoughHpFilename;
-			if (fi)
+			if (_haveChatted)
 			{
 				DungeonManager.instance.activateChatWindow(notEnoughHpFilename);
 			}

@@ -16,7 +16,7 @@ public class ManaTradeBlacksmith : DungeonNPC
 		
 		if (DungeonManager.instance.playerMp < requiredMp)
 		{
-			if (fi)
+			if (_haveChatted)
 			{
 				DungeonManager.instance.activateChatWindow(notEnoughMpFilename);
 			}

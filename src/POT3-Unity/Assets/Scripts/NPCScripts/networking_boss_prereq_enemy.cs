@@ -18,7 +18,7 @@ public class NetworkingBossPrereqEnemy : DungeonQuestNPC
 
     protected override Boolean isQuestComplete()
     {
-        if (!fi)
+        if (!_haveChatted)
         {
             return false;
         }

@@ -23,10 +23,10 @@ public class AllEnemiesDefeatedAtOnceQuestNPC : DungeonQuestNPC
 
     public override void onChat()
     {
-        if (!fi)
+        if (!_haveChatted)
         {
             questIncompleteFilename = questIntroFile;
-            fi = true;
+            _haveChatted = true;
         }
         else
         {

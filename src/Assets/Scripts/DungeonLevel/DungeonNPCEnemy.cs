@@ -28,7 +28,7 @@ public class DungeonNPCEnemy : DungeonEnemy
 
 	override public void die()
 	{
-		if(outroTextFile != (string)null && outroTextFile != string.Empty)
+		if(outroTextFile != null && outroTextFile != string.Empty)
 		{
 			DungeonManager.instance.chatWindowCloseEvent += actuallyDie;
 			DungeonManager.instance.activateChatWindow(outroTextFile);
@@ -45,7 +45,7 @@ public class DungeonNPCEnemy : DungeonEnemy
     public override void init()
     {
         base.init();
-        type = 8u;
+        type = DungeonTile.TileTypes.NPC;
     }
 	
 
@@ -65,7 +65,7 @@ public class DungeonNPCEnemy : DungeonEnemy
 					if(DungeonManager.instance.inGrid(point))
 					{
 						DungeonTile tile = DungeonManager.instance.creatureAtPoint(point);
-						if(tile != null && tile.hasType(2u))
+						if(tile != null && tile.hasType(DungeonTile.TileTypes.PLAYER))
 						{
 							DungeonPlayer player = tile as DungeonPlayer;
 
@@ -110,7 +110,7 @@ public class DungeonNPCEnemy : DungeonEnemy
 		DungeonManager.instance.chatWindowCloseEvent += startBattleConfirm;
 
 		// Start Battle Prompt
-		if(_haveSeenIntro && repeatTextFile != string.Empty && repeatTextFile != (string)null)
+		if(_haveSeenIntro && repeatTextFile != string.Empty && repeatTextFile != null)
 		{
 			introTextFile = repeatTextFile;
 		}

@@ -1,26 +1,25 @@
 using UnityEngine;
 
-public class DungeonNPC : ActiveDungeonTile
+public class DungeonMoneyChest : ActiveDungeonTile
 {
-	public string chatFilename;
+	public int moneyToGrant = 50;
+	public string moneyGainChat = "GeneralChat/free_money";
 	public SpriteRenderer chatKeyPrompt;
-	public string repeatTextFile;
-	public bool usesGenericText;
-	protected bool fi;
+
+	protected bool _opened;
+	public Sprite openedSprite;
 
     public override void init()
     {
         base.init();
-        type = 8u;
+        type = DungeonTile.TileTypes.NPC;
     }
-	
-	override public void Update()
+
+	virtual public void Update()
 	{
-		base.Update();
-		
 		if(chatKeyPrompt != null)
 		{
-			if(DungeonManager.instance.playerCanMove)
+			if(_opened == false && DungeonManager.instance.playerCanMove)
 			{
 				bool facingPlayer = false;
 
@@ -30,7 +29,7 @@ public class DungeonNPC : ActiveDungeonTile
 					if(DungeonManager.instance.inGrid(point))
 					{
 						DungeonTile tile = DungeonManager.instance.creatureAtPoint(point);
-						if(tile != null && tile.hasType(2u))
+						if(tile != null && tile.hasType(DungeonTile.TileTypes.PLAYER))
 						{
 							DungeonPlayer player = tile as DungeonPlayer;
 
@@ -54,7 +53,7 @@ public class DungeonNPC : ActiveDungeonTile
 						}
 					}
 				}
-				
+
 				chatKeyPrompt.gameObject.SetActive(facingPlayer);
 			}
 			else
@@ -66,14 +65,15 @@ public class DungeonNPC : ActiveDungeonTile
 	
 	override public void onChat()
 	{
-		if(fi == true && repeatTextFile != string.Empty && repeatTextFile != (string)null)
+		if(_opened)
 		{
-			DungeonManager.instance.activateChatWindow(repeatTextFile);
+			return;
 		}
-		else
-		{
-			fi = true;
-			DungeonManager.instance.activateChatWindow(chatFilename);
-		}
+
+		_opened = true;
+		_spriteRender.sprite = openedSprite;
+		
+		DungeonManager.instance.playerMoney += moneyToGrant;
+		DungeonManager.instance.spawnNeutralFlyText(transform.position, string.Format("+${0}", moneyToGrant), DungeonManager.instance.playerMoneyText.gameObject, new Vector2(2.0f, -0.4f));
 	}
 }

@@ -1,25 +1,26 @@
 using UnityEngine;
 
-public class DungeonMoneyChest : ActiveDungeonTile
+public class DungeonNPC : ActiveDungeonTile
 {
-	public int moneyToGrant = 50;
-	public string moneyGainChat = "GeneralChat/free_money";
+	public string chatFilename;
 	public SpriteRenderer chatKeyPrompt;
-
-	protected bool _opened;
-	public Sprite openedSprite;
+	public string repeatTextFile;
+	public bool usesGenericText;
+	protected bool _haveChatted;
 
     public override void init()
     {
         base.init();
-        type = 8u;
+        type = DungeonTile.TileTypes.NPC;
     }
-
-	virtual public void Update()
+	
+	override public void Update()
 	{
+		base.Update();
+		
 		if(chatKeyPrompt != null)
 		{
-			if(_opened == false && DungeonManager.instance.playerCanMove)
+			if(DungeonManager.instance.playerCanMove)
 			{
 				bool facingPlayer = false;
 
@@ -29,7 +30,7 @@ public class DungeonMoneyChest : ActiveDungeonTile
 					if(DungeonManager.instance.inGrid(point))
 					{
 						DungeonTile tile = DungeonManager.instance.creatureAtPoint(point);
-						if(tile != null && tile.hasType(2u))
+						if(tile != null && tile.hasType(DungeonTile.TileTypes.PLAYER))
 						{
 							DungeonPlayer player = tile as DungeonPlayer;
 
@@ -53,7 +54,7 @@ public class DungeonMoneyChest : ActiveDungeonTile
 						}
 					}
 				}
-
+				
 				chatKeyPrompt.gameObject.SetActive(facingPlayer);
 			}
 			else
@@ -65,15 +66,14 @@ public class DungeonMoneyChest : ActiveDungeonTile
 	
 	override public void onChat()
 	{
-		if(_opened)
+		if(_haveChatted == true && repeatTextFile != string.Empty && repeatTextFile != null)
 		{
-			return;
+			DungeonManager.instance.activateChatWindow(repeatTextFile);
 		}
-
-		_opened = true;
-		_spriteRender.sprite = openedSprite;
-		
-		DungeonManager.instance.playerMoney += moneyToGrant;
-		DungeonManager.instance.spawnNeutralFlyText(transform.position, string.Format("+${0}", moneyToGrant), DungeonManager.instance.playerMoneyText.gameObject, new Vector2(2.0f, -0.4f));
+		else
+		{
+			_haveChatted = true;
+			DungeonManager.instance.activateChatWindow(chatFilename);
+		}
 	}
 }

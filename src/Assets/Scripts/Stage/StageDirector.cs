@@ -278,7 +278,7 @@ public class StageDirector : LevelEvents {
 				moveSpeed = float.Parse(eventToStart.GetAttribute("speed"), CultureInfo.InvariantCulture);
 			}
 
-			if(tile.hasType(2u)) {
+			if(tile.hasType(DungeonTile.TileTypes.PLAYER)) {
 				(tile as DungeonPlayer).moveWithDir(destCoord,moveSpeed);
 			} else {
 				tile.moveToPoint(destCoord,moveSpeed);

@@ -7,7 +7,7 @@ public class BonusTile: DungeonTile
     public override void init()
     {
         base.init();
-        type = 192u;
+        type = DungeonTile.TileTypes.BONUS | DungeonTile.TileTypes.FLOOR;
     }
 
     public virtual void onBonusCompleted()

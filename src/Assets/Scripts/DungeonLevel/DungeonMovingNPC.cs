@@ -66,7 +66,7 @@ public class DungeonMovingNPC : DungeonEnemy
 		}
 
 		base.init();
-        type = 4104u;
+        type = DungeonTile.TileTypes.MOVING_NPC | DungeonTile.TileTypes.NPC;
         
 		if(moveType == MoveType.Horizontal)
 		{
@@ -159,7 +159,7 @@ public class DungeonMovingNPC : DungeonEnemy
 		base.Update();
 		
 		bool facingPlayer = false;
-		if(chatKeyPrompt != null && chatFilename != string.Empty && chatFilename != (string)null)
+		if(chatKeyPrompt != null && chatFilename != string.Empty && chatFilename != null)
 		{
 			if(DungeonManager.instance.playerCanMove)
 			{
@@ -171,7 +171,7 @@ public class DungeonMovingNPC : DungeonEnemy
 					if(DungeonManager.instance.inGrid(point))
 					{
 						DungeonTile tile = DungeonManager.instance.creatureAtPoint(point);
-						if(tile != null && tile.hasType(2u))
+						if(tile != null && tile.hasType(DungeonTile.TileTypes.PLAYER))
 						{
 							DungeonPlayer player = tile as DungeonPlayer;
 							facingPlayer = true;
@@ -241,7 +241,7 @@ public class DungeonMovingNPC : DungeonEnemy
 
 	override public void onChat()
 	{
-		if(chatFilename != string.Empty && chatFilename != (string)null)
+		if(chatFilename != string.Empty && chatFilename != null)
 		{
 			DungeonManager.instance.activateChatWindow(chatFilename);
 		}
@@ -260,28 +260,28 @@ public class DungeonMovingNPC : DungeonEnemy
 
 		Vector2 tPoint = player.gridPos + Vector2.up;
 		DungeonTile tile = DungeonManager.instance.creatureAtPoint(tPoint);
-        if(tile != null && tile.hasType(4097u))
+        if(tile != null && tile.hasType(DungeonTile.TileTypes.MOVING_NPC | DungeonTile.TileTypes.WALL))
 		{
 			upIsEnemy = true;
 		}
 
 		tPoint = player.gridPos + Vector2.right;
 		tile = DungeonManager.instance.creatureAtPoint(tPoint);
-        if(tile != null && tile.hasType(4097u))
+        if(tile != null && tile.hasType(DungeonTile.TileTypes.MOVING_NPC | DungeonTile.TileTypes.WALL))
 		{
 			rightIsEnemy = true;
 		}
 
 		tPoint = player.gridPos - Vector2.up;
 		tile = DungeonManager.instance.creatureAtPoint(tPoint);
-        if(tile != null && tile.hasType(4097u))
+        if(tile != null && tile.hasType(DungeonTile.TileTypes.MOVING_NPC | DungeonTile.TileTypes.WALL))
 		{
 			downIsEnemy = true;
 		}
 
 		tPoint = player.gridPos - Vector2.right;
 		tile = DungeonManager.instance.creatureAtPoint(tPoint);
-        if(tile != null && tile.hasType(4097u))
+        if(tile != null && tile.hasType(DungeonTile.TileTypes.MOVING_NPC | DungeonTile.TileTypes.WALL))
 		{
 			leftIsEnemy = true;
 		}

@@ -10,7 +10,7 @@ public class DungeonMoneyFloorTile : DungeonTile
     public override void init()
     {
         base.init();
-        type = 96u;
+        type = DungeonTile.ACTIVATED_TRAP;
     }
 
 	override public void activateTrap()
