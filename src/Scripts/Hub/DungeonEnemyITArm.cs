@@ -8,12 +8,12 @@ public class DungeonEnemyITArm : DungeonNPCEnemy
 	{
 		base.init();
 		
-		type = 1036;
+		type = DungeonTile.TileTypes.IT_ARM | DungeonTile.TileTypes.NPC | DungeonTile.TileTypes.ENEMY;
 	}
 	
 	void Start()
 	{
-		type = 1032; // set this back after our level gen, since we had to set gridmap
+		type = DungeonTile.TileTypes.IT_ARM | DungeonTile.TileTypes.NPC; // set this back after our level gen, since we had to set gridmap
 	}
 	
 	public override void onChat()
@@ -27,7 +27,7 @@ public class DungeonEnemyITArm : DungeonNPCEnemy
 	public override void startBattle()
 	{
 		_haveStartedBattle = true;
-		type = 4;
+		type = DungeonTile.TileTypes.ENEMY;
 		chatKeyPrompt.GetComponent<SpriteRenderer>().enabled = false;
 		base.startBattle();
 	}

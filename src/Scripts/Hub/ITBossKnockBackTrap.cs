@@ -10,7 +10,7 @@ public class ITBossKnockBackTrap : DungeonTile
 	{
 		base.init();
 
-		type = 96;
+		type = DungeonTile.ACTIVATED_TRAP;
 	}
 	
 	public override void activateTrap()

@@ -316,7 +316,7 @@ public class RoomBasedLevelGenerator : LevelGenerator
                             DungeonTile tempTile = DungeonManager.instance.creatureLayer[nearX, nearY];
                             if(tempTile != null)
                             {
-                                if(tempTile.hasType(4u))
+                                if(tempTile.hasType(DungeonTile.TileTypes.ENEMY))
                                 {
                                     adjascentToEnemy = true;
                                     break;
