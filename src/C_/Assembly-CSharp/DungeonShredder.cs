@@ -27,53 +27,53 @@ public class DungeonShredder : DungeonNPC
 
     public override void onChat()
     {
-        ChatWindow.val0 = this.numUses.ToString();
-        ChatWindow.val1 = this.shredderCost.ToString();
+        ChatWindow.val0 = numUses.ToString();
+        ChatWindow.val1 = shredderCost.ToString();
         ChatWindow.val2 = DungeonManager.instance.playerMoney.ToString();
-        int count = DungeonManager.instance.deck.deckList.Count + DungeonManager.instance.deck.discardList.Count;
-        this._tooltip = DungeonManager.instance.deckbuilderTooltip;
-        this._tooltipText = DungeonManager.instance.deckbuilderTooltipText;
-        if (this._tooltip != null)
+        int numCards = DungeonManager.instance.deck.deckList.Count + DungeonManager.instance.deck.discardList.Count;
+        _tooltip = DungeonManager.instance.deckbuilderTooltip;
+        _tooltipText = DungeonManager.instance.deckbuilderTooltipText;
+        if (_tooltip != null)
         {
-            this._tooltip.transform.position = this.transform.position + Vector3.up * 2.4f;
-            string str = GlobalFuncs.ColorToStr(DungeonManager.instance.neutralColor);
-            string str2 = GlobalFuncs.ColorToStr(DungeonManager.instance.enemyColor);
-            string text = string.Format("{0}Shredder", str);
-            if (this.limitedUses)
+            _tooltip.transform.position = transform.position + Vector3.up * 2.4f;
+            string neutralTextColor = GlobalFuncs.ColorToStr(DungeonManager.instance.neutralColor);
+            string badTextColor = GlobalFuncs.ColorToStr(DungeonManager.instance.enemyColor);
+            string tooltipText = string.Format("{0}Shredder", neutralTextColor);
+            if (limitedUses)
             {
-                text += string.Format("\n{0}Uses: {1}{2}", new object[] { str, str2, this.numUses });
+                tooltipText += string.Format("\n{0}Uses: {1}{2}", neutralTextColor, badTextColor, numUses);
             }
             else
             {
-                text += string.Format("\n{0}Cost: {1}${2}", new object[] { str, str2, this.shredderCost });
+                tooltipText += string.Format("\n{0}Cost: {1}${2}", neutralTextColor, badTextColor, shredderCost);
             }
-            this._tooltipText.text = text;
-            this._tooltip.SetActive(true);
-            DungeonManager.instance.spawnMagicEffect(this._tooltip.GetComponent<SpriteRenderer>(), 0.6f, DungeonManager.instance.playerColor, false);
+            _tooltipText.text = tooltipText;
+            _tooltip.SetActive(true);
+            DungeonManager.instance.spawnMagicEffect(_tooltip.GetComponent<SpriteRenderer>(), 0.6f, DungeonManager.instance.playerColor, false);
         }
-        if (this.shredderCost > DungeonManager.instance.playerMoney)
+        if (shredderCost > DungeonManager.instance.playerMoney)
         {
-            this.chatFilename = this.shredderNotEnoughMoneyFilename;
-            DungeonManager.instance.chatWindowCloseEvent += new DungeonManager.BasicEvent(this.builderWindowClosed);
+            chatFilename = shredderNotEnoughMoneyFilename;
+            DungeonManager.instance.chatWindowCloseEvent += new DungeonManager.BasicEvent(builderWindowClosed);
         }
-        else if (this.limitedUses && (this.numUses <= 0))
+        else if (limitedUses && numUses <= 0)
         {
-            this.chatFilename = this.shredderDisabledFilename;
-            DungeonManager.instance.chatWindowCloseEvent += new DungeonManager.BasicEvent(this.builderWindowClosed);
+            chatFilename = shredderDisabledFilename;
+            DungeonManager.instance.chatWindowCloseEvent += new DungeonManager.BasicEvent(builderWindowClosed);
         }
-        else if (count < 4)
+        else if (numCards < MIN_CARDS_FOR_DELETE)
         {
-            this.chatFilename = this.shredderNotEnoughCardsFilename;
-            DungeonManager.instance.chatWindowCloseEvent += new DungeonManager.BasicEvent(this.builderWindowClosed);
+            chatFilename = shredderNotEnoughCardsFilename;
+            DungeonManager.instance.chatWindowCloseEvent += new DungeonManager.BasicEvent(builderWindowClosed);
         }
-        else if (this.showIntroText())
+        else if (showIntroText())
         {
-            DungeonManager.instance.chatWindowCloseEvent += new DungeonManager.BasicEvent(this.activateChoice);
-            this.chatFilename = this.shredderIntroFilename;
+            DungeonManager.instance.chatWindowCloseEvent += new DungeonManager.BasicEvent(activateChoice);
+            chatFilename = shredderIntroFilename;
         }
         else
         {
-            base.StartCoroutine(this.activateChoiceNextFrame());
+            StartCoroutine(activateChoiceNextFrame());
             return;
         }
         base.onChat();
@@ -83,12 +83,12 @@ public class DungeonShredder : DungeonNPC
     {
         DungeonManager.instance.currentState = DungeonManager.GameState.Text;
         yield return 0;
-        this.activateChoice();
+        activateChoice();
     }
 
     protected bool showIntroText()
     {
-        if (this.limitedUses)
+        if (limitedUses)
         {
             return !GlobalManager.instance.haveWeSeenSequenceTrigger("shredder-uses");
         }
@@ -98,52 +98,51 @@ public class DungeonShredder : DungeonNPC
     public void builderWindowClosed()
     {
         DungeonManager.instance.currentState = DungeonManager.GameState.Running;
-        if (this._tooltip != null)
+        if (_tooltip != null)
         {
-            this._tooltip.SetActive(false);
+            _tooltip.SetActive(false);
         }
     }
 
     public void activateChoice()
     {
         string displayText = "Shred a card?";
-        if (this.shredderCost > 0)
+        if (shredderCost > 0)
         {
-            displayText = displayText + " It costs $ " + this.shredderCost;
+            displayText = displayText + " It costs $ " + shredderCost;
         }
-        if (this.limitedUses)
+        if (limitedUses)
         {
-            string str2 = displayText;
-            displayText = str2 + " " + this.numUses + " uses left";
+            displayText = displayText + " " + numUses + " uses left";
         }
-        DungeonManager.instance.chatWindow.activateConfirmWindow(base.gameObject, displayText, "activateYes", "activateNo");
+        DungeonManager.instance.chatWindow.activateConfirmWindow(gameObject, displayText, "activateYes", "activateNo");
     }
 
     public void activateNo()
     {
         DungeonManager.instance.currentState = DungeonManager.GameState.Running;
-        if (this._tooltip != null)
+        if (_tooltip != null)
         {
-            this._tooltip.SetActive(false);
+            _tooltip.SetActive(false);
         }
     }
 
     public void activateYes()
     {
-        if (this._tooltip != null)
+        if (_tooltip != null)
         {
-            this._tooltip.SetActive(false);
+            _tooltip.SetActive(false);
         }
-        if (this.limitedUses)
+        if (limitedUses)
         {
             GlobalManager.instance.justSawSequenceTrigger("shredder-uses");
         }
-        if (!this.limitedUses || this.shredderCost > 0)
+        if (!limitedUses || shredderCost > 0)
         {
             GlobalManager.instance.justSawSequenceTrigger("shredder-cost");
         }
         DungeonManager.instance.currentState = DungeonManager.GameState.Trap;
-        DungeonManager.instance.deleteCardWindow.activateDeleteCardWindow(base.gameObject);
+        DungeonManager.instance.deleteCardWindow.activateDeleteCardWindow(gameObject);
     }
 
     public void deleteCardWindowClosed()
@@ -153,21 +152,21 @@ public class DungeonShredder : DungeonNPC
 
     public void resetUsedSprite()
     {
-        this._spriteRender.sprite = this.unusedSprite;
+        _spriteRender.sprite = unusedSprite;
     }
 
     public virtual bool canUseAgain()
     {
-        int num = DungeonManager.instance.deck.deckList.Count + DungeonManager.instance.deck.discardList.Count;
-        if (num < 4)
+        int numCards = DungeonManager.instance.deck.deckList.Count + DungeonManager.instance.deck.discardList.Count;
+        if (numCards < MIN_CARDS_FOR_DELETE)
         {
             return false;
         }
-        if (this.limitedUses && (this.numUses <= 0))
+        if (limitedUses && numUses <= 0)
         {
             return false;
         }
-        if (DungeonManager.instance.playerMoney < this.shredderCost)
+        if (DungeonManager.instance.playerMoney < shredderCost)
         {
             return false;
         }
@@ -176,26 +175,26 @@ public class DungeonShredder : DungeonNPC
 
     public virtual void justUsed()
     {
-        if (this.limitedUses)
+        if (limitedUses)
         {
-            this.numUses--;
-            if (this.numUses <= 0)
+            numUses--;
+            if (numUses <= 0)
             {
-                this._spriteRender.sprite = this.usedSprite;
+                _spriteRender.sprite = usedSprite;
             }
         }
-        if (this.shredderCost > 0)
+        if (shredderCost > 0)
         {
-            DungeonManager.instance.playerMoney -= this.shredderCost;
+            DungeonManager.instance.playerMoney -= shredderCost;
             Vector3 position = Camera.main.ScreenToWorldPoint(Input.mousePosition);
             position.z = 0f;
-            DungeonManager.instance.spawnNeutralFlyText(position, string.Format("-${0}", this.shredderCost), DungeonManager.instance.playerMoneyText.gameObject, new Vector2(2f, -0.4f));
+            DungeonManager.instance.spawnNeutralFlyText(position, string.Format("-${0}", shredderCost), DungeonManager.instance.playerMoneyText.gameObject, new Vector2(2f, -0.4f));
         }
-        if (this.tieredPricing)
+        if (tieredPricing)
         {
-            if (!this.usedFreeUseYet)
+            if (!usedFreeUseYet)
             {
-                this.usedFreeUseYet = true;
+                usedFreeUseYet = true;
                 if (DungeonShredder.tieredShredsDone == 0)
                 {
                     DungeonShredder.tieredShredsDone++;
@@ -205,16 +204,16 @@ public class DungeonShredder : DungeonNPC
             {
                 DungeonShredder.tieredShredsDone++;
             }
-            this.shredderCost = this.pricingMultiplier * DungeonShredder.tieredShredsDone;
+            shredderCost = pricingMultiplier * DungeonShredder.tieredShredsDone;
         }
     }
 
     public virtual string builderInfoText()
     {
-        if (this.limitedUses)
+        if (limitedUses)
         {
-            return string.Format("{0}Uses Left: {1}{2}", GlobalFuncs.ColorToStr(DungeonManager.instance.neutralColor), GlobalFuncs.ColorToStr(DungeonManager.instance.enemyColor), this.numUses);
+            return string.Format("{0}Uses Left: {1}{2}", GlobalFuncs.ColorToStr(DungeonManager.instance.neutralColor), GlobalFuncs.ColorToStr(DungeonManager.instance.enemyColor), numUses);
         }
-        return string.Format("{0}Cost: {1}${2}", GlobalFuncs.ColorToStr(DungeonManager.instance.neutralColor), GlobalFuncs.ColorToStr(DungeonManager.instance.enemyColor), this.shredderCost);
+        return string.Format("{0}Cost: {1}${2}", GlobalFuncs.ColorToStr(DungeonManager.instance.neutralColor), GlobalFuncs.ColorToStr(DungeonManager.instance.enemyColor), shredderCost);
     }
 }

@@ -5,10 +5,10 @@ public class DungeonStageDirectorNPC : DungeonNPC
 
     public override void onChat()
     {
-        if (!this._startedStageDirectorAlready)
+        if (!_startedStageDirectorAlready)
         {
-            this._startedStageDirectorAlready = true;
-            StageDirector director = DungeonManager.instance.getLevelEventsById(this.stageDirectorToStart) as StageDirector;
+            _startedStageDirectorAlready = true;
+            StageDirector director = DungeonManager.instance.getLevelEventsById(stageDirectorToStart) as StageDirector;
             director.beginEventSequence();
         }
         else

@@ -6,14 +6,14 @@ public class DungeonStageDirectorNPCEnemy : DungeonNPCEnemy
 
     public override void onChat()
     {
-        if (this._startedStageDirectorAlready || (this.stageDirectorToStart == null) || (this.stageDirectorToStart == string.Empty))
+        if (_startedStageDirectorAlready || stageDirectorToStart == null || stageDirectorToStart == string.Empty)
         {
             base.onChat();
         }
         else
         {
-            this._startedStageDirectorAlready = true;
-            StageDirector director = DungeonManager.instance.getLevelEventsById(this.stageDirectorToStart) as StageDirector;
+            _startedStageDirectorAlready = true;
+            StageDirector director = DungeonManager.instance.getLevelEventsById(stageDirectorToStart) as StageDirector;
             director.currentEnemy = this;
             director.beginEventSequence();
         }
@@ -21,9 +21,9 @@ public class DungeonStageDirectorNPCEnemy : DungeonNPCEnemy
 
     public override void die()
     {
-        if ((this.stageDirectorOnDefeated != null) && (this.stageDirectorOnDefeated != string.Empty))
+        if (stageDirectorOnDefeated != null && stageDirectorOnDefeated != string.Empty)
         {
-            StageDirector director = DungeonManager.instance.getLevelEventsById(this.stageDirectorOnDefeated) as StageDirector;
+            StageDirector director = DungeonManager.instance.getLevelEventsById(stageDirectorOnDefeated) as StageDirector;
             director.beginEventSequence();
         }
         else

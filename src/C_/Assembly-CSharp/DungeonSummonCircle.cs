@@ -1,4 +1,3 @@
-using System;
 using UnityEngine;
 
 public class DungeonSummonCircle : DungeonEnemy
@@ -10,40 +9,40 @@ public class DungeonSummonCircle : DungeonEnemy
 
     public void finishSpawn()
     {
-        if (this._spawningEnemy)
+        if (_spawningEnemy)
         {
-            this._spawningEnemy = false;
-            this.spawnEnemy();
+            _spawningEnemy = false;
+            spawnEnemy();
         }
     }
 
     public override void init()
     {
-        this._spriteRender = base.GetComponent<SpriteRenderer>();
-        if (this._spriteRender == null)
+        _spriteRender = GetComponent<SpriteRenderer>();
+        if (_spriteRender == null)
         {
-            this._spriteRender = base.GetComponentInChildren<SpriteRenderer>();
-            if (this._spriteRender != null)
+            _spriteRender = GetComponentInChildren<SpriteRenderer>();
+            if (_spriteRender != null)
             {
-                this._spriteIsChild = true;
+                _spriteIsChild = true;
             }
         }
-        if (this._spriteRender != null)
+        if (_spriteRender != null)
         {
-            this._anim = this._spriteRender.GetComponent<Animator>();
+            _anim = _spriteRender.GetComponent<Animator>();
         }
-        this._currentMovementTarget = new Vector2(this.x, this.y);
+        _currentMovementTarget = new Vector2(x, y);
         DungeonManager.instance.addEnemy(this);
-        this.type = 320;
-        if (this._ourEnemyObj == null)
+        type = DungeonTile.TileTypes.SUMMON_CIRCLE | DungeonTile.TileTypes.FLOOR;
+        if (_ourEnemyObj == null)
         {
-            this._ourEnemyObj = (GameObject) UnityEngine.Object.Instantiate(this.enemyToSummonPrefab);
-            this._ourEnemyObj.transform.parent = DungeonManager.instance.transform;
-            this._ourEnemyObj.transform.localScale = Vector3.one;
-            DungeonTile tile = this._ourEnemyObj.GetComponent<DungeonTile>();
-            tile.gridPos = this._gridPos;
-            tile.x = this.x;
-            tile.y = this.y;
+            _ourEnemyObj = (GameObject)Instantiate(enemyToSummonPrefab);
+            _ourEnemyObj.transform.parent = DungeonManager.instance.transform;
+            _ourEnemyObj.transform.localScale = Vector3.one;
+            DungeonTile tile = _ourEnemyObj.GetComponent<DungeonTile>();
+            tile.gridPos = _gridPos;
+            tile.x = x;
+            tile.y = y;
             tile.init();
             tile.addSelfToGrid();
         }
@@ -51,18 +50,18 @@ public class DungeonSummonCircle : DungeonEnemy
 
     private void LateUpdate()
     {
-        if (this._spawnEnemyAtEndOfTurn)
+        if (_spawnEnemyAtEndOfTurn)
         {
-            this._spawnEnemyAtEndOfTurn = false;
-            this._spawningEnemy = true;
-            this._anim.Play("Spawning");
+            _spawnEnemyAtEndOfTurn = false;
+            _spawningEnemy = true;
+            _anim.Play("Spawning");
         }
     }
 
     public override void die()
     {
-        DungeonTile tile = DungeonManager.instance.creatureAtPoint(this._gridPos);
-        if ((tile != null) && tile.hasType(4))
+        DungeonTile tile = DungeonManager.instance.creatureAtPoint(_gridPos);
+        if (tile != null && tile.hasType(DungeonTile.TileTypes.ENEMY))
         {
             DungeonEnemy enemy = tile as DungeonEnemy;
             enemy.die();
@@ -72,29 +71,29 @@ public class DungeonSummonCircle : DungeonEnemy
 
     public override void takeTurn()
     {
-        if (((this._ourEnemyObj == null) && !this._spawningEnemy) && (!DungeonManager.instance.enemyWillAttackPlayerOnQuiet && !DungeonManager.instance.inBattle))
+        if (_ourEnemyObj == null && !_spawningEnemy && !DungeonManager.instance.enemyWillAttackPlayerOnQuiet && !DungeonManager.instance.inBattle)
         {
-            DungeonTile tile = DungeonManager.instance.creatureAtPoint(this._gridPos);
+            DungeonTile tile = DungeonManager.instance.creatureAtPoint(_gridPos);
             if (tile == null)
             {
-                this._spawnEnemyAtEndOfTurn = true;
+                _spawnEnemyAtEndOfTurn = true;
             }
         }
-        this._isOurTurn = false;
+        _isOurTurn = false;
     }
 
     protected void spawnEnemy()
     {
-        this._ourEnemyObj = (GameObject) UnityEngine.Object.Instantiate(this.enemyToSummonPrefab);
-        this._ourEnemyObj.transform.parent = DungeonManager.instance.transform;
-        this._ourEnemyObj.transform.localScale = Vector3.one;
-        DungeonTile tile = this._ourEnemyObj.GetComponent<DungeonTile>();
-        tile.gridPos = this._gridPos;
-        tile.x = this.x;
-        tile.y = this.y;
+        _ourEnemyObj = (GameObject)Instantiate(enemyToSummonPrefab);
+        _ourEnemyObj.transform.parent = DungeonManager.instance.transform;
+        _ourEnemyObj.transform.localScale = Vector3.one;
+        DungeonTile tile = _ourEnemyObj.GetComponent<DungeonTile>();
+        tile.gridPos = _gridPos;
+        tile.x = x;
+        tile.y = y;
         tile.init();
         tile.addSelfToGrid();
-        UnityEngine.Object.Instantiate(this.zapPrefab, this.transform.position - (Vector3.forward * 0.1f), Quaternion.identity);
+        Instantiate(zapPrefab, transform.position - Vector3.forward * 0.1f, Quaternion.identity);
         DungeonManager.instance.playZapSound();
     }
 
@@ -102,11 +101,11 @@ public class DungeonSummonCircle : DungeonEnemy
     {
         get
         {
-            return this._ourEnemyObj;
+            return _ourEnemyObj;
         }
         set
         {
-            this._ourEnemyObj = value;
+            _ourEnemyObj = value;
         }
     }
 
@@ -114,7 +113,7 @@ public class DungeonSummonCircle : DungeonEnemy
     {
         get
         {
-            return ((base.pieceIsMoving || this._spawnEnemyAtEndOfTurn) || this._spawningEnemy);
+            return base.pieceIsMoving || _spawnEnemyAtEndOfTurn || _spawningEnemy;
         }
     }
 }

@@ -1,4 +1,3 @@
-using System;
 using UnityEngine;
 
 public class DungeonSummonerEnemy : DungeonEnemy
@@ -9,15 +8,15 @@ public class DungeonSummonerEnemy : DungeonEnemy
         {
             for (int j = 0; j < DungeonManager.instance.gridHeight; j++)
             {
-                Vector2 vector = new Vector2((float) i, (float) j);
-                DungeonTile tile = DungeonManager.instance.creatureAtPoint(vector);
-                if ((tile != null) && tile.hasType(0x100))
+                Vector2 point = new Vector2(i, j);
+                DungeonTile tile = DungeonManager.instance.creatureAtPoint(point);
+                if (tile != null && tile.hasType(DungeonTile.TileTypes.SUMMON_CIRCLE))
                 {
                     DungeonEnemy enemy = tile as DungeonEnemy;
                     enemy.die();
                 }
-                tile = DungeonManager.instance.floorAtPoint(vector);
-                if ((tile != null) && tile.hasType(0x100))
+                tile = DungeonManager.instance.floorAtPoint(point);
+                if (tile != null && tile.hasType(DungeonTile.TileTypes.SUMMON_CIRCLE))
                 {
                     DungeonEnemy enemy2 = tile as DungeonEnemy;
                     enemy2.die();
@@ -26,8 +25,8 @@ public class DungeonSummonerEnemy : DungeonEnemy
         }
         base.die();
         DungeonManager.instance.removeEnemy(this);
-        UnityEngine.Object.Instantiate(this.zapPrefab, this.transform.position - (Vector3.forward * 0.1f), Quaternion.identity);
+        Instantiate(zapPrefab, transform.position - (Vector3.forward * 0.1f), Quaternion.identity);
         DungeonManager.instance.playExplosionSoundOneShot();
-        UnityEngine.Object.Destroy(base.gameObject);
+        Destroy(gameObject);
     }
 }

@@ -1,11 +1,10 @@
-using System;
 using UnityEngine;
 
 public class DungeonSummonerNPCEnemy : DungeonNPCEnemy
 {
     private void Start()
     {
-        this.type = 8;
+        type = DungeonTile.TileTypes.NPC;
     }
 
     public override void finishDie()
@@ -14,31 +13,31 @@ public class DungeonSummonerNPCEnemy : DungeonNPCEnemy
         {
             for (int j = 0; j < DungeonManager.instance.gridHeight; j++)
             {
-                Vector2 vector = new Vector2((float) i, (float) j);
-                DungeonTile tile = DungeonManager.instance.creatureAtPoint(vector);
-                if ((tile != null) && tile.hasType(0x100))
+                Vector2 point = new Vector2(i, j);
+                DungeonTile tile = DungeonManager.instance.creatureAtPoint(point);
+                if (tile != null && tile.hasType(DungeonTile.TileTypes.SUMMON_CIRCLE))
                 {
                     DungeonEnemy enemy = tile as DungeonEnemy;
                     enemy.die();
                 }
-                tile = DungeonManager.instance.floorAtPoint(vector);
-                if ((tile != null) && tile.hasType(0x100))
+                tile = DungeonManager.instance.floorAtPoint(point);
+                if (tile != null && tile.hasType(DungeonTile.TileTypes.SUMMON_CIRCLE))
                 {
                     DungeonEnemy enemy2 = tile as DungeonEnemy;
                     enemy2.die();
                 }
             }
         }
-        this.actuallyDie();
+        actuallyDie();
         DungeonManager.instance.removeEnemy(this);
-        UnityEngine.Object.Instantiate(this.zapPrefab, this.transform.position - (Vector3.forward * 0.1f), Quaternion.identity);
+        Instantiate(zapPrefab, transform.position - (Vector3.forward * 0.1f), Quaternion.identity);
         DungeonManager.instance.playExplosionSoundOneShot();
-        UnityEngine.Object.Destroy(base.gameObject);
+        Destroy(gameObject);
     }
 
     public override void init()
     {
         base.init();
-        this.type = 4;
+        type = DungeonTile.TileTypes.ENEMY;
     }
 }

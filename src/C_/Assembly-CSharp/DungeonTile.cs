@@ -1,4 +1,3 @@
-using System;
 using UnityEngine;
 
 public class DungeonTile : MonoBehaviour
@@ -50,23 +49,23 @@ public class DungeonTile : MonoBehaviour
     {
         if (DungeonManager.isFloorTile(this))
         {
-            DungeonManager.instance.floorLayer[(int) this._gridPos.x, (int) this._gridPos.y] = this;
+            DungeonManager.instance.floorLayer[(int)_gridPos.x, (int)_gridPos.y] = this;
         }
         else
         {
-            DungeonManager.instance.creatureLayer[(int) this._gridPos.x, (int) this._gridPos.y] = this;
+            DungeonManager.instance.creatureLayer[(int)_gridPos.x, (int)_gridPos.y] = this;
         }
     }
 
     public bool hasType(uint typeToTest)
     {
-        return ((this.type & typeToTest) != 0);
+        return (type & typeToTest) != 0;
     }
 
     public virtual void init()
     {
-        SpriteRenderer componentInChildren = base.GetComponentInChildren<SpriteRenderer>();
-        componentInChildren.sortingOrder = -((int) this._gridPos.y);
+        SpriteRenderer spriteRender = GetComponentInChildren<SpriteRenderer>();
+        spriteRender.sortingOrder = -(int)_gridPos.y;
     }
 
     public virtual void onChat()
@@ -75,27 +74,27 @@ public class DungeonTile : MonoBehaviour
 
     public static DungeonTile spawnTile(GameObject tilePrefab, Vector2 gridPos, Transform parentTransform)
     {
-        GameObject obj2 = (GameObject) UnityEngine.Object.Instantiate(tilePrefab);
-        obj2.transform.parent = parentTransform;
-        DungeonTile component = obj2.GetComponent<DungeonTile>();
-        component.gridPos = gridPos;
-        Vector2 vector = DungeonManager.instance.toActualCoord(gridPos);
-        component.x = vector.x;
-        component.y = vector.y;
-        component.init();
-        component.addSelfToGrid();
-        return component;
+        GameObject tileObj = (GameObject)Instantiate(tilePrefab);
+        tileObj.transform.parent = parentTransform;
+        DungeonTile tile = tileObj.GetComponent<DungeonTile>();
+        tile.gridPos = gridPos;
+        Vector2 actualPos = DungeonManager.instance.toActualCoord(gridPos);
+        tile.x = actualPos.x;
+        tile.y = actualPos.y;
+        tile.init();
+        tile.addSelfToGrid();
+        return tile;
     }
 
     public Vector2 gridPos
     {
         get
         {
-            return this._gridPos;
+            return _gridPos;
         }
         set
         {
-            this._gridPos = value;
+            _gridPos = value;
         }
     }
 
@@ -103,11 +102,11 @@ public class DungeonTile : MonoBehaviour
     {
         get
         {
-            return base.transform.localPosition.x;
+            return transform.localPosition.x;
         }
         set
         {
-            base.transform.localPosition = new Vector3(value, base.transform.localPosition.y, base.transform.localPosition.z);
+            transform.localPosition = new Vector3(value, transform.localPosition.y, transform.localPosition.z);
         }
     }
 
@@ -115,11 +114,11 @@ public class DungeonTile : MonoBehaviour
     {
         get
         {
-            return base.transform.localPosition.y;
+            return transform.localPosition.y;
         }
         set
         {
-            base.transform.localPosition = new Vector3(base.transform.localPosition.x, value, base.transform.localPosition.z);
+            transform.localPosition = new Vector3(transform.localPosition.x, value, transform.localPosition.z);
         }
     }
 
@@ -127,11 +126,11 @@ public class DungeonTile : MonoBehaviour
     {
         get
         {
-            return base.transform.localPosition.z;
+            return transform.localPosition.z;
         }
         set
         {
-            base.transform.localPosition = new Vector3(base.transform.localPosition.x, base.transform.localPosition.y, value);
+            transform.localPosition = new Vector3(transform.localPosition.x, transform.localPosition.y, value);
         }
     }
 }

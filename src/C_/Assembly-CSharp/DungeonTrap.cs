@@ -6,15 +6,15 @@ public class DungeonTrap : DungeonTile
 
     public override void activateTrap()
     {
-        if (this.pressedSprite != null)
+        if (pressedSprite != null)
         {
-            base.GetComponent<SpriteRenderer>().sprite = this.pressedSprite;
+            GetComponent<SpriteRenderer>().sprite = pressedSprite;
         }
     }
 
     public override void init()
     {
         base.init();
-        this.type = 0x20;
+        type = DungeonTile.TileTypes.TRAP;
     }
 }

@@ -10,8 +10,8 @@ public class DungeonWaterCooler : DungeonNPC
 
     public void activateChoice()
     {
-        string displayText = string.Format("Buy {0} MP for $ {1}", this.mpAmount, this.waterCoolerCost);
-        DungeonManager.instance.chatWindow.activateConfirmWindow(base.gameObject, displayText, "activateYes", "activateNo");
+        string displayText = string.Format("Buy {0} MP for $ {1}", mpAmount, waterCoolerCost);
+        DungeonManager.instance.chatWindow.activateConfirmWindow(gameObject, displayText, "activateYes", "activateNo");
     }
 
     public void activateNo()
@@ -21,30 +21,30 @@ public class DungeonWaterCooler : DungeonNPC
 
     public void activateYes()
     {
-        DungeonManager.instance.playerMoney -= this.waterCoolerCost;
-        DungeonManager.instance.playerMp += this.mpAmount;
-        DungeonManager.instance.spawnBlueFlyText(base.transform.position, string.Format("+{0}MP", this.mpAmount), DungeonManager.instance.playerMpText.gameObject, new Vector2(2f, -0.4f));
-        DungeonManager.instance.spawnNeutralFlyText(base.transform.position, string.Format("-${0}", this.waterCoolerCost), DungeonManager.instance.playerMoneyText.gameObject, new Vector2(2f, -0.4f));
+        DungeonManager.instance.playerMoney -= waterCoolerCost;
+        DungeonManager.instance.playerMp += mpAmount;
+        DungeonManager.instance.spawnBlueFlyText(transform.position, string.Format("+{0}MP", mpAmount), DungeonManager.instance.playerMpText.gameObject, new Vector2(2f, -0.4f));
+        DungeonManager.instance.spawnNeutralFlyText(transform.position, string.Format("-${0}", waterCoolerCost), DungeonManager.instance.playerMoneyText.gameObject, new Vector2(2f, -0.4f));
         DungeonManager.instance.currentState = DungeonManager.GameState.Running;
     }
 
     public override void onChat()
     {
-        ChatWindow.val0 = this.mpAmount.ToString();
-        ChatWindow.val1 = this.waterCoolerCost.ToString();
+        ChatWindow.val0 = mpAmount.ToString();
+        ChatWindow.val1 = waterCoolerCost.ToString();
         ChatWindow.val2 = DungeonManager.instance.playerMoney.ToString();
         if (DungeonManager.instance.playerMp >= DungeonManager.instance.maxPlayerMp)
         {
-            this.chatFilename = this.waterCoolerMpFullFilename;
+            chatFilename = waterCoolerMpFullFilename;
         }
-        else if (this.waterCoolerCost > DungeonManager.instance.playerMoney)
+        else if (waterCoolerCost > DungeonManager.instance.playerMoney)
         {
-            this.chatFilename = this.waterCoolerNotEnoughMoneyFilename;
+            chatFilename = waterCoolerNotEnoughMoneyFilename;
         }
         else
         {
-            DungeonManager.instance.chatWindowCloseEvent += new DungeonManager.BasicEvent(this.activateChoice);
-            this.chatFilename = this.waterCoolerIntroFilename;
+            DungeonManager.instance.chatWindowCloseEvent += new DungeonManager.BasicEvent(activateChoice);
+            chatFilename = waterCoolerIntroFilename;
         }
         base.onChat();
     }

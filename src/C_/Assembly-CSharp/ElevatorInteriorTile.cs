@@ -8,28 +8,28 @@ public class ElevatorInteriorTile : DungeonTile
     public void closeDoors()
     {
         DungeonManager.instance.playZapSound();
-        this.doorsAnim.Play("InteriorDoorsClosing");
+        doorsAnim.Play("InteriorDoorsClosing");
     }
 
     public void moveElevatorDown()
     {
-        this.shaftAnim.Play("ShaftUp");
+        shaftAnim.Play("ShaftUp");
     }
 
     public void moveElevatorUp()
     {
-        this.shaftAnim.Play("ShaftDown");
+        shaftAnim.Play("ShaftDown");
     }
 
     public void openDoors()
     {
         DungeonManager.instance.playLowBeepSound();
-        this.doorsAnim.Play("InteriorDoorsOpening");
+        doorsAnim.Play("InteriorDoorsOpening");
     }
 
     public void stopMoving()
     {
         DungeonManager.instance.playSlowRumbleSound();
-        this.shaftAnim.SetTrigger("Stopping");
+        shaftAnim.SetTrigger("Stopping");
     }
 }
