@@ -5,11 +5,6 @@ public class InstantDamageCard : Card
 	protected int _damageAmount;
 	protected float _oldEnemyX;
 	
-	public InstantDamageCard()
-	{
-		
-	}
-	
 	public override void Start()
 	{
 		base.Start();

@@ -1,16 +1,8 @@
-using System;
-using System.Xml.Serialization;
 using UnityEngine;
-using UnityEngine.UI;
 
 public class RADIntro : LevelEvents
 {
-	public static Boolean radIntroLoaded = false;
-
-	public RADIntro()
-	{
-
-	}
+	public static bool radIntroLoaded = false;
 
 	public override void onLevelFinishedLoad()
 	{

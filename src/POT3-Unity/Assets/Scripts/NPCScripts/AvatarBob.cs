@@ -1,8 +1,5 @@
 using System;
-using System.Xml.Serialization;
 using UnityEngine;
-using UnityEngine.SceneManagement;
-using UnityEngine.UI;
 
 public class AvatarBob : MonoBehaviour
 {
@@ -14,11 +11,6 @@ public class AvatarBob : MonoBehaviour
     protected float _xOmega;
     protected float _yOmega;
     protected Vector3 _startPos;
-
-    public AvatarBob()
-    {
-
-    }
 
     private void Start()
     {

@@ -1,8 +1,4 @@
-using System;
-using System.Xml.Serialization;
 using UnityEngine;
-using UnityEngine.SceneManagement;
-using UnityEngine.UI;
 
 public class CardRequestNPC : DungeonNPC
 {
@@ -12,11 +8,6 @@ public class CardRequestNPC : DungeonNPC
     public string desiredCard;
     public string cardToGrant;
     protected bool _grantedCard;
-
-    public CardRequestNPC()
-    {
-
-    }
 
     public override void onChat()
     {
@@ -35,7 +26,7 @@ public class CardRequestNPC : DungeonNPC
     public void requestCard()
     {
         DungeonManager.instance.currentState = DungeonManager.GameState.Trap;
-        String str = String.Format("{0}{1}",
+        string str = string.Format("{0}{1}",
             GlobalFuncs.ColorToStr(DungeonManager.instance.enemyColor),
             requestWindowText);
         DungeonManager.instance.selectCardWindow.activateSelectCardWindow(this.gameObject, str);
@@ -47,14 +38,14 @@ public class CardRequestNPC : DungeonNPC
         {
             _grantedCard = true;
             DungeonManager.instance.selectCardWindow.setExtraDescriptionText(
-                String.Format("{0}That's it!",
+                string.Format("{0}That's it!",
                 GlobalFuncs.ColorToStr(DungeonManager.instance.enemyColor)));
             DungeonManager.instance.selectCardWindow.delayCard();
         }
         else
         {
             DungeonManager.instance.selectCardWindow.setExtraDescriptionText(
-                String.Format("{0}That's not it!",
+                string.Format("{0}That's not it!",
                 GlobalFuncs.ColorToStr(DungeonManager.instance.enemyColor)));
             DungeonManager.instance.selectCardWindow.shakeCard();
         }

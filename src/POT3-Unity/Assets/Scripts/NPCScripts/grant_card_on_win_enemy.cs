@@ -1,24 +1,15 @@
-using System;
-using System.Xml.Serialization;
 using UnityEngine;
-using UnityEngine.SceneManagement;
-using UnityEngine.UI;
 
 public class GrantCardOnWinEnemy : DungeonNPCEnemy
 {
-    public String cardToGrantID;
-    public String afterWinChatFile;
-    public Boolean dieAfterWin;
-    protected Boolean _alreadyDefeated;
-
-    public GrantCardOnWinEnemy()
-    {
-
-    }
+    public string cardToGrantID;
+    public string afterWinChatFile;
+    public bool dieAfterWin;
+    protected bool _alreadyDefeated;
 
     public override void die()
     {
-        if (outroTextFile != null && outroTextFile != String.Empty)
+        if (outroTextFile != null && outroTextFile != string.Empty)
         {
             DungeonManager.instance.chatWindowCloseEvent += grantCard;
             DungeonManager.instance.activateChatWindow(outroTextFile);

@@ -1,8 +1,4 @@
-using System;
-using System.Xml.Serialization;
 using UnityEngine;
-using UnityEngine.SceneManagement;
-using UnityEngine.UI;
 
 public class MonsterSecretaryNPC : DungeonNPC
 {
@@ -15,15 +11,10 @@ public class MonsterSecretaryNPC : DungeonNPC
     public string afterTextFile;
     protected bool _playerCanPass;
 
-    public MonsterSecretaryNPC()
-    {
-
-    }
-
     public override void init()
     {
         base.init();
-        type = 40u;
+        type = DungeonTile.TileTypes.TRAP | DungeonTile.TileTypes.NPC;
     }
 
     private void Start()
@@ -75,7 +66,7 @@ public class MonsterSecretaryNPC : DungeonNPC
     public void requestCard()
     {
         DungeonManager.instance.currentState = DungeonManager.GameState.Trap;
-        String str = String.Empty;
+        string str = string.Empty;
         DungeonManager.instance.selectCardWindow.activateSelectCardWindow(this.gameObject, str);
     }
 
@@ -86,14 +77,14 @@ public class MonsterSecretaryNPC : DungeonNPC
             GlobalManager.instance.justSawSequenceTrigger("monster-secretary-passed");
             _playerCanPass = true;
             DungeonManager.instance.selectCardWindow.setExtraDescriptionText(
-                String.Format("{0}Oh, perfect!",
+                string.Format("{0}Oh, perfect!",
                 GlobalFuncs.ColorToStr(DungeonManager.instance.enemyColor)));
             DungeonManager.instance.selectCardWindow.delayCard();
         }
         else
         {
             DungeonManager.instance.selectCardWindow.setExtraDescriptionText(
-                String.Format("{0}Huh?",
+                string.Format("{0}Huh?",
                 GlobalFuncs.ColorToStr(DungeonManager.instance.enemyColor)));
             DungeonManager.instance.selectCardWindow.shakeCard();
         }
@@ -150,7 +141,7 @@ public class MonsterSecretaryNPC : DungeonNPC
         {
             if (DungeonManager.instance.playerCanMove)
             {
-                Boolean shouldBeActive = false;
+                bool shouldBeActive = false;
                 DungeonTile player = null;
                 foreach (DungeonManager.Dir dir in DungeonManager.cardinalDirs)
                 {
@@ -158,7 +149,7 @@ public class MonsterSecretaryNPC : DungeonNPC
                     if (DungeonManager.instance.inGrid(point))
                     {
                         DungeonTile t = DungeonManager.instance.creatureAtPoint(point);
-                        if (t != null && t.hasType(2u))
+                        if (t != null && t.hasType(DungeonTile.TileTypes.PLAYER))
                         {
                             DungeonPlayer p = t as DungeonPlayer;
                             if (!shouldBeActive)
@@ -195,7 +186,7 @@ public class MonsterSecretaryNPC : DungeonNPC
                         if (DungeonManager.instance.inGrid(point))
                         {
                             DungeonTile t = DungeonManager.instance.creatureAtPoint(point);
-                            if (t != null && t.hasType(2u))
+                            if (t != null && t.hasType(DungeonTile.TileTypes.PLAYER))
                             {
                                 DungeonPlayer p = t as DungeonPlayer;
                                 if (!shouldBeActive)

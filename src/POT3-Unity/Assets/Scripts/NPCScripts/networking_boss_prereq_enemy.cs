@@ -1,22 +1,13 @@
-using System;
-using System.Xml.Serialization;
 using UnityEngine;
-using UnityEngine.SceneManagement;
-using UnityEngine.UI;
 
 public class NetworkingBossPrereqEnemy : DungeonQuestNPC
 {
     public UnityEngine.Vector2[] questCompletePath;
-    public String firstSageCard = "tom_card";
-    public String secondSageCard = "snake_card";
-    public String thirdSageCard = "fire_card";
+    public string firstSageCard = "tom_card";
+    public string secondSageCard = "snake_card";
+    public string thirdSageCard = "fire_card";
 
-    public NetworkingBossPrereqEnemy()
-    {
-
-    }
-
-    protected override Boolean isQuestComplete()
+    protected override bool isQuestComplete()
     {
         if (!_haveChatted)
         {

@@ -1,15 +1,7 @@
-using System.Xml.Serialization;
 using UnityEngine;
-using UnityEngine.SceneManagement;
-using UnityEngine.UI;
 
 public class NetworkingCircle : MonoBehaviour
 {
-    public NetworkingCircle()
-    {
-
-    }
-
     private void Start()
     {
 

@@ -1,8 +1,4 @@
-using System;
-using System.Xml.Serialization;
 using UnityEngine;
-using UnityEngine.SceneManagement;
-using UnityEngine.UI;
 
 public class PaperRequestBlacksmith : DungeonNPC
 {
@@ -17,11 +13,6 @@ public class PaperRequestBlacksmith : DungeonNPC
     public string wrongCardNotPaperFile = "Levels/[lvl]/Chat/paper_request_not_paper";
     public string wrongCardLowQuality = "Levels/[lvl]/Chat/paper_request_low_quality";
 
-    public PaperRequestBlacksmith()
-    {
-
-    }
-
     public override void onChat()
     {
         DungeonManager.instance.chatWindowCloseEvent += requestCard;
@@ -33,15 +24,15 @@ public class PaperRequestBlacksmith : DungeonNPC
     public void requestCard()
     {
         DungeonManager.instance.currentState = DungeonManager.GameState.Trap;
-        String str = String.Format("{0}{1}",
+        string str = string.Format("{0}{1}",
             GlobalFuncs.ColorToStr(DungeonManager.instance.enemyColor),
             requestWindowText);
         DungeonManager.instance.selectCardWindow.activateSelectCardWindow(this.gameObject, str);
     }
 
-    protected bool isValidCard(String cardID)
+    protected bool isValidCard(string cardID)
     {
-        foreach (String validCard in validPaperCards)
+        foreach (string validCard in validPaperCards)
         {
             if (validCard == cardID)
             {
@@ -56,7 +47,7 @@ public class PaperRequestBlacksmith : DungeonNPC
         if (isValidCard(DungeonManager.instance.selectCardWindow.selectedCard.cardID))
         {
             DungeonManager.instance.selectCardWindow.setExtraDescriptionText(
-                String.Format("{0}That's it!",
+                string.Format("{0}That's it!",
                 GlobalFuncs.ColorToStr(DungeonManager.instance.enemyColor)));
             DungeonManager.instance.selectCardWindow.delayCard();
             _grantedCard = true;
@@ -72,7 +63,7 @@ public class PaperRequestBlacksmith : DungeonNPC
                 _wrongCardFile = wrongCardNotPaperFile;
             }
             DungeonManager.instance.selectCardWindow.setExtraDescriptionText(
-                String.Format("{0}That's not it!",
+                string.Format("{0}That's not it!",
                 GlobalFuncs.ColorToStr(DungeonManager.instance.enemyColor)));
             DungeonManager.instance.selectCardWindow.shakeCard();
             _choseWrongCard = true;

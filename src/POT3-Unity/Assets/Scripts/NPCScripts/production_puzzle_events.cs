@@ -1,17 +1,13 @@
-using System;
-using System.Xml.Serialization;
 using UnityEngine;
-using UnityEngine.SceneManagement;
-using UnityEngine.UI;
 
 public class ProductionPuzzleEvents : LevelEvents
 {
-    protected String _lastEnemyFought;
-    protected Boolean _talkedToSummonerYet;
-    public String enemiesRespawnedChat = "Levels/[lvl]/Chat/summoner_chat_3_big";
-    public String smallEnemyChat = "Levels/[lvl]/Chat/summoner_chat_3_small";
+    protected string _lastEnemyFought;
+    protected bool _talkedToSummonerYet;
+    public string enemiesRespawnedChat = "Levels/[lvl]/Chat/summoner_chat_3_big";
+    public string smallEnemyChat = "Levels/[lvl]/Chat/summoner_chat_3_small";
 
-    public override void onChatTrigger(String triggerName)
+    public override void onChatTrigger(string triggerName)
     {
         if (triggerName == "talkedToSummoner")
         {

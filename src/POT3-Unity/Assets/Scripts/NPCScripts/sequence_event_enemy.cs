@@ -1,8 +1,4 @@
-using System;
-using System.Xml.Serialization;
 using UnityEngine;
-using UnityEngine.SceneManagement;
-using UnityEngine.UI;
 
 public class AllEnemiesDefeatedAtOnceQuestNPC : DungeonQuestNPC
 {
@@ -15,11 +11,6 @@ public class AllEnemiesDefeatedAtOnceQuestNPC : DungeonQuestNPC
     public string questIntroFile;
     public string questRepeatFile;
     public string respawnFile;
-
-    public AllEnemiesDefeatedAtOnceQuestNPC()
-    {
-
-    }
 
     public override void onChat()
     {
@@ -89,7 +80,7 @@ public class AllEnemiesDefeatedAtOnceQuestNPC : DungeonQuestNPC
         }
     }
 
-    protected override Boolean isQuestComplete()
+    protected override bool isQuestComplete()
     {
         return DungeonManager.instance.enemies.Count <= 0;
     }
