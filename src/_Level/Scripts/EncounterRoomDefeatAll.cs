@@ -38,14 +38,12 @@ public class EncounterRoomDefeatAll : EncounterRoom {
 			EnemySpawnDescriptor enemyDesc = new EnemySpawnDescriptor();
 			enemyDesc.spawnPos = enemy.gridPos;
 			enemyDesc.existingEnemyObj = enemy.gameObject;
-			// 256: summon circle type flag
-			bool isCircle = enemy.hasType( 256u );
+			bool isCircle = enemy.hasType( DungeonTile.TileTypes.SUMMON_CIRCLE );
 			DungeonTile tileAtPoint = DungeonManager.instance.floorAtPoint( enemy.gridPos );
-			bool isChildOfCircle = ( tileAtPoint != null ) && tileAtPoint.hasType( 256u );
+			bool isChildOfCircle = ( tileAtPoint != null ) && tileAtPoint.hasType( DungeonTile.TileTypes.SUMMON_CIRCLE );
 			enemyDesc.isCircle = isCircle;
 			enemyDesc.isChildOfCircle = !isCircle && isChildOfCircle;
-			// Add (4: enemy type flag):
-			if( !isCircle && !enemy.hasType( 4u ) ) {
+			if( !isCircle && !enemy.hasType( DungeonTile.TileTypes.ENEMY ) ) {
 				continue;
 			}
 

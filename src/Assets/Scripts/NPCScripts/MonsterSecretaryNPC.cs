@@ -66,8 +66,7 @@ public class MonsterSecretaryNPC : DungeonNPC
     public void requestCard()
     {
         DungeonManager.instance.currentState = DungeonManager.GameState.Trap;
-        string str = string.Empty;
-        DungeonManager.instance.selectCardWindow.activateSelectCardWindow(this.gameObject, str);
+        DungeonManager.instance.selectCardWindow.activateSelectCardWindow(this.gameObject, string.Empty);
     }
 
     public void selectCardWindowCardSelected()

@@ -24,10 +24,10 @@ public class PaperRequestBlacksmith : DungeonNPC
     public void requestCard()
     {
         DungeonManager.instance.currentState = DungeonManager.GameState.Trap;
-        string str = string.Format("{0}{1}",
+        string requestText = string.Format("{0}{1}",
             GlobalFuncs.ColorToStr(DungeonManager.instance.enemyColor),
             requestWindowText);
-        DungeonManager.instance.selectCardWindow.activateSelectCardWindow(this.gameObject, str);
+        DungeonManager.instance.selectCardWindow.activateSelectCardWindow(this.gameObject, requestText);
     }
 
     protected bool isValidCard(string cardID)
