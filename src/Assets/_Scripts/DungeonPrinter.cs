@@ -51,14 +51,14 @@ public class DungeonPrinter : DungeonNPC
 		if(printerTooltip != null)
 		{
 			printerTooltip.transform.position = this.transform.position + Vector3.up * 3.0f;
-			string a = string.Format("{0}Card Types:\n{1}{2}", GlobalFuncs.ColorToStr(DungeonManager.instance.neutralColor), GlobalFuncs.ColorToStr(DungeonManager.instance.enemyColor), printerCardTypes);
+			string tooltipText = string.Format("{0}Card Types:\n{1}{2}", GlobalFuncs.ColorToStr(DungeonManager.instance.neutralColor), GlobalFuncs.ColorToStr(DungeonManager.instance.enemyColor), printerCardTypes);
 			
 			if(limitedUses)
-				a += string.Format("\n{0}Uses: {1}{2}", GlobalFuncs.ColorToStr(DungeonManager.instance.neutralColor), GlobalFuncs.ColorToStr(DungeonManager.instance.enemyColor), numUses);
+				tooltipText += string.Format("\n{0}Uses: {1}{2}", GlobalFuncs.ColorToStr(DungeonManager.instance.neutralColor), GlobalFuncs.ColorToStr(DungeonManager.instance.enemyColor), numUses);
 			else
-				a += string.Format("\n{0}Cost: {1}${2}", GlobalFuncs.ColorToStr(DungeonManager.instance.neutralColor), GlobalFuncs.ColorToStr(DungeonManager.instance.enemyColor), printerCost);
+				tooltipText += string.Format("\n{0}Cost: {1}${2}", GlobalFuncs.ColorToStr(DungeonManager.instance.neutralColor), GlobalFuncs.ColorToStr(DungeonManager.instance.enemyColor), printerCost);
 			
-			printerTooltipText.text = a;
+			printerTooltipText.text = tooltipText;
 			printerTooltip.SetActive(true);
 			
 			DungeonManager.instance.spawnMagicEffect(printerTooltip.GetComponent<SpriteRenderer>(), 0.6f, DungeonManager.instance.playerColor,false);
@@ -138,9 +138,9 @@ public class DungeonPrinter : DungeonNPC
 		{
 			DungeonManager.instance.playerMoney -= printerCost;
 			
-			Vector3 panPos = Camera.main.ScreenToWorldPoint(Input.mousePosition);
-			panPos.z = 0;
-			DungeonManager.instance.spawnNeutralFlyText(panPos, string.Format("-${0}", printerCost), DungeonManager.instance.playerMoneyText.gameObject, new Vector2(2, -0.4f));
+			Vector3 mouseWorldPos = Camera.main.ScreenToWorldPoint(Input.mousePosition);
+			mouseWorldPos.z = 0;
+			DungeonManager.instance.spawnNeutralFlyText(mouseWorldPos, string.Format("-${0}", printerCost), DungeonManager.instance.playerMoneyText.gameObject, new Vector2(2, -0.4f));
 		}
 	}
 
@@ -187,19 +187,19 @@ public class DungeonPrinter : DungeonNPC
 
 	public void activateChoice()
 	{
-		string a = "Print a card?";
+		string choiceText = "Print a card?";
 		
 		if(printerCost > 0)
 		{
-			a += " It costs $ " + printerCost;
+			choiceText += " It costs $ " + printerCost;
 		}
 		
 		if(limitedUses)
 		{
-			a += " " + numUses +" uses left";
+			choiceText += " " + numUses +" uses left";
 		}
 
-		DungeonManager.instance.chatWindow.activateConfirmWindow(this.gameObject, a, "activateYes", "activateNo");
+		DungeonManager.instance.chatWindow.activateConfirmWindow(this.gameObject, choiceText, "activateYes", "activateNo");
 	}
 	
 	public void activateNo()

@@ -544,8 +544,8 @@ public class GameManager : MonoBehaviour {
 		set {
 			int oldMoney = _playerMoney;
 			_playerMoney = value;
-			if(_playerMoney > 99999) {
-				_playerMoney = 99999;
+			if(_playerMoney > GlobalManager.MAX_MONEY) {
+				_playerMoney = GlobalManager.MAX_MONEY;
 			}
 
 			int dif = _playerMoney - oldMoney;
