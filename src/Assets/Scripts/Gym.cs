@@ -159,7 +159,7 @@ public class Gym : MonoBehaviour
 	{
 		int cashCost = hpWorkoutCost();
 		if(DungeonManager.instance.currentState == DungeonManager.GameState.Transition ||
-				DungeonManager.instance.playerMoney < cashCost || GlobalManager.instance.baseMaxHp >= 22)
+				DungeonManager.instance.playerMoney < cashCost || GlobalManager.instance.baseMaxHp >= Gym.MAX_HP)
 		{
 			return;
 		}
@@ -199,7 +199,7 @@ public class Gym : MonoBehaviour
 	{
 		int cashCost = mpWorkoutCost();
 		if(DungeonManager.instance.currentState == DungeonManager.GameState.Transition ||
-				DungeonManager.instance.playerMoney < cashCost || GlobalManager.instance.baseMaxMp >= 22)
+				DungeonManager.instance.playerMoney < cashCost || GlobalManager.instance.baseMaxMp >= Gym.MAX_MP)
 		{
 			return;
 		}
@@ -238,7 +238,7 @@ public class Gym : MonoBehaviour
 	{
 		int cashCost = rockWorkoutCost();
 		if(DungeonManager.instance.currentState == DungeonManager.GameState.Transition ||
-				DungeonManager.instance.playerMoney < cashCost || GlobalManager.instance.baseRockPower >= 5)
+				DungeonManager.instance.playerMoney < cashCost || GlobalManager.instance.baseRockPower >= Gym.MAX_ROCK)
 		{
 			return;
 		}
@@ -253,8 +253,8 @@ public class Gym : MonoBehaviour
 		int amt = 1;
 		DungeonManager.instance.player.GetComponentInChildren<Animator>().SetBool("Override",true);		
 		DungeonManager.instance.player.GetComponentInChildren<Animator>().Play("GymBench");	
-		DungeonManager.instance.playerRockPower += 1;
-		GlobalManager.instance.baseRockPower += 1;
+		DungeonManager.instance.playerRockPower += amt;
+		GlobalManager.instance.baseRockPower += amt;
 		DungeonManager.instance.spawnRedFlyText(DungeonManager.instance.player.transform.position, string.Format("+{0}}}", amt), DungeonManager.instance.weaponStats.rockText.gameObject, new Vector2(0, -0.4f));		
 		
 		if(GlobalManager.instance.baseRockPower >= Gym.MAX_ROCK)
@@ -277,7 +277,7 @@ public class Gym : MonoBehaviour
 	{
 		int cashCost = paperWorkoutCost();
 		if(DungeonManager.instance.currentState == DungeonManager.GameState.Transition ||
-				DungeonManager.instance.playerMoney < cashCost || GlobalManager.instance.basePaperPower >= 5)
+				DungeonManager.instance.playerMoney < cashCost || GlobalManager.instance.basePaperPower >= Gym.MAX_PAPER)
 		{
 			return;
 		}
@@ -291,8 +291,8 @@ public class Gym : MonoBehaviour
 		int amt = 1;
 		DungeonManager.instance.player.GetComponentInChildren<Animator>().SetBool("Override",true);		
 		DungeonManager.instance.player.GetComponentInChildren<Animator>().Play("GymSquat");
-		DungeonManager.instance.playerPaperPower += 1;
-		GlobalManager.instance.basePaperPower += 1;
+		DungeonManager.instance.playerPaperPower += amt;
+		GlobalManager.instance.basePaperPower += amt;
 		DungeonManager.instance.spawnRedFlyText(DungeonManager.instance.player.transform.position, string.Format("+{0}}}", amt), DungeonManager.instance.weaponStats.paperText.gameObject, new Vector2(0, -0.4f));		
 		
 		if(GlobalManager.instance.basePaperPower >= Gym.MAX_PAPER)
@@ -314,7 +314,7 @@ public class Gym : MonoBehaviour
 	{
 		int cashCost = scissorsWorkoutCost();
 		if(DungeonManager.instance.currentState == DungeonManager.GameState.Transition ||
-				DungeonManager.instance.playerMoney < cashCost || GlobalManager.instance.baseScissorsPower >= 5)
+				DungeonManager.instance.playerMoney < cashCost || GlobalManager.instance.baseScissorsPower >= Gym.MAX_SCISSORS)
 		{
 			return;
 		}
@@ -328,8 +328,8 @@ public class Gym : MonoBehaviour
 		int amt = 1;
 		DungeonManager.instance.player.GetComponentInChildren<Animator>().SetBool("Override",true);		
 		DungeonManager.instance.player.GetComponentInChildren<Animator>().Play("GymJump");
-		DungeonManager.instance.playerScissorsPower += 1;
-		GlobalManager.instance.baseScissorsPower += 1;
+		DungeonManager.instance.playerScissorsPower += amt;
+		GlobalManager.instance.baseScissorsPower += amt;
 		DungeonManager.instance.spawnRedFlyText(DungeonManager.instance.player.transform.position, string.Format("+{0}}}", amt), DungeonManager.instance.weaponStats.scissorsText.gameObject, new Vector2(0, -0.4f));		
 		
 		if(GlobalManager.instance.baseScissorsPower >= Gym.MAX_SCISSORS)
