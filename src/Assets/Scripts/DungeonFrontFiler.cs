@@ -32,13 +32,13 @@ public class DungeonFrontFiler : DungeonNPC {
 			_tooltip.transform.position = this.transform.position + (new Vector3(0f, 2.4f));
 			string neutralTextColor = GlobalFuncs.ColorToStr(DungeonManager.instance.neutralColor);
 			string badTextColor     = GlobalFuncs.ColorToStr(DungeonManager.instance.enemyColor);
-			string tt = string.Format("{0}Filer", neutralTextColor);
+			string tooltipText = string.Format("{0}Filer", neutralTextColor);
 			if (limitedUses) {
-				tt += string.Format("\n{0}Uses: {1}{2}", neutralTextColor, badTextColor, numUses);
+				tooltipText += string.Format("\n{0}Uses: {1}{2}", neutralTextColor, badTextColor, numUses);
 			} else {
-				tt += string.Format("\n{0}Cost: {1}${2}", neutralTextColor, badTextColor, filerCost);
+				tooltipText += string.Format("\n{0}Cost: {1}${2}", neutralTextColor, badTextColor, filerCost);
 			}
-			_tooltipText.text = tt;
+			_tooltipText.text = tooltipText;
 			_tooltip.SetActive(true);
 			DungeonManager.instance.spawnMagicEffect(_tooltip.GetComponent<SpriteRenderer>(), 0.6f, DungeonManager.instance.playerColor, false);
 		}

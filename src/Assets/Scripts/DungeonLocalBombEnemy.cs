@@ -62,8 +62,8 @@ public class DungeonLocalBombEnemy : DungeonEnemy {
 	            continue;
 	        }
 			
-			Vector3 pp = DungeonManager.instance.transform.position + (Vector3)DungeonManager.instance.toActualCoord(targetPoint);
-			Instantiate(zapPrefab, new Vector3(pp.x, pp.y, transform.position.z - 1f), Quaternion.identity);
+			Vector3 zapPos = DungeonManager.instance.transform.position + (Vector3)DungeonManager.instance.toActualCoord(targetPoint);
+			Instantiate(zapPrefab, new Vector3(zapPos.x, zapPos.y, transform.position.z - 1f), Quaternion.identity);
 			
 			// if there's an enemy at that point, kill it instantly.
 	        if (creature != null && creature.hasType(DungeonTile.ENEMY)) {
@@ -71,10 +71,10 @@ public class DungeonLocalBombEnemy : DungeonEnemy {
 	            (creature as DungeonEnemy).hp = 0;
 				
 				
-				GameObject ft = Instantiate(flipTextPrefab, creature.transform.position + (Vector3.up * 2f), Quaternion.identity) as GameObject;
-	            FlipText f = ft.GetComponent<FlipText>();
-	            f.setText(string.Format("-{0}", damage));
-	            f.doFlipInAndOut();
+				GameObject flipTextObj = Instantiate(flipTextPrefab, creature.transform.position + (Vector3.up * 2f), Quaternion.identity) as GameObject;
+	            FlipText flipText = flipTextObj.GetComponent<FlipText>();
+	            flipText.setText(string.Format("-{0}", damage));
+	            flipText.doFlipInAndOut();
 			}
 		}
 		

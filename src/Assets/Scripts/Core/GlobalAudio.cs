@@ -289,24 +289,24 @@ public class GlobalAudio
 
     public void Update(){
         if(_fadingOutDungeonAudio){
-            float f = _dungeonAudio.volume;
-            f -= Time.unscaledDeltaTime * _dungeonAudioFadeSpeed;
-            if(f <= 0){
+            float volume = _dungeonAudio.volume;
+            volume -= Time.unscaledDeltaTime * _dungeonAudioFadeSpeed;
+            if(volume <= 0){
                 _dungeonAudio.Pause();
-                f = 0;
+                volume = 0;
                 _fadingOutDungeonAudio = false;
             }
-            _dungeonAudio.volume = f;
+            _dungeonAudio.volume = volume;
         }
         if(_fadingOutBattleAudio){
-            float f = _battleAudio.volume;
-            f -= Time.unscaledDeltaTime * _battleAudioFadeSpeed;
-            if(f <= 0){
+            float volume = _battleAudio.volume;
+            volume -= Time.unscaledDeltaTime * _battleAudioFadeSpeed;
+            if(volume <= 0){
                 _battleAudio.Pause();
-                f = 0;
+                volume = 0;
                 _fadingOutBattleAudio = false;
             }
-            _battleAudio.volume = f;
+            _battleAudio.volume = volume;
         }
     }
 }
