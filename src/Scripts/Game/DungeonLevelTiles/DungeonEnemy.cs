@@ -124,7 +124,7 @@ public class DungeonEnemy : ActiveDungeonTile {
 
     public override void init() {
 		base.init ();
-		type = (uint)DungeonTile.TileTypes.ENEMY;
+		type = DungeonTile.TileTypes.ENEMY;
 
         _level = int.Parse(EnemiesDatabase.getAttribute(battleEnemyID, "Level"));
         if (overrideDatabaseLevel) {
@@ -208,7 +208,7 @@ public class DungeonEnemy : ActiveDungeonTile {
             }
             int manhattanDist = (int)Mathf.Abs(_gridPos.x - DungeonManager.instance.player.gridPos.x) + (int)Mathf.Abs(_gridPos.y - DungeonManager.instance.player.gridPos.y);
             if (manhattanDist <= _pathToPlayerMinManDistance &&
-                DungeonManager.instance.isLineOfSight(_gridPos, DungeonManager.instance.player.gridPos, (uint)(DungeonTile.TileTypes.ENEMY | DungeonTile.TileTypes.WALL))) {
+                DungeonManager.instance.isLineOfSight(_gridPos, DungeonManager.instance.player.gridPos, DungeonTile.TileTypes.ENEMY | DungeonTile.TileTypes.WALL)) {
                 Vector2[] path = DungeonManager.instance.findAStarPath(_gridPos, DungeonManager.instance.player.gridPos, canPathThroughPoint, DungeonManager.cardinalDirs, weightForEdge);
                 if (path != null && path.Length > 1 && path.Length <= _pathToPlayerMinPathDistance) {
                     Vector2 toMoveTo = path[1];

@@ -7,7 +7,7 @@ public class DungeonEnemyRook : DungeonEnemy {
     public override void takeTurn() {
         DungeonPlayer player = DungeonManager.instance.player;
         if (player.gridPos.x == _gridPos.x || player.gridPos.y == _gridPos.y) {
-            if (DungeonManager.instance.isLineOfSight(_gridPos, DungeonManager.instance.player.gridPos, (uint)(DungeonTile.TileTypes.WALL|DungeonTile.TileTypes.CREATURE))) {
+            if (DungeonManager.instance.isLineOfSight(_gridPos, DungeonManager.instance.player.gridPos, DungeonTile.TileTypes.WALL|DungeonTile.TileTypes.CREATURE)) {
                 int xDir = 0;
                 if (player.gridPos.x > _gridPos.x) {
                     xDir = 1;

@@ -13,7 +13,7 @@ public class DungeonEventTrigger : DungeonTile {
 	public override void init () {
 		base.init ();
 
-		type = (uint)TileTypes.EVENT_TRIGGER;
+		type = TileTypes.EVENT_TRIGGER;
 	}
 
     public override void activateTrap() {

@@ -9,7 +9,7 @@ public class DungeonExit : DungeonTile {
 	public override void init () {
 		base.init ();
 
-		type = (uint)DungeonTile.TileTypes.EXIT_TILE;
+		type = DungeonTile.TileTypes.EXIT_TILE;
 	}
 
     public virtual void steppedOnExit() {

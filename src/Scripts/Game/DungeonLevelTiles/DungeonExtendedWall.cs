@@ -7,7 +7,7 @@ public class DungeonExtendedWall : DungeonTile {
 	public override void init () {
 		base.init ();
 		
-		type = (uint)DungeonTile.TileTypes.WALL;
+		type = DungeonTile.TileTypes.WALL;
 	}
 	
 	public override void addSelfToGrid () {
