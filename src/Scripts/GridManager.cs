@@ -307,8 +307,8 @@ public class GridManager : MonoBehaviour
     public Vector2 toActualCoord(Vector2 point)
     {
         return  new Vector2 ( 
-            (float)(point.x * CELL_SIZE + 0.5f), 
-            (float)(point.y * CELL_SIZE + 0.5f)
+            point.x * CELL_SIZE + 0.5f, 
+            point.y * CELL_SIZE + 0.5f
         );
     }
 

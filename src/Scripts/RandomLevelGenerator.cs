@@ -358,7 +358,7 @@ public class RandomLevelGenerator : LevelGenerator {
 			for (int x = 0; x < gridWidth; x++) {
 				for (int y = 0; y < gridHeight; y++) {
 					// Make sure there's no wall here and no player here
-					int distFromPlayer = (int)Mathf.Abs((float)x - playerTile.gridPos.x) + (int)Mathf.Abs((float)y - playerTile.gridPos.y);
+					int distFromPlayer = (int)Mathf.Abs(x - playerTile.gridPos.x) + (int)Mathf.Abs(y - playerTile.gridPos.y);
 					if (!wallMap[x, y] && DungeonManager.instance.creatureLayer[x, y] == null && distFromPlayer > this.minEnemyDistFromPlayer) {
 						emptySpots.Add(new Vector2(x, y));
 					}
@@ -393,7 +393,7 @@ public class RandomLevelGenerator : LevelGenerator {
 		for (int x = 0; x < gridWidth; x++) {
 			for (int y = 0; y < gridHeight; y++) {
 				// Make sure there's no wall here and no player here
-				int distFromPlayer = (int)Mathf.Abs((float)x - playerTile.gridPos.x) + (int)Mathf.Abs((float)y - playerTile.gridPos.y);
+				int distFromPlayer = (int)Mathf.Abs(x - playerTile.gridPos.x) + (int)Mathf.Abs(y - playerTile.gridPos.y);
 				if (!wallMap[x, y] && DungeonManager.instance.creatureLayer[x, y] == null && distFromPlayer > this.minEnemyDistFromPlayer) {
 					emptySpots.Add(new Vector2(x, y));
 				}

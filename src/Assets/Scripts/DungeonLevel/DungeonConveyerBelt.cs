@@ -70,7 +70,7 @@ public class DungeonConveyerBelt : ActiveDungeonTile {
         {
             xDir -= 1;
         }
-        Vector2 targetPoint = new Vector2((float)xDir, (float)yDir);
+        Vector2 targetPoint = new Vector2(xDir, yDir);
         if(!DungeonManager.instance.inGrid(targetPoint))
         {
             _blocked = true;

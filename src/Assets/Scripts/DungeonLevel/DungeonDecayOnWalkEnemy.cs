@@ -51,10 +51,10 @@ public class DungeonDecayOnWalkEnemy : DungeonEnemy
                 {
                     moveX += xDir;
                     moveY += yDir;
-                    DungeonTile possiblePlayer = DungeonManager.instance.creatureAtPoint(new Vector2((float)moveX, (float)moveY));
+                    DungeonTile possiblePlayer = DungeonManager.instance.creatureAtPoint(new Vector2(moveX, moveY));
                     if(possiblePlayer == null)
                     {
-                        pointToMoveTo = new Vector2((float)moveX, (float)moveY);
+                        pointToMoveTo = new Vector2(moveX, moveY);
                         continue;
                     }
                     if(possiblePlayer.hasType(DungeonTileType.PlayerType))

@@ -280,7 +280,7 @@ public class SleeveTutorialDirector : StageDirector {
 			GameObject heartAnimObj  = (GameObject) Instantiate(heartAnimPrefab);
 			float xMidpoint = (GameManager.instance.currentEnemy.enemySprite.transform.position.x + _loverSpriteObj.transform.position.x) / 2f;
 			
-			float spriteYPosn = (float) (GameManager.instance.currentEnemy.enemySprite.transform.position.y + 1f);
+			float spriteYPosn = GameManager.instance.currentEnemy.enemySprite.transform.position.y + 1f;
 			heartAnimObj.transform.position = new Vector3(xMidpoint, spriteYPosn, 0f);//midpoint between both sprites
 			
 			if (_manaCurseEffect != null) { Destroy(_manaCurseEffect); }
