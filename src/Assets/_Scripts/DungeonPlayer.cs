@@ -12,9 +12,6 @@ public class DungeonPlayer : ActiveDungeonTile
 
 	protected ActiveDungeonTile.Dir _lastFullMoveDir = ActiveDungeonTile.Dir.Down;
 
-	public DungeonPlayer()
-	{}
-
 	public bool beingPushed
 	{
 		get{return _beingPushed;}

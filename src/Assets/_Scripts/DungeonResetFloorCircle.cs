@@ -2,11 +2,6 @@ using UnityEngine;
 
 public class DungeonResetFloorCircle : DungeonExit 
 {
-	public DungeonResetFloorCircle()
-	{
-		
-	}
-	
 	public override void steppedOnExit()
 	{
 		DungeonManager.instance.activateExitConfirm(this, "Reset Floor?");

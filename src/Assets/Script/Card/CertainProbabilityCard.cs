@@ -4,11 +4,6 @@ public class CertainProbabilityCard : Card
 {
 	protected GameManager.AttackType _attackToMakeCertain;
 	
-	public CertainProbabilityCard()
-	{
-		
-	}
-	
 	public override void Start()
 	{
 		base.Start();

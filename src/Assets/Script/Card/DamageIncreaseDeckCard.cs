@@ -5,11 +5,6 @@ public class DamageIncreaseDeckCard : Card
 	protected GameManager.AttackType _attackToIncrease;
 	protected int _damageIncrease;
 
-	public DamageIncreaseDeckCard()
-	{
-		
-	}
-	
 	public override void Start()
 	{
 		base.Start();

@@ -5,11 +5,6 @@ public class DamageIncreaseOnDrawCard : Card
 	protected GameManager.AttackType _attackToIncrease;
 	protected int _amountToIncrease;
 
-	public DamageIncreaseOnDrawCard()
-	{
-		
-	}
-	
 	public override void Start()
 	{
 		base.Start();

@@ -5,11 +5,6 @@ public class DamageMultiplyCard : Card
 	protected GameManager.AttackType _attackToMultiply;
 	protected int _multiplier;
 
-	public DamageMultiplyCard()
-	{
-		
-	}
-	
 	public override void Start()
 	{
 		base.Start();

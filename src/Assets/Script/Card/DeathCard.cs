@@ -2,11 +2,6 @@ using UnityEngine;
 
 public class DeathCard : Card
 {
-	public DeathCard()
-	{
-		
-	}
-
 	public override void performEffect()
 	{
 		GameManager.instance.currentState = GameManager.GameState.Transition;

@@ -5,11 +5,6 @@ public class FleeContractCard : Card
 {
 	protected bool _burning = false;
 
-	public FleeContractCard()
-	{
-		
-	}
-	
 	public override void performBurnEffect()
 	{
 		GameManager.instance.currentState = GameManager.GameState.Transition;

@@ -6,11 +6,6 @@ public class HealContractItemCard : Card
 	protected bool _burning = false;
 	protected int _enemyAttackMultiplier = 1;
 
-	public HealContractItemCard()
-	{
-		
-	}
-
 	public override void Start()
 	{
 		base.Start();

@@ -5,11 +5,6 @@ public class HealItemCard : Card
 	protected int _amountToHeal;
 	protected bool _burning = false;
 
-	public HealItemCard()
-	{
-		
-	}
-
 	public override void Start()
 	{
 		base.Start();

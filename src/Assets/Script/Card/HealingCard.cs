@@ -4,11 +4,6 @@ public class HealingCard : Card
 {
 	protected int _amountToHeal;
 	
-	public HealingCard()
-	{
-		
-	}
-	
 	public override void Start()
 	{
 		base.Start();

@@ -4,11 +4,6 @@ public class InstantHealCard : Card
 {
 	protected int _amountToHeal = 0;
 
-	public InstantHealCard()
-	{
-
-	}
-
 	public override void Start()
 	{
 		base.Start();

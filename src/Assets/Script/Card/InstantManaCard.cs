@@ -4,11 +4,6 @@ public class InstantManaCard : Card
 {
 	protected int _amountToIncreaseMana = 0;
 
-	public InstantManaCard()
-	{
-		
-	}
-
 	public override void Start()
 	{
 		base.Start();

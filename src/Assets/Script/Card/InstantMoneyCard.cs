@@ -4,11 +4,6 @@ public class InstantMoneyCard : Card
 {
 	protected int _amountToIncreaseMoney = 0;
 	
-	public InstantMoneyCard()
-	{
-		
-	}
-	
 	public override void Start()
 	{
 		base.Start();
