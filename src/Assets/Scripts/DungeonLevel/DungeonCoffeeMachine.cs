@@ -1,8 +1,6 @@
 using System.Collections;
 using System.Collections.Generic;
-using System.Xml.Serialization;
 using UnityEngine;
-using UnityEngine.UI;
 
 public class DungeonCoffeeMachine : DungeonNPC
 {
@@ -37,11 +35,11 @@ public class DungeonCoffeeMachine : DungeonNPC
         {
             _tooltip.transform.position = transform.position + Vector3.up * 2.4f;
 
-            string ocol = GlobalFuncs.ColorToStr(DungeonManager.instance.neutralColor);
-            string bodyCol = GlobalFuncs.ColorToStr(DungeonManager.instance.enemyColor);
+            string neutralTextColor = GlobalFuncs.ColorToStr(DungeonManager.instance.neutralColor);
+            string badTextColor = GlobalFuncs.ColorToStr(DungeonManager.instance.enemyColor);
 
-            string tooltipStr = string.Format("{0}{1} HP", ocol, hpAmount);
-            tooltipStr += string.Format("\n{0}Cost: {1}${2}", ocol, bodyCol, coffeeCost);
+            string tooltipStr = string.Format("{0}{1} HP", neutralTextColor, hpAmount);
+            tooltipStr += string.Format("\n{0}Cost: {1}${2}", neutralTextColor, badTextColor, coffeeCost);
             _tooltipText.text = tooltipStr;
 
             _tooltip.SetActive(true);

@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using System.Xml.Serialization;
 using UnityEngine;
 
 public class DungeonConveyerBelt : ActiveDungeonTile {
